@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace IMComm
+{
+   /// <summary>
+   /// P/Invoke declarations for kernel32. A result equal to HFILE_ERROR, which is -1, means _lopen
+   /// failed.
+   /// </summary>
+   public class CommFileHelper
+   {
+       [DllImport("kernel32.dll")]
+       public extern static IntPtr _lopen(string lpPathName, int iReadWrite);
+       [DllImport("kernel32.dll")]
+       public extern static bool CloseHandle(IntPtr hObject);
+       public static readonly IntPtr HFILE_ERROR = new IntPtr(-1);
+   }
+}

@@ -1,0 +1,36 @@
+namespace IMComm.HttpsAction
+{
+    public class RefreshTokenRequest
+    {
+        string _client_id;
+
+        public string client_id
+        {
+            get { return _client_id; }
+            set { _client_id = value; }
+        }
+        string _client_secret;
+
+        public string client_secret
+        {
+            get { return _client_secret; }
+            set { _client_secret = value; }
+        }
+
+        string _grant_type = "refresh_token";
+
+        public string grant_type
+        {
+            get { return _grant_type; }
+            set { _grant_type = value; }
+        }
+
+        string _refresh_token;
+
+        public string refresh_token
+        {
+            get { return _refresh_token; }
+            set { _refresh_token = value; }
+        }
+    }
+}
