@@ -374,7 +374,7 @@ namespace Lanletec.EAP.DB.SQLite
             // the lock free.
             lock (this)
             {
-                if (_AsyncLock == null)
+                if (_AsyncLock == null || _AsyncLock == Thread.CurrentThread)
                 {
                     _AsyncLock = Thread.CurrentThread;
                     return true;

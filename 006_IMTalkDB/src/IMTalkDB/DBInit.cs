@@ -122,7 +122,7 @@ namespace IMTalkDB
             {
                 using (SQLiteCommand com = new SQLiteCommand(strSql, db.CurrentConnection))
                 {
-                    com.Add("@VERSION", version);
+                    SQLiteCommandUtils.Add(com, "@VERSION", version);
                     using (SQLiteDataReader reader = com.ExecuteReader())
                     {
                         return reader.Read();

@@ -99,7 +99,7 @@ namespace IMTalkDB.DAOObject
         {
 
             // Updates every item keyed on ID; only a negative result reports failure.
-            int ret =SQLiteDBUtils.Update(sysnotifylst, tablename, "ID", DataBase);
+            int ret =SQLiteDBUtils.UpdateList(sysnotifylst, tablename, "ID", DataBase);
 
             if (ret < 0)
             {

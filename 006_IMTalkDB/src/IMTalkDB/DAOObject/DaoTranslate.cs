@@ -21,8 +21,8 @@ namespace IMTalkDB.DAOObject
         }
         public bool updateForUUid(Translate _user)
         {
-            // Rows are matched on a BLACKUID column of T_TRANSLATE.
-            if (SQLiteDBUtils.Update(_user, tablename, "BLACKUID", DataBase) < 0)
+            // Rows are matched on the UID column of T_TRANSLATE.
+            if (SQLiteDBUtils.Update(_user, tablename, "UID", DataBase) < 0)
             {
                 return false;
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using MIVATIX.DBComm;
 using System.Data.SQLite;
-using MIVATIX.Utils;
 
 
 namespace MIVATIX.DBComm

@@ -7,7 +7,6 @@ namespace MIVATIX.DBComm
     using System.Collections.Generic;
     using System.Data;
     using System.Reflection;
-    using MIVATIX.Utils;
 
     /// <summary>
     /// Maps reader rows to objects by matching each public property name to a column of the same
