@@ -222,10 +222,11 @@ namespace IMTalk.setup
 
         private static bool IsInsideFolder(string baseFullPath, string fullPath)
         {
-            // The trailing separator keeps "C:\app2" from matching base "C:\app"; the comparison
-            // ignores case like Windows paths.
-            string basePrefix = baseFullPath.EndsWith("\\") ? baseFullPath : baseFullPath + "\\";
-            string candidate = fullPath.EndsWith("\\") ? fullPath : fullPath + "\\";
+            // The trailing separator (the platform's, as GetFullPath returns it) keeps "C:\app2" from
+            // matching base "C:\app"; the comparison ignores case like Windows paths.
+            string sep = System.IO.Path.DirectorySeparatorChar.ToString();
+            string basePrefix = baseFullPath.EndsWith(sep) ? baseFullPath : baseFullPath + sep;
+            string candidate = fullPath.EndsWith(sep) ? fullPath : fullPath + sep;
             return candidate.StartsWith(basePrefix, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -264,15 +265,6 @@ namespace IMTalk.setup
                         app_SetUp(folder, setup_path + '\\' + System.IO.Path.GetFileName(folder));
                     }
 
-                    //启动exe
-                    System.Diagnostics.Process prog = System.Diagnostics.Process.GetCurrentProcess();
-                    System.Diagnostics.ProcessStartInfo si = new System.Diagnostics.ProcessStartInfo();
-                    // The launched program is always IMTalk.exe in Folder_name.
-                    si.FileName = System.IO.Path.Combine(Folder_name, "IMTalk.exe");
-                    // Exit asks the forms to close and returns, so the new process is still
-                    // started below.
-                    Application.Exit();
-                    System.Diagnostics.Process.Start(si);
                 }
             }
                 catch (Exception ex)
@@ -305,7 +297,19 @@ namespace IMTalk.setup
                 {
                     _UnzipToDir += System.IO.Path.GetFileName(System.IO.Directory.GetDirectories(_UnzipToDir)[0]);
                 }               
-              app_SetUp(_UnzipToDir, _folder_name);
+              if (app_SetUp(_UnzipToDir, _folder_name))
+              {
+                  // Started once, after the whole tree is copied.
+                  //启动exe
+                  System.Diagnostics.Process prog = System.Diagnostics.Process.GetCurrentProcess();
+                  System.Diagnostics.ProcessStartInfo si = new System.Diagnostics.ProcessStartInfo();
+                  // The launched program is always IMTalk.exe in Folder_name.
+                  si.FileName = System.IO.Path.Combine(Folder_name, "IMTalk.exe");
+                  // Exit asks the forms to close and returns, so the new process is still
+                  // started below.
+                  Application.Exit();
+                  System.Diagnostics.Process.Start(si);
+              }
             }
         }
         #endregion
