@@ -23,7 +23,7 @@ using IMTalk.Dlg;
 using IMTalk.HCIHandler;
 using IMTalk.IMPanel;
 using MIVATIX.DBComm.DBObject;
-using MIVATIX.DBComm.IMTalkDBDAO.BizDb;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMJson;
 using IMComm.remotecall;
 using IMTalk.Handler;

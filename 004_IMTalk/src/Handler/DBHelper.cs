@@ -30,14 +30,14 @@ namespace IMTalk.Handler
                 }
                 try
                 {
-                    DBComm.IMTalkDBDAO.BizDb.BeginTransaction();
-                    SQLiteConnection conn = DBComm.IMTalkDBDAO.BizDb.Connection;
+                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.BeginTransaction();
+                    SQLiteConnection conn = MIVATIX.DBComm.IMTalkDBDAO.BizDb.Connection;
                     for (int i = 0; i < sqls.Count; i++)
                     {
                        SQLiteCommand command = new SQLiteCommand(sqls[i], conn);
                        command.ExecuteNonQuery();
                     }
-                    DBComm.IMTalkDBDAO.BizDb.CommitTransaction();
+                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.CommitTransaction();
                     // The file is deleted only after the commit succeeds, so a failed run leaves
                     // it in place and every statement is retried on the next startup.
                     config.deleteFile();
@@ -46,12 +46,12 @@ namespace IMTalk.Handler
                 {
                     // Any statement that throws undoes all earlier statements in the batch, and
                     // the exception is not passed on to the caller.
-                    DBComm.IMTalkDBDAO.BizDb.RollbackTransaction();
+                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.RollbackTransaction();
                 }
                 finally
                 {
                     // The transaction is released on both the success and the failure path.
-                    DBComm.IMTalkDBDAO.BizDb.ReleaseTransaction();
+                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.ReleaseTransaction();
                 }
             }
         }

@@ -3,7 +3,7 @@ using System.Threading;
 using IMComm;
 using IMComm.service;
 using MIVATIX.DBComm;
-using MIVATIX.DBComm.IMTalkDBDAO;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMSys;
 using IMComm.receiver;
 using IMTalk.common;

@@ -8,7 +8,7 @@ using Glass;
 using System.Collections;
 using IMComm.client;
 using IMTalkDB.DBObject;
-using MIVATIX.DBComm.IMTalkDBDAO.BizDb;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMSys;
 using IMComm.remotecall;
 using IMTalkDB.DBController;
@@ -56,10 +56,10 @@ namespace IMTalk.IMPanel
             gmgidmsg.TRADECODE = 4;
             // The local id is one past the current highest stored id. For example, if the highest
             // is 41, this row gets 42.
-            gmgidmsg.OBJID = DaoGmGid.GetGmGidMax() + 1;
+            gmgidmsg.OBJID = BizDb.DaoGmGid.GetGmGidMax() + 1;
             // Any existing session row is reused so its other fields carry over. A new row is
             // created only when none exists.
-            SessionStat sessionStat = DaoSessionStat.getSessionID(gmgidmsg.SESSIONID);
+            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(gmgidmsg.SESSIONID);
             if (sessionStat == null)
             {
                 sessionStat = new SessionStat();
@@ -83,9 +83,9 @@ namespace IMTalk.IMPanel
                 // either write fails, the rollback keeps the previous summary.
                 BizDb.BeginTransaction();
                 // Deleting by SESSIONID before the insert keeps a single summary row per session.
-                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                DaoSessionStat.Insert(sessionStat);
-                DaoGmGid.Insert(gmgidmsg);
+                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                BizDb.DaoSessionStat.Insert(sessionStat);
+                BizDb.DaoGmGid.Insert(gmgidmsg);
                 BizDb.CommitTransaction();
             }
             catch (Exception e)
@@ -155,7 +155,7 @@ namespace IMTalk.IMPanel
                         try
                         {
                             BizDb.BeginTransaction();
-                            DaoGmGid.updateForUUid(msg);
+                            BizDb.DaoGmGid.updateForUUid(msg);
                             BizDb.CommitTransaction();
                         }
                         catch (Exception)
@@ -196,7 +196,7 @@ namespace IMTalk.IMPanel
                         try
                         {
                             BizDb.BeginTransaction();
-                            DaoGmGid.updateForUUid(msg);
+                            BizDb.DaoGmGid.updateForUUid(msg);
                             BizDb.CommitTransaction();
                         }
                         catch (Exception)
@@ -266,7 +266,7 @@ namespace IMTalk.IMPanel
                         try
                         {
                             BizDb.BeginTransaction();
-                            DaoGmGid.updateForUUid(msg);
+                            BizDb.DaoGmGid.updateForUUid(msg);
                             BizDb.CommitTransaction();
                         }
                         catch (Exception)
@@ -337,7 +337,7 @@ namespace IMTalk.IMPanel
                     try
                     {
                         BizDb.BeginTransaction();
-                        DaoGmGid.updateForUUid(msg);
+                        BizDb.DaoGmGid.updateForUUid(msg);
                         BizDb.CommitTransaction();
                     }
                     catch (Exception)
@@ -385,9 +385,9 @@ namespace IMTalk.IMPanel
             friendsMsg.SESSIONID = currentfrineds.SESSIONID;
             friendsMsg.STAT = "2";
             friendsMsg.TRADECODE = 2;
-            friendsMsg.OBJID = DaoFriendsMsg.getfriendmsgMax() + 1;
+            friendsMsg.OBJID = BizDb.DaoFriendsMsg.getfriendmsgMax() + 1;
             //编辑好友同聊表
-            SessionStat sessionStat = DaoSessionStat.getSessionID(currentfrineds.SESSIONID);
+            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(currentfrineds.SESSIONID);
             if (sessionStat == null)
             {
                 sessionStat = new SessionStat();
@@ -406,9 +406,9 @@ namespace IMTalk.IMPanel
             try
             {
                 BizDb.BeginTransaction();
-                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                DaoSessionStat.Insert(sessionStat);
-                DaoFriendsMsg.Insert(friendsMsg);
+                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                BizDb.DaoSessionStat.Insert(sessionStat);
+                BizDb.DaoFriendsMsg.Insert(friendsMsg);
                 BizDb.CommitTransaction();
             }
             catch (Exception)
@@ -475,11 +475,11 @@ namespace IMTalk.IMPanel
             gmgidmsg.SESSIONID = currentGroups.GID;
             gmgidmsg.STAT = "2";
             gmgidmsg.TRADECODE = 2;
-            gmgidmsg.OBJID = DaoGmGid.GetGmGidMax() + 1;
+            gmgidmsg.OBJID = BizDb.DaoGmGid.GetGmGidMax() + 1;
             gmdMsgCount++;
 
             //保存退回来的值
-            SessionStat sessionStat = DaoSessionStat.getSessionID(gmgidmsg.SESSIONID);
+            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(gmgidmsg.SESSIONID);
             if (sessionStat == null)
             {
                 sessionStat = new SessionStat();
@@ -498,9 +498,9 @@ namespace IMTalk.IMPanel
             try
             {
                 BizDb.BeginTransaction();
-                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                DaoSessionStat.Insert(sessionStat);
-                DaoGmGid.Insert(gmgidmsg);
+                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                BizDb.DaoSessionStat.Insert(sessionStat);
+                BizDb.DaoGmGid.Insert(gmgidmsg);
                 BizDb.CommitTransaction();
             }
             catch (Exception e)
@@ -545,10 +545,10 @@ namespace IMTalk.IMPanel
             friendsMsg.STAT = "2";
             friendsMsg.TRADECODE = 2;
             // OBJID is one past the highest id in the friend message table, not the group table.
-            friendsMsg.OBJID = DaoFriendsMsg.getfriendmsgMax() + 1;
+            friendsMsg.OBJID = BizDb.DaoFriendsMsg.getfriendmsgMax() + 1;
 
             //同聊表
-            SessionStat sessionStat = DaoSessionStat.getSessionID(currentfrineds.SESSIONID);
+            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(currentfrineds.SESSIONID);
             if (sessionStat == null)
             {
                 sessionStat = new SessionStat();
@@ -568,9 +568,9 @@ namespace IMTalk.IMPanel
             try
             {
                 BizDb.BeginTransaction();
-                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                DaoSessionStat.Insert(sessionStat);
-                DaoFriendsMsg.Insert(friendsMsg);
+                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                BizDb.DaoSessionStat.Insert(sessionStat);
+                BizDb.DaoFriendsMsg.Insert(friendsMsg);
                 BizDb.CommitTransaction();
             }
             catch (Exception)

@@ -16,7 +16,7 @@ using IMTalk.Properties;
 using IMTalkDB.DBObject;
 using JustLib;
 using MIVATIX.DBComm.DBObject;
-using MIVATIX.DBComm.IMTalkDBDAO;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using JustLib.UnitViews;
 using Newtonsoft.Json;
 using System.Media;

@@ -34,8 +34,7 @@ using Newtonsoft.Json;
 using Soldetia.CallSys;
 using ServerModel;
 using MIVATIX.DBComm;
-using MIVATIX.DBComm.IMTalkDBDAO.Model;
-using MIVATIX.DBComm.IMTalkDBDAO.BizDb;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using MIVATIX.DBComm.Tools;
 using UMP.Net;
 using UMP.Net.Action;
@@ -104,12 +103,12 @@ namespace IMTalk.IMPanel
                         string name = f.FRIENDNACKNAME;
                         // isTransate is true only when DaoTranslate has no entry for this id with
                         // kind "1". The group branch uses kind "2".
-                        this.isTransate = DaoTranslate.getUID(f.FRIENDID, "1") == null;
-                        MIVATIX.DBComm.DBObject.User user = DaoUser.getUserforUid(f.FRIENDID);
+                        this.isTransate = BizDb.DaoTranslate.getUID(f.FRIENDID, "1") == null;
+                        MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(f.FRIENDID);
                         // The display name is the user's NICK, replaced by the remark NICK when
                         // one exists. The friend's own FRIENDNACKNAME is never shown.
                         name = user.NICK;
-                        UserRemarks userRemarks = DaoUserRemarks.getUserRemarkid(user.UID);
+                        UserRemarks userRemarks = BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                         if (userRemarks != null)
                         {
                             name = userRemarks.NICK;
@@ -197,7 +196,7 @@ namespace IMTalk.IMPanel
                                 panel10.Visible = true;
                                 currentfrineds = null;
                                 currentGroups = f;
-                                this.isTransate = DaoTranslate.getUID(f.GID, "2") == null;
+                                this.isTransate = BizDb.DaoTranslate.getUID(f.GID, "2") == null;
                                 this.btnCall.Visible = false;
                                 this.friendsstrip.Visible = false;
                                 this.groupstrips.Visible = true;

@@ -10,7 +10,7 @@ using IMComm.receiver;
 using IMComm.remotecall;
 using IMComm.websocket;
 using IMComm.zxingQRcode;
-using IMSocketContext;
+using static IMTalk.IMSocketContext;
 using IMSys;
 using IMTalk.Comm;
 using IMTalk.Context;
@@ -36,7 +36,7 @@ using System.Windows.Forms;
 using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
 using MIVATIX.DBComm.HBDataService;
-using MIVATIX.DBComm.IMTalkDBDAO.BizDb;
+using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMLog;
 namespace IMTalk.IMPanel
 {
@@ -77,14 +77,14 @@ namespace IMTalk.IMPanel
                             // The pushed message must already be stored locally, because the
                             // sender, the session and the content all come from the stored
                             // FriendMsg.
-                            FriendMsg friendMsg = DaoFriendsMsg.getMsgId(sessionMessage.getMessageID());
-                            Friends friends = DaoFriends.getFriendForID((int)friendMsg.FROMID);
+                            FriendMsg friendMsg = BizDb.DaoFriendsMsg.getMsgId(sessionMessage.getMessageID());
+                            Friends friends = BizDb.DaoFriends.getFriendForID((int)friendMsg.FROMID);
                             // The name shown is the remark nick if one exists, otherwise the
                             // user's nick. FRIENDNACKNAME is always replaced.
                             string text = friends.FRIENDNACKNAME;
-                            MIVATIX.DBComm.DBObject.User user = DaoUser.getUserforUid(friends.FRIENDID);
+                            MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(friends.FRIENDID);
                             text = user.NICK;
-                            UserRemarks userRemarkid = DaoUserRemarks.getUserRemarkid(user.UID);
+                            UserRemarks userRemarkid = BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                             if (userRemarkid != null)
                             {
                                 text = userRemarkid.NICK;
@@ -105,7 +105,7 @@ namespace IMTalk.IMPanel
                             {
                                 recentlsb.AddRecentUnit(user2, 0);
                             }
-                            SessionStat sessionStat = DaoSessionStat.getSessionID(friendMsg.SESSIONID);
+                            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(friendMsg.SESSIONID);
                             if (sessionStat == null)
                             {
                                 sessionStat = new SessionStat();
@@ -128,21 +128,21 @@ namespace IMTalk.IMPanel
                             sessionStat.UNREADCN = 0;
                             try
                             {
-                                DaoSessionStat.BizDb.BeginTransaction();
+                                BizDb.BeginTransaction();
                                 // Delete and insert run in one transaction, so at most one row per
                                 // SESSIONID exists. A failure rolls back and keeps the previous
                                 // row.
-                                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                                DaoSessionStat.Insert(sessionStat);
-                                DaoSessionStat.BizDb.CommitTransaction();
+                                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                                BizDb.DaoSessionStat.Insert(sessionStat);
+                                BizDb.CommitTransaction();
                             }
                             catch (Exception ex)
                             {
-                                DaoSessionStat.BizDb.RollbackTransaction();
+                                BizDb.RollbackTransaction();
                             }
                             finally
                             {
-                                DaoSessionStat.BizDb.ReleaseTransaction();
+                                BizDb.ReleaseTransaction();
                             }
                             // The message is rendered only if its sender's chat is the one
                             // currently open. Otherwise it is counted as unread and the entry
@@ -237,25 +237,25 @@ namespace IMTalk.IMPanel
                                     // The new OBJID is the current maximum plus one, for example
                                     // 41 gives 42. It is read before the transaction opens, so it
                                     // is not reserved while the insert runs.
-                                    gmGid.OBJID = DaoGmGid.GetGmGidMax() + 1;
+                                    gmGid.OBJID = BizDb.DaoGmGid.GetGmGidMax() + 1;
                                     try
                                     {
                                         // The notice is added to list before the insert. So list
                                         // holds it even when the insert rolls back, and the
                                         // trade-code-62 path below can still show it.
                                         list.Add(gmGid);
-                                        DaoGmGid.BizDb.BeginTransaction();
-                                        DaoGmGid.Insert(gmGid);
-                                        DaoGmGid.BizDb.CommitTransaction();
+                                        BizDb.BeginTransaction();
+                                        BizDb.DaoGmGid.Insert(gmGid);
+                                        BizDb.CommitTransaction();
                                     }
                                     catch (Exception ex)
                                     {
                                         IMLog.Log.Error("数据插入错误", ex);
-                                        DaoGmGid.BizDb.RollbackTransaction();
+                                        BizDb.RollbackTransaction();
                                     }
                                     finally
                                     {
-                                        DaoGmGid.BizDb.ReleaseTransaction();
+                                        BizDb.ReleaseTransaction();
                                     }
                                 }
                                 catch (Exception)
@@ -269,10 +269,10 @@ namespace IMTalk.IMPanel
                                 {
                                     // This reads rows that are already stored. Each one is then
                                     // shown or flagged, and the session summary is written for it.
-                                    List<GmGid> gmGidforidAndGroupIdList = DaoGmGid.getGmGidforidAndGroupIdList(sessionMessage.getMessageID(), sessionMessage.getSessionID() + "");
+                                    List<GmGid> gmGidforidAndGroupIdList = BizDb.DaoGmGid.getGmGidforidAndGroupIdList(sessionMessage.getMessageID(), sessionMessage.getSessionID() + "");
                                     try
                                     {
-                                        Groups groupId = DaoGroups.getGroupId((int)sessionMessage.getSessionID());
+                                        Groups groupId = BizDb.DaoGroups.getGroupId((int)sessionMessage.getSessionID());
                                         string headImgPath = "";
                                         headImgPath = FileHandler.GetImgPath(groupId.AVATARD, VarType.Group);
                                         int gID = groupId.GID;
@@ -289,7 +289,7 @@ namespace IMTalk.IMPanel
                                     {
                                         try
                                         {
-                                            SessionStat sessionStat = DaoSessionStat.getSessionID(current.SESSIONID);
+                                            SessionStat sessionStat = BizDb.DaoSessionStat.getSessionID(current.SESSIONID);
                                             if (sessionStat == null)
                                             {
                                                 sessionStat = new SessionStat();
@@ -311,23 +311,23 @@ namespace IMTalk.IMPanel
                                             sessionStat.UNREADCN = 0;
                                             try
                                             {
-                                                DaoSessionStat.BizDb.BeginTransaction();
+                                                BizDb.BeginTransaction();
                                                 // Delete and insert share one transaction, so each
                                                 // SESSIONID keeps at most one summary row. If either
                                                 // step fails, the rollback leaves the previous row
                                                 // in place.
-                                                DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
-                                                DaoSessionStat.Insert(sessionStat);
-                                                DaoSessionStat.BizDb.CommitTransaction();
+                                                BizDb.DaoSessionStat.deleteSessionID(sessionStat.SESSIONID);
+                                                BizDb.DaoSessionStat.Insert(sessionStat);
+                                                BizDb.CommitTransaction();
                                             }
                                             catch (Exception ex)
                                             {
                                                 IMLog.Log.Error("数据插入错误", ex);
-                                                DaoSessionStat.BizDb.RollbackTransaction();
+                                                BizDb.RollbackTransaction();
                                             }
                                             finally
                                             {
-                                                DaoSessionStat.BizDb.ReleaseTransaction();
+                                                BizDb.ReleaseTransaction();
                                             }
                                         }
                                         catch (Exception)
@@ -433,11 +433,11 @@ namespace IMTalk.IMPanel
                                                         // the lists unchanged.
                                                         if (Convert.ToInt32(jObject2["uid"] + "") == GetCurrentUser.CurrentUser.UID)
                                                         {
-                                                            Groups groups = DaoGroups.getGroupId((int)sessionMessage.getSessionID());
+                                                            Groups groups = BizDb.DaoGroups.getGroupId((int)sessionMessage.getSessionID());
                                                             string headImgPath = FileHandler.GetImgPath(groups.AVATARD, VarType.Group);
                                                             int gID = groups.GID;
                                                             GroupContext contextGroup = new GroupContext(gID.ToString(), groups.NAME, groups.MNGERID.ToString(), groups.NOTICE, groups.MEMBERVER.ToString(), headImgPath);
-                                                            DaoGroupsMember.getListGroupId(Convert.ToInt32(groups.GID + ""));
+                                                            BizDb.DaoGroupsMember.getListGroupId(Convert.ToInt32(groups.GID + ""));
                                                             // This clears only the member list of the new local
                                                             // GroupContext. The stored members read on the
                                                             // previous line are not touched.
@@ -525,7 +525,7 @@ namespace IMTalk.IMPanel
                                 {
                                     // This adds every stored friend that is missing from the
                                     // contact list, not only the one named in the event.
-                                    List<Friends> friendsList = DaoFriends.getFriendsList();
+                                    List<Friends> friendsList = BizDb.DaoFriends.getFriendsList();
                                     for (int i = 0; i < friendsList.Count; i++)
                                     {
                                         Friends friends = friendsList[i];
@@ -533,20 +533,20 @@ namespace IMTalk.IMPanel
                                         {
                                             string text = "";
                                             string text2 = "";
-                                            MIVATIX.DBComm.DBObject.User user = DaoUser.getUserforUid(friends.FRIENDID);
+                                            MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(friends.FRIENDID);
                                             // If no user row exists, agreeFriends is called and
                                             // the row is read again. If it is still missing, the
                                             // contact is listed with an empty name and avatar.
                                             if (user == null)
                                             {
                                                 agreeFriends(friends.FRIENDID, friends.SESSIONID);
-                                                user = DaoUser.getUserforUid(friends.FRIENDID);
+                                                user = BizDb.DaoUser.getUserforUid(friends.FRIENDID);
                                             }
                                             if (user != null)
                                             {
                                                 text = user.NICK;
                                                 text2 = FileHandler.GetImgPath(user.AVATARD, VarType.User);
-                                                UserRemarks userRemarkid = DaoUserRemarks.getUserRemarkid(user.UID);
+                                                UserRemarks userRemarkid = BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                                                 if (userRemarkid != null)
                                                 {
                                                     text = userRemarkid.NICK;
@@ -574,7 +574,7 @@ namespace IMTalk.IMPanel
                                             tableLayoutPanel1.RowCount = 1;
                                             tableLayoutPanel1.ColumnCount = 1;
                                             tableLayoutPanel1.Size = panel10.Size;
-                                            Friends friends = DaoFriends.findUid(Convert.ToInt32(hashtable["userid"]));
+                                            Friends friends = BizDb.DaoFriends.findUid(Convert.ToInt32(hashtable["userid"]));
                                             // Opening the chat clears this friend's unread mark
                                             // and stops the entry from flashing.
                                             newmsgHashFriends.Remove(hashtable["userid"] + "");
@@ -585,10 +585,10 @@ namespace IMTalk.IMPanel
                                                 // isTransate is true when no translation record
                                                 // exists for this friend, where "1" means the friend
                                                 // kind and "2" is used for groups.
-                                                isTransate = (DaoTranslate.getUID(friends.FRIENDID, "1") == null);
-                                                MIVATIX.DBComm.DBObject.User user = DaoUser.getUserforUid(friends.FRIENDID);
+                                                isTransate = (BizDb.DaoTranslate.getUID(friends.FRIENDID, "1") == null);
+                                                MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(friends.FRIENDID);
                                                 text = user.NICK;
-                                                UserRemarks userRemarkid = DaoUserRemarks.getUserRemarkid(user.UID);
+                                                UserRemarks userRemarkid = BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                                                 if (userRemarkid != null)
                                                 {
                                                     text = userRemarkid.NICK;
@@ -638,20 +638,20 @@ namespace IMTalk.IMPanel
                                                 friendMsg.TRADECODE = 2;
                                                 // OBJID is the maximum plus one, read outside the
                                                 // transaction, for example 9 gives 10.
-                                                friendMsg.OBJID = DaoFriendsMsg.getfriendmsgMax() + 1;
+                                                friendMsg.OBJID = BizDb.DaoFriendsMsg.getfriendmsgMax() + 1;
                                                 try
                                                 {
-                                                    DaoFriendsMsg.BizDb.BeginTransaction();
-                                                    DaoFriendsMsg.Insert(friendMsg);
-                                                    DaoFriendsMsg.BizDb.CommitTransaction();
+                                                    BizDb.BeginTransaction();
+                                                    BizDb.DaoFriendsMsg.Insert(friendMsg);
+                                                    BizDb.CommitTransaction();
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    DaoFriendsMsg.BizDb.RollbackTransaction();
+                                                    BizDb.RollbackTransaction();
                                                 }
                                                 finally
                                                 {
-                                                    DaoFriendsMsg.BizDb.ReleaseTransaction();
+                                                    BizDb.ReleaseTransaction();
                                                 }
                                                 // InitFriends runs after the insert so the new local
                                                 // message is part of what it loads.
@@ -703,7 +703,7 @@ namespace IMTalk.IMPanel
                                 {
                                     string groupIdText = hashtable["gid"].ToString();
 
-                                    Groups groupId = DaoGroups.getGroupId(Convert.ToInt32(groupIdText));
+                                    Groups groupId = BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupIdText));
                                     // The entry is rebuilt only when the group has an avatar name
                                     // and that file is not yet on disk. Here the full path is
                                     // passed, while other branches pass the result of GetImgPath.
@@ -739,24 +739,24 @@ namespace IMTalk.IMPanel
 
                                     // This event carries the id under "userid", while the verify
                                     // event uses "user_id".
-                                    Verify verify = DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
+                                    Verify verify = BizDb.DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
                                     // STATUS 2 and READED 1 are written in one transaction. A
                                     // failure rolls back and the notice below is still shown.
                                     verify.STATUS = 2;
                                     verify.READED = 1;
                                     try
                                     {
-                                        DaoVerify.BizDb.BeginTransaction();
-                                        DaoVerify.updateForUUid(verify);
-                                        DaoVerify.BizDb.CommitTransaction();
+                                        BizDb.BeginTransaction();
+                                        BizDb.DaoVerify.updateForUUid(verify);
+                                        BizDb.CommitTransaction();
                                     }
                                     catch (Exception ex)
                                     {
-                                        DaoVerify.BizDb.RollbackTransaction();
+                                        BizDb.RollbackTransaction();
                                     }
                                     finally
                                     {
-                                        DaoVerify.BizDb.ReleaseTransaction();
+                                        BizDb.ReleaseTransaction();
                                     }
                                     // The recent list keeps only one verification entry. If one
                                     // exists, it is removed by the id stored before, and then the
@@ -764,7 +764,7 @@ namespace IMTalk.IMPanel
                                     if (newmsgSysnotify.uid.Length <= 0)
                                     {
                                         SysConfig.SetParameterValue("SysNotifyShow", "true");
-                                        Verify verify2 = DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
+                                        Verify verify2 = BizDb.DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
                                         // The "-" prefix keeps this key apart from friend entries,
                                         // which use the bare FRIENDID. The same key form is used
                                         // with RemoverMsg below.
@@ -779,7 +779,7 @@ namespace IMTalk.IMPanel
                                     else
                                     {
                                         SysConfig.SetParameterValue("SysNotifyShow", "true");
-                                        Verify verify3 = DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
+                                        Verify verify3 = BizDb.DaoVerify.getVerify(long.Parse(hashtable["userid"] + ""));
                                         ContextUser unit2 = new ContextUser("-" + verify3.UID, "", "好友验证", verify3.UID + "", "", FileHandler.GetImgPath("xiaoxi03.png", VarType.User), "");
                                         unit2.UserStatus = UserStatus.Online;
                                         recentlsb.RemoverMsg("-" + newmsgSysnotify.uid);
@@ -822,7 +822,7 @@ namespace IMTalk.IMPanel
                                     // Members are downloaded before the group row is read, so the
                                     // member list built below comes from fresh data.
                                     downloadGroupMenmber(long.Parse(groupid));
-                                    Groups groups = DaoGroups.getGroupId(Convert.ToInt32(groupid));
+                                    Groups groups = BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupid));
                                     if (groups != null)
                                     {
                                         // Only a group still stored under this placeholder name
@@ -982,7 +982,7 @@ namespace IMTalk.IMPanel
                                                 // list entries below use the updated name and
                                                 // avatar.
                                                 LocalData.saveMyGroupList(list);
-                                                groups = DaoGroups.getGroupId(Convert.ToInt32(groupid));
+                                                groups = BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupid));
                                             }
                                             catch (Exception)
                                             {
@@ -992,7 +992,7 @@ namespace IMTalk.IMPanel
                                         headImgPath = FileHandler.GetImgPath(groups.AVATARD, VarType.Group);
                                         int gID = groups.GID;
                                         GroupContext @group2 = new GroupContext(gID.ToString(), groups.NAME, groups.MNGERID.ToString(), groups.NOTICE, groups.MEMBERVER.ToString(), headImgPath);
-                                        List<GroupMember> listGroupId = DaoGroupsMember.getListGroupId(Convert.ToInt32(groupid));
+                                        List<GroupMember> listGroupId = BizDb.DaoGroupsMember.getListGroupId(Convert.ToInt32(groupid));
                                         // The member list is filled from the members downloaded at
                                         // the start of this delegate.
                                         @group2.MemberList.Clear();
@@ -1047,21 +1047,21 @@ namespace IMTalk.IMPanel
 
                             // OBJID is the maximum plus one, read before the transaction, the same
                             // way as the join and leave notices.
-                            gmGid.OBJID = DaoGmGid.GetGmGidMax() + 1;
+                            gmGid.OBJID = BizDb.DaoGmGid.GetGmGidMax() + 1;
                             try
                             {
-                                DaoGmGid.BizDb.BeginTransaction();
-                                DaoGmGid.Insert(gmGid);
-                                DaoGmGid.BizDb.CommitTransaction();
+                                BizDb.BeginTransaction();
+                                BizDb.DaoGmGid.Insert(gmGid);
+                                BizDb.CommitTransaction();
                             }
                             catch (Exception ex)
                             {
                                 Log.Error("数据插入错误", ex);
-                                DaoGmGid.BizDb.RollbackTransaction();
+                                BizDb.RollbackTransaction();
                             }
                             finally
                             {
-                                DaoGmGid.BizDb.ReleaseTransaction();
+                                BizDb.ReleaseTransaction();
                             }
                             // The chat view is rebuilt only when this group is open. Otherwise the
                             // notice is only stored.
@@ -1071,7 +1071,7 @@ namespace IMTalk.IMPanel
                                 {
                                     inittableLayoutPanel();
                                     tableLayoutPanel1.Controls.Clear();
-                                    Groups groupId = DaoGroups.getGroupId(Convert.ToInt32(hashtable["gid"]));
+                                    Groups groupId = BizDb.DaoGroups.getGroupId(Convert.ToInt32(hashtable["gid"]));
                                     try
                                     {
                                         // If the group row is gone, the view stays cleared and
@@ -1098,7 +1098,7 @@ namespace IMTalk.IMPanel
                                         currentGroups = groupId;
                                         // isTransate is true when no translation record of kind
                                         // "2" exists for this group.
-                                        isTransate = (DaoTranslate.getUID(groupId.GID, "2") == null);
+                                        isTransate = (BizDb.DaoTranslate.getUID(groupId.GID, "2") == null);
                                         btnCall.Visible = false;
                                         friendsstrip.Visible = false;
                                         groupstrips.Visible = true;
@@ -1142,7 +1142,7 @@ namespace IMTalk.IMPanel
                                         if (newmsgSysnotify.uid.Length <= 0)
                                         {
                                             SysConfig.SetParameterValue("SysNotifyShow", "true");
-                                            Verify verify = DaoVerify.getVerify(long.Parse(hashtable["user_id"] + ""));
+                                            Verify verify = BizDb.DaoVerify.getVerify(long.Parse(hashtable["user_id"] + ""));
                                             ContextUser user = new ContextUser("-" + verify.UID, "", "好友验证", verify.UID + "", "", FileHandler.GetImgPath("xiaoxi03.png", VarType.User), "");
                                             user.UserStatus = UserStatus.Online;
                                             recentlsb.AddRecentUnit(user, 0);
@@ -1152,7 +1152,7 @@ namespace IMTalk.IMPanel
                                         else
                                         {
                                             SysConfig.SetParameterValue("SysNotifyShow", "true");
-                                            Verify verify2 = DaoVerify.getVerify(long.Parse(hashtable["user_id"] + ""));
+                                            Verify verify2 = BizDb.DaoVerify.getVerify(long.Parse(hashtable["user_id"] + ""));
                                             ContextUser unit = new ContextUser("-" + verify2.UID, "", "好友验证", verify2.UID + "", "", FileHandler.GetImgPath("xiaoxi03.png", VarType.User), "");
                                             unit.UserStatus = UserStatus.Online;
                                             recentlsb.RemoverMsg("-" + newmsgSysnotify.uid);
@@ -1224,15 +1224,15 @@ namespace IMTalk.IMPanel
                                             tableLayoutPanel1.Size = panel10.Size;
                                             // If the caller has no stored friend row, the view is
                                             // reset but no chat loads and no speech starts.
-                                            Friends friends = DaoFriends.findUid(currentfrineds.FRIENDID);
+                                            Friends friends = BizDb.DaoFriends.findUid(currentfrineds.FRIENDID);
                                             if (friends != null)
                                             {
                                                 string text = friends.FRIENDNACKNAME;
 
-                                                isTransate = (DaoTranslate.getUID(friends.FRIENDID, "1") == null);
-                                                MIVATIX.DBComm.DBObject.User user = DaoUser.getUserforUid(friends.FRIENDID);
+                                                isTransate = (BizDb.DaoTranslate.getUID(friends.FRIENDID, "1") == null);
+                                                MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(friends.FRIENDID);
                                                 text = user.NICK;
-                                                UserRemarks userRemarkid = DaoUserRemarks.getUserRemarkid(user.UID);
+                                                UserRemarks userRemarkid = BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                                                 if (userRemarkid != null)
                                                 {
                                                     text = userRemarkid.NICK;
@@ -1362,7 +1362,7 @@ namespace IMTalk.IMPanel
                                                         this.groupMemberLstBox.Items[0].SubItems.Remove(chatListSubItem);
                                                         // A remark nick takes priority over the member's
                                                         // group nick.
-                                                        UserRemarks userRemarkid = DaoUserRemarks.getUserRemarkid(Convert.ToInt32(text));
+                                                        UserRemarks userRemarkid = BizDb.DaoUserRemarks.getUserRemarkid(Convert.ToInt32(text));
                                                         if (userRemarkid != null)
                                                         {
                                                             chatListSubItem.NicName = userRemarkid.NICK;
@@ -1371,7 +1371,7 @@ namespace IMTalk.IMPanel
                                                         }
                                                         else
                                                         {
-                                                            GroupMember listGroupId = DaoGroupsMember.getListGroupId(Convert.ToInt32(gid), Convert.ToInt32(text));
+                                                            GroupMember listGroupId = BizDb.DaoGroupsMember.getListGroupId(Convert.ToInt32(gid), Convert.ToInt32(text));
                                                             chatListSubItem.NicName = listGroupId.NICK;
                                                             chatListSubItem.DisplayName = listGroupId.NICK;
                                                             this.groupMemberLstBox.Items[0].SubItems.Insert(i, chatListSubItem);
