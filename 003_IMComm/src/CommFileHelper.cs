@@ -14,5 +14,7 @@ namespace IMComm
        [DllImport("kernel32.dll")]
        public extern static bool CloseHandle(IntPtr hObject);
        public static readonly IntPtr HFILE_ERROR = new IntPtr(-1);
+       public const int OF_READWRITE = 2;
+       public const int OF_SHARE_DENY_NONE = 0x40;
    }
 }

@@ -10,6 +10,13 @@ namespace IMComm
         group,
         groupmember,
         friendmsg,
-        groupmsg
+        groupmsg,
+        FriendsPic = friendmsg,
+        local = friendmsg,
+        MsgPic = friendmsg,
+        SendFriendPic = friendmsg,
+        GroupPic = groupmsg,
+        yuan_picture = groupmsg,
+        SendGroupPic = groupmsg
     }
 }

@@ -9,6 +9,7 @@ namespace IMComm
         Friendmsg,
         //群聊           
         Groupsmsg,
+        FRIENDCHAT_MSG = Friendmsg,
         
     }
 }

@@ -16,6 +16,10 @@ namespace IMComm
         /// <summary>
         /// Reply to a notification; the values follow declaration order starting at 0.
         /// </summary>
-        SendAddFriends
+        SendAddFriends,
+        YES = Agree,
+        NO = Refuse,
+        NONE = Finished,
+        VERIFYSEND = SendAddFriends
     }
 }

@@ -22,5 +22,14 @@ namespace IMComm
         UserIntoGroup = 70, //用户进群通知
         Kicking = 0, //用户被踢
         RefreshToken = 3, //客户端 token 过期了
+        ACTION_KICKOUT_USER = Kicking,
+        ACTION_CONTACTER_ADD = AddFriendNotify,
+        ACTION_FRIENDCHAT_MESSAGE = TwoUserChat,
+        ACTION_GROUPCHAT_MESSAGE = GroupNotify,
+        ACTION_CONTACTER_VERIFY = AddFriend,
+        // Nothing raises these three; the values only keep them apart.
+        ACTION_GROUP_VERIFY = 101,
+        ACTION_SYSTEM_NOTIFY = 102,
+        ACTION_GROUP_NOTIFY = 103,
     }
 }

@@ -44,10 +44,9 @@ namespace IMComm
         /// <returns></returns>
         public static long getLastUserID()
         {
-            // This reads the "defaultuser" key, while setLastUser writes "lastUser", so a value
-            // saved by setLastUser is never read back here. long.Parse throws if the stored value
-            // is missing or not numeric.
-            return long.Parse(SysConfig.GetParameterValue(DEFAULTUSER));
+            // Reads the "lastUser" key that setLastUser writes. long.Parse throws if the stored
+            // value is missing or not numeric.
+            return long.Parse(SysConfig.GetParameterValue(LAST_USERID));
         }
 
         /// <summary>

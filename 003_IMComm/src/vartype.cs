@@ -9,5 +9,8 @@ namespace IMComm
         friendvar, 
         groupvar,
         groupmembervar,
+        USER = uservar,
+        FRIEND = friendvar,
+        GROUPS = groupvar,
      } 
  }

@@ -266,17 +266,6 @@ namespace IMComm.HttpsAction
                             throw new IOException("必须加密，不加密关闭！");
                         }
                         JObject d_local_object = d_local.getJObject();
-                        child1.Remove("ss");
-                        // After each chunk, ss is cut to the remaining bytes once the next block
-                        // would pass fs. The block size here is FileHandler.filesize.
-                        if (FileHandler.filesize * (bocknul + 1) > filesizetotal)
-                        {
-                            child1.Add("ss",
-                                     filesizetotal - filepostotal);
-                        }
-                        else {
-                            child1.Add("ss", FileHandler.filesize);
-                        }
                         child1.Remove("oi");
                         child1.Add("oi", LYUUID
                                 .randomUUID());
@@ -301,6 +290,10 @@ namespace IMComm.HttpsAction
                             {
                                 break;
                             }
+                            // After each chunk, ss is the block size (FileHandler.filesize), cut to
+                            // the bytes still missing when fewer are left.
+                            child1.Remove("ss");
+                            child1.Add("ss", Math.Min(FileHandler.filesize, filesizetotal - filepostotal));
                         }
                     }
                     fs.Flush();

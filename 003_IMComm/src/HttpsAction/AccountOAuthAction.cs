@@ -107,8 +107,8 @@ namespace IMComm.HttpsAction
             SysConfig.SetParameterValue(SessionConfig.REFRESH_TOKEN, accOAuth.refresh_token);
             //超时时间
             SysConfig.SetParameterValue(SessionConfig.TOKEN_EXPIRESIN, accOAuth.expires_in.ToString());
-            //时间戳
-            SysConfig.SetParameterValue(SessionConfig.TOKEN_TIMESTAMP, new DateTime().ToString("yyyyMMddHHmmss"));
+            //时间戳 (DateTime.Now.Ticks, the unit IMSession compares in)
+            SysConfig.SetParameterValue(SessionConfig.TOKEN_TIMESTAMP, DateTime.Now.Ticks.ToString());
             SysConfig.SetParameterValue(SessionConfig.USER_ID, accOAuth.parameter.uid.ToString());
             SysConfig.Save();
         }

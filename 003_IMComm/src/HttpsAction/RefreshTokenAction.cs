@@ -76,8 +76,8 @@ namespace IMComm.HttpsAction
             IMSys.SysConfig.SetParameterValue(SessionConfig.REFRESH_TOKEN, accOAuth.refresh_token);
             IMSys.SysConfig.SetParameterValue(SessionConfig.TOKEN_EXPIRESIN, accOAuth.expires_in.ToString());
 
-            // 获取token的时间戳
-            IMSys.SysConfig.SetParameterValue(SessionConfig.TOKEN_TIMESTAMP, DateTime.Now.ToString("yyyyMMddHHmmss"));
+            // 获取token的时间戳 (DateTime.Now.Ticks, the unit IMSession compares in)
+            IMSys.SysConfig.SetParameterValue(SessionConfig.TOKEN_TIMESTAMP, DateTime.Now.Ticks.ToString());
             IMSys.SysConfig.SetParameterValue(SessionConfig.USER_ID, accOAuth.parameter.uid.ToString());
             IMSys.SysConfig.Save();
         }

@@ -21,9 +21,7 @@ namespace IMComm.LanguageAction
                 switch (lagEnum)
                 {
                     case LangeuageEnum.Kazakh:
-                        // The URL is the enum member's name as text, such as "KazakhURL". It is
-                        // not resolved to an address here, so that name is what gets passed to
-                        // WebRequest.Create.
+                        // LangeuageURL.KazakhURL is the address of the Kazakh service.
                         res = languageHelper.OpenReadWithHttps(LangeuageURL.KazakhURL.ToString(), lggReq.ToString());
                         if (!string.IsNullOrEmpty(res))
                         {

@@ -51,6 +51,11 @@ namespace IMComm.client
             timestemp = Environment.TickCount;
         }
 
+        public DataPacketEncoder(MessageType messageType, bool isEncrypt, JObject jsonObject)
+            : this(messageType, isEncrypt, jsonObject, null)
+        {
+        }
+
         public DataPacketEncoder(MessageType messageType, bool isEncrypt, byte[] jsonData, byte[] attachment)
             : base(messageType, isEncrypt, null, attachment)
         {

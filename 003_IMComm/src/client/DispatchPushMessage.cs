@@ -984,9 +984,8 @@ namespace IMComm.client
 			{
 				session.setGroupVer(session.getGroupVer() + 1);
 				Hashtable ht = new Hashtable();
-				// The group ID is sent under "value" here, while processAddGroupMember sends it
-				// under "gid".
-				ht.Add("value", groupid);
+				// The group ID goes under "gid", as in processAddGroupMember.
+				ht.Add("gid", groupid);
 				_onUpdateNofity(ActionMessage.ACTION_NEWGROUP_DOWNLOAD, ht);
 			}
 			else

@@ -72,15 +72,14 @@ namespace IMComm.client
                 }
             }
 
-            // The IV gets the same length check as the key, so 24 and 32 bytes are accepted as
-            // well as 16.
+            // The IV must be one AES block, 16 bytes.
             string aes_iv = SysConfig.GetParameterValue(SessionConfig.AES_IV);
             if (aes_iv != null)
             {
                 try
                 {
                     sessionBean.aesIV = Convert.FromBase64String(aes_iv);
-                    if (sessionBean.aesIV.Length != 16 && sessionBean.aesIV.Length != 24 && sessionBean.aesIV.Length != 32)
+                    if (sessionBean.aesIV.Length != 16)
                         sessionBean.aesIV = null;
                 }
                 catch (Exception e)
@@ -283,7 +282,7 @@ namespace IMComm.client
             try
             {
                 aesiv = Convert.FromBase64String(iv);
-                if (aesiv.Length != 16 && aesiv.Length != 24 && aesiv.Length != 32)
+                if (aesiv.Length != 16)
                     return false;
             }
             catch (Exception e)
@@ -335,9 +334,8 @@ namespace IMComm.client
             {
                 return true;
             }
-            // The elapsed time is in ticks of 100 ns, while this limit is expiresIn×1000. For
-            // example, with expiresIn 3600 the limit is 3,600,000 ticks, which is 0.36 s.
-            long ms = sessionBean.expiresIn * 1000;
+            // The elapsed time and the limit are both in ticks of 100 ns; expiresIn is in seconds.
+            long ms = sessionBean.expiresIn * TimeSpan.TicksPerSecond;
             if (Math.Abs(DateTime.Now.Ticks - sessionBean.tokenTimestamp) > ms)
             {
                 return true;
@@ -354,9 +352,9 @@ namespace IMComm.client
                 return false;
             }
 
-            // Half the expiry span, measured in the same tick units as isExpire. An invalid
-            // session returns false here, not true.
-            long ms = sessionBean.expiresIn * 1000 / 2;
+            // Half the expiry span, in the same tick units as isExpire. An invalid session returns
+            // false here, not true.
+            long ms = sessionBean.expiresIn * TimeSpan.TicksPerSecond / 2;
             if (Math.Abs(DateTime.Now.Ticks - sessionBean.tokenTimestamp) > ms)
             {
                 return true;

@@ -60,6 +60,9 @@ namespace IMComm.client
             {
                 /*** connect操作  ***/
                 byte[] barr = generateConnectPacket();
+                // Reset before the write, so a CONACK that comes back at once still wakes the
+                // wait below.
+                recvManualResetEvent.Reset();
                 // The CONNECT packet is written directly to the socket rather than through sendmq,
                 // because SendTask is not running yet at this point.
                 socketChannel.write(barr);
@@ -69,7 +72,6 @@ namespace IMComm.client
                 DataPacketDecoder ackDecoder = null;
                 if (socketChannel.getIsConnected())
                 {
-                    recvManualResetEvent.Reset();
                     // This waits up to 15 s for ReceiveTask to queue the first packet. Dequeue on
                     // an empty queue throws; that is caught and leaves ackDecoder null, which
                     // becomes the IOException below.
@@ -865,10 +867,13 @@ namespace IMComm.client
                                 processOnlineResp(decoder);
                                 break;
                             }
-                        case 10://MessageType.KICKOUT
+                        case MessageType.KICKOUTValue:
                             {
-                                // process kickout
+                                // process kickout, as a kick-out without a body does in
+                                // receiveOnePacket
                                 MessageDispatcher.socketChannel.closeSocket();
+                                MessageDispatcher.OnMsgNotify(ActionMessage.ACTION_KICKOUT_USER);
+                                imSession.invalid();
                                 return;
                             }
                         case 12:
@@ -1476,9 +1481,10 @@ namespace IMComm.client
             }
 
             TransMessage tm = new TransMessage(encoder);
-            // The entry is registered before the packet is queued. A response that arrives quickly
-            // can then be matched by setResponse. Hashtable.Add throws if the same message ID is
-            // already waiting.
+            // The entry is registered and its event reset before the packet is queued. A response
+            // that arrives quickly can then be matched by setResponse and is not lost. Hashtable.Add
+            // throws if the same message ID is already waiting.
+            tm.manualEvent.Reset();
             waitAckPackets.Add(messageID, tm);
 
             try
@@ -1493,7 +1499,6 @@ namespace IMComm.client
             }
             try
             {
-                tm.manualEvent.Reset();
                 // This waits up to 20 s. If no response arrives, tm.decoder stays null and null is
                 // returned, which the download methods turn into a "timeout!" IOException.
                 tm.manualEvent.WaitOne(20000, true);

@@ -43,7 +43,7 @@ namespace IMComm.client
         public static MessageType OFFLINEREQ = new MessageType(PacketType.Request, 9, 10);
         public static MessageType OFFLINERESP = new MessageType(PacketType.Response, 10, 9);
         public static MessageType FILEOPERREQ = new MessageType(PacketType.Request, 11, 12);
-        public static MessageType FILEOPERRESP = new MessageType(PacketType.Response, 12, 12);
+        public static MessageType FILEOPERRESP = new MessageType(PacketType.Response, 12, 11);
         public static MessageType PINGREQ = new MessageType(PacketType.Request, 13, 14);
         public static MessageType PINGRESP = new MessageType(PacketType.Response, 14, 13);
 

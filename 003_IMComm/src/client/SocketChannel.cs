@@ -21,8 +21,8 @@ namespace IMComm.client
         /// Both locks are static, so writes and closes are serialized across every SocketChannel
         /// instance, not per socket.
         /// </summary>
-        private static readonly Object writelock = new Object();
-        private static readonly Object closelock = new Object();
+        private static readonly object writelock = new object();
+        private static readonly object closelock = new object();
 
         /// <summary>
         /// Starts true because the socket passed in is taken as already connected.

@@ -2,15 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Easy.Platform.Comm.local;
-using Lanletec.Assist;
 using System.Windows.Forms;
-using Lanletec.EAP.Comm;
 using IMComm.model;
 using MIVATIX.DBComm;
-using MIVATIX.IMResource;
 using Lanletec.EAP.DB.SQLite;
-using Lanletec.EAP.Comm.Logger;
 using Newtonsoft.Json.Linq;
 using System.Data.SQLite;
 using System.Data;
@@ -489,12 +484,12 @@ namespace IMComm.database
                 }
                 else
                 {
-                    //存在，更新	
-                    string sql = "update T_FRIENDS set FRIENDID='" + c.getFriendID() + "', STAT='" + c.getStatus() + "'," +
+                    //存在，更新 (the row found by FRIENDID, which may get a new SESSIONID)
+                    string sql = "update T_FRIENDS set SESSIONID='" + c.getSessionID() + "', STAT='" + c.getStatus() + "'," +
                           "REMARK='" + escapeSql(c.getRemark()) + "'," +
                           "UPTIME='" + escapeSql(c.getUpdateTime()) + "'," +
                           "TRANS='" + (c.isTrans() ? 1 : 0) + "'" +
-                          " where SESSIONID='" + c.getSessionID() + "'";
+                          " where FRIENDID='" + c.getFriendID() + "'";
                     IMTalkDBDAO.BizDb.DaoFriends.excsql(sql);
                 }
 

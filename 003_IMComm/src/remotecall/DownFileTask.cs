@@ -49,10 +49,10 @@ namespace IMComm.remotecall
         /// dispatcher at 10.
         /// </summary>
         public static int downcount = 0;
-        public static Object downObj = new Object();
+        public static object downObj = new object();
         public static Queue uploadfile = Queue.Synchronized(new Queue());
         public static ManualResetEvent uploadfileEvent = new ManualResetEvent(false);
-        private static Object uploadLock = new Object();
+        private static object uploadLock = new object();
         private static int uploadfilecount = 0;
         
         public static event UpLoadFilePro OnUpLoadFilePro;
@@ -192,10 +192,11 @@ namespace IMComm.remotecall
         }
         /// <summary>
         /// Worker for one download request. It first tries the local cache, then asks the server
-        /// for file info (cd 1911), then pulls the bytes in chunks (cd 1912). It always finishes
-        /// through Downfiletask, which records the file name and fires the events.
+        /// for file info (cd 1911), then pulls the bytes in chunks (cd 1912). A finished download
+        /// goes through Downfiletask, which records the file name and fires the events. Every
+        /// way out frees the worker's slot once, in the finally below.
         /// </summary>
-        private static void downrun(Object hashtable)
+        private static void downrun(object hashtable)
         {
 
             try
@@ -206,7 +207,7 @@ namespace IMComm.remotecall
                 string filename = filenameArr[filenameArr.Length - 1];
 
                 // Duplicate guard keyed on the last URL segment. A second request for a name
-                // already in flight returns here without touching the counter or any events.
+                // already in flight returns here without any events.
                 string name = Array.Find(filenameLst.ToArray(), delegate(string tmpfilename)
                 {
                     return tmpfilename.Equals(filename);
@@ -430,17 +431,6 @@ namespace IMComm.remotecall
                             throw new IOException("必须加密，不加密关闭！");
                         }
                         JObject resO = outDataPacket.getJObject();
-                        newxml.Remove("ss");
-                        // Size of the next request. Once filesize*(downindex+1) passes fileCount,
-                        // it asks only for the bytes still missing.
-                        if (FileHandler.filesize * (downindex + 1) > fileCount)
-                        {
-                            newxml.Add("ss", fileCount - downCount);
-                        }
-                        else
-                        {
-                            newxml.Add("ss", FileHandler.filesize);
-                        }
                         newxml.Remove("oi");
                         newxml.Add("oi", LYUUID.randomUUID());
 
@@ -463,6 +453,10 @@ namespace IMComm.remotecall
                             {
                                 break;
                             }
+                            // Size of the next request: a full chunk, or only the bytes still
+                            // missing when fewer are left.
+                            newxml.Remove("ss");
+                            newxml.Add("ss", Math.Min(FileHandler.filesize, fileCount - downCount));
                         }
                     }
                     fis.Flush();
@@ -481,6 +475,13 @@ namespace IMComm.remotecall
 
                 IMLog.Log.Error("下载头像失败", e);
             }
+            finally
+            {
+                lock (downObj)
+                {
+                    downcount--;
+                }
+            }
 
         }
         /// <summary>
@@ -497,20 +498,13 @@ namespace IMComm.remotecall
         }
 
         /// <summary>
-        /// Completion step for a download. It frees a worker slot, removes the name from the
-        /// in-flight list, and by "usertype" stores uidfilename in the local database and raises
-        /// the matching event.
+        /// Completion step for a download. It removes the name from the in-flight list, and by
+        /// "usertype" stores uidfilename in the local database and raises the matching event.
         /// </summary>
         private static void Downfiletask(string uidfilename, Hashtable ht)
         {
             try
             {
-                lock (downObj)
-                {
-                    // Every path that leaves downrun through here frees one of the 10 dispatcher
-                    // slots.
-                    downcount--;
-                }
                 try
                 {
                     string fileurl = ht["fu"].ToString();
@@ -799,7 +793,7 @@ namespace IMComm.remotecall
         /// MD5 (cd 1901) to get the file URL, then sends the bytes in FileHandler.filesize chunks
         /// (cd 1902). The last chunk carries "ed" = 1.
         /// </summary>
-        private static void uploadrun(Object obj)
+        private static void uploadrun(object obj)
         {
             try
             {
