@@ -189,7 +189,7 @@ namespace IMComm.database
                 foreach (Blacklist blacklist in blacklists)
                 {
 
-                    string sql = "insert into BLACKLIST(BLACKUID,REMARK,UPTIME,CRTTIME)" +
+                    string sql = "insert into T_BLACKLIST(BLACKUID,REMARK,UPTIME,CRTTIME)" +
                     "values('" + blacklist.getBlackUserID() + "'," +
                     "'" + escapeSql(blacklist.getRemark()) + "'," +
                     "'" + escapeSql(blacklist.getUpdateTime()) + "'," +
