@@ -8,7 +8,6 @@ using IMSys;
 using IMTalk.Context;
 using System.Windows.Forms;
 using IMTalk.Dlg;
-using ESBasic.ObjectManagement.Managers;
 
 namespace IMTalk
 {

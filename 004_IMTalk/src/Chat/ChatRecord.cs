@@ -28,6 +28,7 @@ using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
 using Lanletec.EAP.DB.SQLite;
 using WindowsApplication1.UCControl;
+using MsgType = WindowsApplication1.UCControl.MsgType;
 using IMTalkDB;
 using IMTalkDB.DBObject;
 using JustLib;
@@ -1066,7 +1067,7 @@ namespace IMTalk.Chat
 						if (list[i].MSGTYPE == 1)
 						{
 							string mb = ((object)JObject.Parse(list[i].JSONCONTENT)["mb"]).ToString();
-							LanguageChange.getLanguageFromText(mb, LangeuageEnum.other);
+							LanguageChange.getLanguageFromText(mb, LangeuageEnum.Chinese);
 							string text3 = LanguageChange.LanguageContent(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 							if (!string.IsNullOrEmpty(text3))
 							{
@@ -1400,7 +1401,7 @@ namespace IMTalk.Chat
 					Font font = new Font("微软雅黑", 16f, FontStyle.Regular, GraphicsUnit.Pixel);
 					try
 					{
-						LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.other);
+						LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
 						LangeuageEnum lagCur = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 
 						// With translation on, the shown text holds both versions joined by
@@ -1423,9 +1424,9 @@ namespace IMTalk.Chat
 								{
 									// If the original's language could not be detected, the
 									// translation decides the font instead.
-									if (lag == LangeuageEnum.other)
+									if (lag == LangeuageEnum.Chinese)
 									{
-										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 									}
 									text += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
 								}
@@ -1439,9 +1440,9 @@ namespace IMTalk.Chat
 								}
 								if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 								{
-									if (lag == LangeuageEnum.other)
+									if (lag == LangeuageEnum.Chinese)
 									{
-										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 									}
 									text = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + text;
 								}
@@ -1450,7 +1451,7 @@ namespace IMTalk.Chat
 
 						// Undetected text falls back to the user's own language, so the font still
 						// follows that language.
-						if (lag == LangeuageEnum.other)
+						if (lag == LangeuageEnum.Chinese)
 						{
 							lag = lagCur;
 						}
@@ -1461,7 +1462,7 @@ namespace IMTalk.Chat
 						// the text built so far.
 						switch (lag)
 						{
-							case LangeuageEnum.Dzongkha:
+							case LangeuageEnum.Tibetan:
 							{
 								pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
 								// Families[0] is the family just added, because pfc is new for
@@ -1470,15 +1471,15 @@ namespace IMTalk.Chat
 								font = new Font(ff, 12f, FontStyle.Regular, GraphicsUnit.Point);
 								break;
 							}
-							case LangeuageEnum.Tibetan:
+							case LangeuageEnum.Mongolian:
 							{
 								pfc.AddFontFile("FZMWBTOT_Uni.ttf");
 								FontFamily ff = pfc.Families[0];
 								font = new Font(ff, 17f, FontStyle.Regular, GraphicsUnit.Point);
 								break;
 							}
-							case LangeuageEnum.Kagyz:
-							case LangeuageEnum.Uighur:
+							case LangeuageEnum.Uyghur:
+							case LangeuageEnum.Kazakh:
 							{
 								pfc.AddFontFile("ALKATIP Basma.ttf");
 								FontFamily ff = pfc.Families[0];
@@ -1545,7 +1546,7 @@ namespace IMTalk.Chat
 				Font font = new Font("微软雅黑", 16f, FontStyle.Regular, GraphicsUnit.Pixel);
 				try
 				{
-					LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.other);
+					LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
 					LangeuageEnum lagCur = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 
 					if (isTransate)
@@ -1559,9 +1560,9 @@ namespace IMTalk.Chat
 							}
 							if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 							{
-								if (lag == LangeuageEnum.other)
+								if (lag == LangeuageEnum.Chinese)
 								{
-									lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+									lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 								}
 								text2 += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
 							}
@@ -1575,37 +1576,37 @@ namespace IMTalk.Chat
 							}
 							if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 							{
-								if (lag == LangeuageEnum.other)
+								if (lag == LangeuageEnum.Chinese)
 								{
-									lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+									lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 								}
 								text2 = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + text2;
 							}
 						}
 					}
 
-					if (lag == LangeuageEnum.other)
+					if (lag == LangeuageEnum.Chinese)
 					{
 						lag = lagCur;
 					}
 					switch (lag)
 					{
-						case LangeuageEnum.Dzongkha:
+						case LangeuageEnum.Tibetan:
 						{
 							pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
 							FontFamily ff = pfc.Families[0];
 							font = new Font(ff, 12f, FontStyle.Regular, GraphicsUnit.Point);
 							break;
 						}
-						case LangeuageEnum.Tibetan:
+						case LangeuageEnum.Mongolian:
 						{
 							pfc.AddFontFile("FZMWBTOT_Uni.ttf");
 							FontFamily ff = pfc.Families[0];
 							font = new Font(ff, 17f, FontStyle.Regular, GraphicsUnit.Point);
 							break;
 						}
-						case LangeuageEnum.Kagyz:
-						case LangeuageEnum.Uighur:
+						case LangeuageEnum.Uyghur:
+						case LangeuageEnum.Kazakh:
 						{
 							pfc.AddFontFile("ALKATIP Basma.ttf");
 							FontFamily ff = pfc.Families[0];
@@ -2118,7 +2119,7 @@ namespace IMTalk.Chat
 						Font font = new Font("微软雅黑", 16f, FontStyle.Regular, GraphicsUnit.Pixel);
 						try
 						{
-							LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.other);
+							LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
 							LangeuageEnum lagCur = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 
 							if (isTransate)
@@ -2132,9 +2133,9 @@ namespace IMTalk.Chat
 									}
 									if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 									{
-										if (lag == LangeuageEnum.other)
+										if (lag == LangeuageEnum.Chinese)
 										{
-											lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+											lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 										}
 										text += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
 									}
@@ -2148,38 +2149,38 @@ namespace IMTalk.Chat
 									}
 									if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 									{
-										if (lag == LangeuageEnum.other)
+										if (lag == LangeuageEnum.Chinese)
 										{
-											lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+											lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 										}
 										text = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + text;
 									}
 								}
 							}
 
-							if (lag == LangeuageEnum.other)
+							if (lag == LangeuageEnum.Chinese)
 							{
 								lag = lagCur;
 							}
 
 							switch (lag)
 							{
-								case LangeuageEnum.Dzongkha:
+								case LangeuageEnum.Tibetan:
 								{
 									pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
 									FontFamily ff = pfc.Families[0];
 									font = new Font(ff, 12f, FontStyle.Regular, GraphicsUnit.Point);
 									break;
 								}
-								case LangeuageEnum.Tibetan:
+								case LangeuageEnum.Mongolian:
 								{
 									pfc.AddFontFile("FZMWBTOT_Uni.ttf");
 									FontFamily ff = pfc.Families[0];
 									font = new Font(ff, 17f, FontStyle.Regular, GraphicsUnit.Point);
 									break;
 								}
-								case LangeuageEnum.Kagyz:
-								case LangeuageEnum.Uighur:
+								case LangeuageEnum.Uyghur:
+								case LangeuageEnum.Kazakh:
 								{
 									pfc.AddFontFile("ALKATIP Basma.ttf");
 									FontFamily ff = pfc.Families[0];
@@ -2248,7 +2249,7 @@ namespace IMTalk.Chat
 						Font font = new Font("微软雅黑", 16f, FontStyle.Regular, GraphicsUnit.Pixel);
 						try
 						{
-							LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.other);
+							LangeuageEnum lag = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
 							LangeuageEnum lagCur = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 
 							if (isTransate)
@@ -2265,7 +2266,7 @@ namespace IMTalk.Chat
 									// language was detected.
 									if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 									{
-										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 										text2 += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
 									}
 								}
@@ -2278,34 +2279,34 @@ namespace IMTalk.Chat
 									}
 									if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
 									{
-										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+										lag = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
 										text2 = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + text2;
 									}
 								}
 							}
 
-							if (lag == LangeuageEnum.other)
+							if (lag == LangeuageEnum.Chinese)
 							{
 								lag = lagCur;
 							}
 							switch (lag)
 							{
-								case LangeuageEnum.Dzongkha:
+								case LangeuageEnum.Tibetan:
 								{
 									pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
 									FontFamily ff = pfc.Families[0];
 									font = new Font(ff, 12f, FontStyle.Regular, GraphicsUnit.Point);
 									break;
 								}
-								case LangeuageEnum.Tibetan:
+								case LangeuageEnum.Mongolian:
 								{
 									pfc.AddFontFile("FZMWBTOT_Uni.ttf");
 									FontFamily ff = pfc.Families[0];
 									font = new Font(ff, 17f, FontStyle.Regular, GraphicsUnit.Point);
 									break;
 								}
-								case LangeuageEnum.Kagyz:
-								case LangeuageEnum.Uighur:
+								case LangeuageEnum.Uyghur:
+								case LangeuageEnum.Kazakh:
 								{
 									pfc.AddFontFile("ALKATIP Basma.ttf");
 									FontFamily ff = pfc.Families[0];

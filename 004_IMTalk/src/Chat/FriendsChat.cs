@@ -8,8 +8,8 @@ using System.Windows.Forms;
 using JustLib.Controls;
 using IMSys;
 using IMTalkDB.DBObject;
+using SessionStat = IMTalkDB.DBObject.SessionStat;
 using IMTalk.IMControls;
-using IMComm.websocket;
 using IMComm.database;
 using IMComm.model;
 using System.Collections;
@@ -1259,7 +1259,7 @@ namespace IMTalk.Chat
                         // Incoming text is taken from the "mb" field of JSONCONTENT, not from
                         // CONTENT.
                         string context = JObject.Parse(lstmsg[i].JSONCONTENT)["mb"].ToString();
-                        LangeuageEnum language = LanguageChange.getLanguageFromText(context, LangeuageEnum.auto);
+                        LangeuageEnum language = LanguageChange.getLanguageFromText(context, LangeuageEnum.Chinese);
                          string uidlanguage = LanguageChange.LanguageContent(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                         if (!string.IsNullOrEmpty(uidlanguage))
                         {
@@ -1426,7 +1426,7 @@ namespace IMTalk.Chat
                     System.Drawing.Font newfont = new Font("微软雅黑", 16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
                     try
                     {
-                        LangeuageEnum languageenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.auto);
+                        LangeuageEnum languageenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                         LangeuageEnum uidlanguageenum = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                         // When translation is off, the original text is shown alone.
                         if (isTransate)
@@ -1447,9 +1447,9 @@ namespace IMTalk.Chat
                                 {
                                     // If the original's language was not detected, the font is
                                     // picked from the translation's language.
-                                    if (languageenum == LangeuageEnum.auto)
+                                    if (languageenum == LangeuageEnum.Chinese)
                                     {
-                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.auto);
+                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     context += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                 }
@@ -1463,9 +1463,9 @@ namespace IMTalk.Chat
                                 }
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
-                                    if (languageenum == LangeuageEnum.auto)
+                                    if (languageenum == LangeuageEnum.Chinese)
                                     {
-                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.auto);
+                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     // When the text is in another language, the translation comes
                                     // first and the original follows after splitchar.
@@ -1475,13 +1475,13 @@ namespace IMTalk.Chat
                         }
                         // If neither text gave a language, the user's own language decides the
                         // font.
-                        if (languageenum == LangeuageEnum.auto)
+                        if (languageenum == LangeuageEnum.Chinese)
                         {
                             languageenum = uidlanguageenum;
                         }
                         switch (languageenum)
                         {
-                            case LangeuageEnum.hw:
+                            case LangeuageEnum.Tibetan:
                                 // Font files are opened by bare file name here, so they resolve
                                 // against the current working directory. chatBoxSend_TextChanged
                                 // uses Application.StartupPath instead.
@@ -1489,15 +1489,15 @@ namespace IMTalk.Chat
                                 FontFamily ff = MyPFC.Families[0];
                                 newfont = new Font(ff, 12);
                                 break;
-                            case LangeuageEnum.ug:
+                            case LangeuageEnum.Mongolian:
                                 MyPFC.AddFontFile("FZMWBTOT_Uni.ttf");
                                 FontFamily ug = MyPFC.Families[0];
                                 // In history rows the ug font is 17 points, while the input box
                                 // uses 16.
                                 newfont = new Font(ug, 17);
                                 break;
-                            case LangeuageEnum.ky:
-                            case LangeuageEnum.uz:
+                            case LangeuageEnum.Uyghur:
+                            case LangeuageEnum.Kazakh:
                                 MyPFC.AddFontFile("ALKATIP Basma.ttf");
                                 FontFamily kyuz = MyPFC.Families[0];
                                 newfont = new Font(kyuz, 12);
@@ -1574,7 +1574,7 @@ namespace IMTalk.Chat
                     System.Drawing.Font newfont = new Font("微软雅黑", 16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
                     try
                     {
-                        LangeuageEnum languageenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.auto);
+                        LangeuageEnum languageenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                         LangeuageEnum uidlanguageenum = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                         if (isTransate)
                         {
@@ -1587,9 +1587,9 @@ namespace IMTalk.Chat
                                 }
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
-                                    if (languageenum == LangeuageEnum.auto)
+                                    if (languageenum == LangeuageEnum.Chinese)
                                     {
-                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.auto);
+                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     context += SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                 }
@@ -1603,32 +1603,32 @@ namespace IMTalk.Chat
                                 }
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
-                                    if (languageenum == LangeuageEnum.auto)
+                                    if (languageenum == LangeuageEnum.Chinese)
                                     {
-                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.auto);
+                                        languageenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     context = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + context;
                                 }
                             }
                         }
-                        if (languageenum == LangeuageEnum.auto)
+                        if (languageenum == LangeuageEnum.Chinese)
                         {
                             languageenum = uidlanguageenum;
                         }
                         switch (languageenum)
                         {
-                            case LangeuageEnum.hw:
+                            case LangeuageEnum.Tibetan:
                                 MyPFC.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                 FontFamily ff = MyPFC.Families[0];
                                 newfont = new Font(ff, 12);
                                 break;
-                            case LangeuageEnum.ug:
+                            case LangeuageEnum.Mongolian:
                                 MyPFC.AddFontFile("FZMWBTOT_Uni.ttf");
                                 FontFamily ug = MyPFC.Families[0];
                                 newfont = new Font(ug, 17);
                                 break;
-                            case LangeuageEnum.ky:
-                            case LangeuageEnum.uz:
+                            case LangeuageEnum.Uyghur:
+                            case LangeuageEnum.Kazakh:
                                 MyPFC.AddFontFile("ALKATIP Basma.ttf");
                                 FontFamily kyuz = MyPFC.Families[0];
                                 newfont = new Font(kyuz, 12);
@@ -1951,21 +1951,21 @@ namespace IMTalk.Chat
                 System.Drawing.Font newfont = new Font("微软雅黑", 16, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
                 try
                 {
-                  LangeuageEnum  languageenum = LanguageChange.getLanguageFromText(context, LangeuageEnum.auto);
+                  LangeuageEnum  languageenum = LanguageChange.getLanguageFromText(context, LangeuageEnum.Chinese);
                   switch (languageenum)
                   {
-                      case LangeuageEnum.hw:
+                      case LangeuageEnum.Tibetan:
                           // The font files are read from the application folder.
                           MyPFC.AddFontFile(System.IO.Path.Combine(Application.StartupPath, "Jomolhari-alpha3c-0605331.ttf"));
                           newfont = new Font(MyPFC.Families[0], 12);
                           break;
-                      case LangeuageEnum.ug:
+                      case LangeuageEnum.Mongolian:
                           MyPFC.AddFontFile(System.IO.Path.Combine(Application.StartupPath, "FZMWBTOT_Uni.ttf"));
                           newfont = new Font(MyPFC.Families[0], 16);
                           break;
 
-                      case LangeuageEnum.ky:
-                      case LangeuageEnum.uz:
+                      case LangeuageEnum.Uyghur:
+                      case LangeuageEnum.Kazakh:
                           MyPFC.AddFontFile(System.IO.Path.Combine(Application.StartupPath, "ALKATIP Basma.ttf"));
                           newfont = new Font(MyPFC.Families[0], 12);
                           break;

@@ -18,7 +18,6 @@ using IMComm.LanguageAction;
 using IMComm.remotecall;
 using IMLog;
 using IMSys;
-using IMSys.temp;
 using IMTalk.Context;
 using IMTalk.Dlg;
 using IMTalk.Handler;
@@ -34,6 +33,7 @@ using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
 using User = MIVATIX.DBComm.DBObject.User;
 using WindowsApplication1.UCControl;
+using MsgType = WindowsApplication1.UCControl.MsgType;
 using Lanletec.EAP.DB.SQLite;
 using MessageBox = System.Windows.Forms.MessageBox;
 
@@ -439,7 +439,7 @@ namespace IMTalk.Chat
                         {
 
                             //读语言类型
-                            LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                            LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                             LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                             // If the detected script equals the user's language, the original
                             // comes first and the translation follows after SysHandler.splitchar;
@@ -462,10 +462,10 @@ namespace IMTalk.Chat
                                     {
                                         // For the user's own messages the font script is
                                         // re-detected from the translation only when the original
-                                        // gave Deff.
-                                        if (temLenum == LangeuageEnum.Deff)
+                                        // gave Chinese (the undetected default).
+                                        if (temLenum == LangeuageEnum.Chinese)
                                         {//如果原文的语言类型为无则是翻译的语言类型
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                         }
                                         content = content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                     }
@@ -479,9 +479,9 @@ namespace IMTalk.Chat
                                     }
                                     if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                     {
-                                        if (temLenum == LangeuageEnum.Deff)
+                                        if (temLenum == LangeuageEnum.Chinese)
                                         {//如果原文的语言类型为无则是翻译的语言类型
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                         }
                                         content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                     }
@@ -489,7 +489,7 @@ namespace IMTalk.Chat
                                 }
                             }
                             // With no script detected, the user's own language picks the font.
-                            if (temLenum == LangeuageEnum.Deff)
+                            if (temLenum == LangeuageEnum.Chinese)
                             {
                                 temLenum = le;
                             }
@@ -499,18 +499,18 @@ namespace IMTalk.Chat
                             // logged, and ft keeps the 16 px default, so the text still shows.
                             switch (temLenum)
                             {
-                                case LangeuageEnum.Zang:
+                                case LangeuageEnum.Tibetan:
                                     pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                     FontFamily ffd = pfc.Families[0];
                                     ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LangeuageEnum.WuZang:
+                                case LangeuageEnum.Mongolian:
                                     pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                     FontFamily fam = pfc.Families[0];
                                     ft = new Font(fam, 17, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LangeuageEnum.WeiWu:
-                                case LangeuageEnum.Ying:
+                                case LangeuageEnum.Uyghur:
+                                case LangeuageEnum.Kazakh:
                                     pfc.AddFontFile("ALKATIP Basma.ttf");
                                     FontFamily famd = pfc.Families[0];
                                     ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -583,7 +583,7 @@ namespace IMTalk.Chat
                         try
                         {
                             //读语言类型
-                            LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                            LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                             LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                             // Unlike the own-message branch, a received message with a translation
                             // always takes its font script from the translation, even when the
@@ -599,7 +599,7 @@ namespace IMTalk.Chat
                                     }
                                     if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                     {
-                                        temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                        temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                         content =  content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                     }
                                 }
@@ -612,30 +612,30 @@ namespace IMTalk.Chat
                                     }
                                     if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                     {
-                                        temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                        temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                         content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                     }
                                    
                                 }
                             }
-                            if (temLenum == LangeuageEnum.Deff)
+                            if (temLenum == LangeuageEnum.Chinese)
                             {
                                 temLenum = le;
                             }
                             switch (temLenum)
                             {
-                                case LangeuageEnum.Zang:
+                                case LangeuageEnum.Tibetan:
                                     pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                     FontFamily ffd = pfc.Families[0];
                                     ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LangeuageEnum.WuZang:
+                                case LangeuageEnum.Mongolian:
                                     pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                     FontFamily fam = pfc.Families[0];
                                     ft = new Font(fam, 17, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LangeuageEnum.WeiWu:
-                                case LangeuageEnum.Ying:
+                                case LangeuageEnum.Uyghur:
+                                case LangeuageEnum.Kazakh:
                                     pfc.AddFontFile("ALKATIP Basma.ttf");
                                     FontFamily famd = pfc.Families[0];
                                     ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -839,7 +839,7 @@ namespace IMTalk.Chat
                             try
                             {
                                 //读语言类型
-                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                                 LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                                 if (istranslation)
                                 {//如果开启了翻译
@@ -852,7 +852,7 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                         }
                                     }
@@ -865,30 +865,30 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                         }
                                     }
 
                                 }
-                                if (temLenum == LangeuageEnum.Deff)
+                                if (temLenum == LangeuageEnum.Chinese)
                                 {
                                     temLenum = le;
                                 }
                                 switch (temLenum)
                                 {
-                                    case LangeuageEnum.Zang:
+                                    case LangeuageEnum.Tibetan:
                                         pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                         FontFamily ffd = pfc.Families[0];
                                         ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WuZang:
+                                    case LangeuageEnum.Mongolian:
                                         pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                         FontFamily fam = pfc.Families[0];
                                         ft = new Font(fam, 17, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WeiWu:
-                                    case LangeuageEnum.Ying:
+                                    case LangeuageEnum.Uyghur:
+                                    case LangeuageEnum.Kazakh:
                                         pfc.AddFontFile("ALKATIP Basma.ttf");
                                         FontFamily famd = pfc.Families[0];
                                         ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -950,7 +950,7 @@ namespace IMTalk.Chat
                             try
                             {
                                 //读语言类型
-                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                                 LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                                 if (istranslation)
                                 {//如果开启了翻译
@@ -963,7 +963,7 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum =LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum =LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                         }
                                     }
@@ -976,30 +976,30 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                         }
 
                                     }
                                 }
-                                if (temLenum == LangeuageEnum.Deff)
+                                if (temLenum == LangeuageEnum.Chinese)
                                 {
                                     temLenum = le;
                                 }
                                 switch (temLenum)
                                 {
-                                    case LangeuageEnum.Zang:
+                                    case LangeuageEnum.Tibetan:
                                         pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                         FontFamily ffd = pfc.Families[0];
                                         ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WuZang:
+                                    case LangeuageEnum.Mongolian:
                                         pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                         FontFamily fam = pfc.Families[0];
                                         ft = new Font(fam, 17, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WeiWu:
-                                    case LangeuageEnum.Ying:
+                                    case LangeuageEnum.Uyghur:
+                                    case LangeuageEnum.Kazakh:
                                         pfc.AddFontFile("ALKATIP Basma.ttf");
                                         FontFamily famd = pfc.Families[0];
                                         ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -1065,7 +1065,7 @@ namespace IMTalk.Chat
                             try
                             {
                                 //读语言类型
-                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                                 LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                                 if (istranslation)
                                 {//如果开启了翻译
@@ -1078,7 +1078,7 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                         }
                                     }
@@ -1091,30 +1091,30 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                         }
      
                                     }
                                 }
-                                if (temLenum == LangeuageEnum.Deff)
+                                if (temLenum == LangeuageEnum.Chinese)
                                 {
                                     temLenum = le;
                                 }
                                 switch (temLenum)
                                 {
-                                    case LangeuageEnum.Zang:
+                                    case LangeuageEnum.Tibetan:
                                         pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                         FontFamily ffd = pfc.Families[0];
                                         ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WuZang:
+                                    case LangeuageEnum.Mongolian:
                                         pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                         FontFamily fam = pfc.Families[0];
                                         ft = new Font(fam, 16, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WeiWu:
-                                    case LangeuageEnum.Ying:
+                                    case LangeuageEnum.Uyghur:
+                                    case LangeuageEnum.Kazakh:
                                         pfc.AddFontFile("ALKATIP Basma.ttf");
                                         FontFamily famd = pfc.Families[0];
                                         ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -1176,7 +1176,7 @@ namespace IMTalk.Chat
                             try
                             {
                                 //读语言类型
-                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Deff);
+                                LangeuageEnum temLenum = LanguageChange.getLanguageFromText(friendsMsg.CONTENT, LangeuageEnum.Chinese);
                                 LangeuageEnum le = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
                                 if (istranslation)
                                 {//如果开启了翻译
@@ -1189,7 +1189,7 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = content + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                         }
                                     }
@@ -1202,30 +1202,30 @@ namespace IMTalk.Chat
                                         }
                                         if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                         {
-                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Deff);
+                                            temLenum = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                             content = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + content;
                                         }
 
                                     }
                                 }
-                                if (temLenum == LangeuageEnum.Deff)
+                                if (temLenum == LangeuageEnum.Chinese)
                                 {
                                     temLenum = le;
                                 }
                                 switch (temLenum)
                                 {
-                                    case LangeuageEnum.Zang:
+                                    case LangeuageEnum.Tibetan:
                                         pfc.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                         FontFamily ffd = pfc.Families[0];
                                         ft = new Font(ffd, 12, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WuZang:
+                                    case LangeuageEnum.Mongolian:
                                         pfc.AddFontFile("FZMWBTOT_Uni.ttf");
                                         FontFamily fam = pfc.Families[0];
                                         ft = new Font(fam, 17, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LangeuageEnum.WeiWu:
-                                    case LangeuageEnum.Ying:
+                                    case LangeuageEnum.Uyghur:
+                                    case LangeuageEnum.Kazakh:
                                         pfc.AddFontFile("ALKATIP Basma.ttf");
                                         FontFamily famd = pfc.Families[0];
                                         ft = new Font(famd, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -2403,19 +2403,19 @@ namespace IMTalk.Chat
                 {
 
                     //读语言类型
-                    LangeuageEnum temLenum = LanguageChange.getLanguageFromText(text, LangeuageEnum.Deff);
+                    LangeuageEnum temLenum = LanguageChange.getLanguageFromText(text, LangeuageEnum.Chinese);
                     switch (temLenum)
                     {
-                        case LangeuageEnum.Zang:
+                        case LangeuageEnum.Tibetan:
                             pfc.AddFontFile(Path.Combine(Application.StartupPath, "Jomolhari-alpha3c-0605331.ttf"));
                             ft = new Font(pfc.Families[0], 12, FontStyle.Regular, GraphicsUnit.Point);
                             break;
-                        case LangeuageEnum.WuZang:
+                        case LangeuageEnum.Mongolian:
                             pfc.AddFontFile(Path.Combine(Application.StartupPath, "FZMWBTOT_Uni.ttf"));
                             ft = new Font(pfc.Families[0], 12, FontStyle.Regular, GraphicsUnit.Point);
                             break;
-                        case LangeuageEnum.WeiWu:
-                        case LangeuageEnum.Ying:
+                        case LangeuageEnum.Uyghur:
+                        case LangeuageEnum.Kazakh:
                             pfc.AddFontFile(Path.Combine(Application.StartupPath, "ALKATIP Basma.ttf"));
                             ft = new Font(pfc.Families[0], 12, FontStyle.Regular, GraphicsUnit.Point);
                             break;

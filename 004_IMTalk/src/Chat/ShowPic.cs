@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using IMTalk.CH;
 using System.Threading;
 using IMComm.remotecall;
 using IMComm;
@@ -11,7 +10,6 @@ using System.Diagnostics;
 using Newtonsoft.Json.Linq;
 using IMJson;
 using IMTalk.Handler;
-using JustLib.util;
 using IMTalk.Chat;
 using IMTalk.IMControls;
 

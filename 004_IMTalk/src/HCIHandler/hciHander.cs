@@ -8,6 +8,16 @@ namespace IMTalk.HCIHandler
         public static string freeTalk = "asr.cloud.freetalk";
         public static string uyghur = "asr.cloud.freetalk.uyghur";
 
+        /// <summary>录音机状态变化事件的值。</summary>
+        public enum STATE_CHANGE
+        {
+            HCI_RECORDER_EVENT_RECORDER_BEGIN = 0,
+            HCI_RECORDER_EVENT_RECOGNIZING = 5,
+            HCI_RECORDER_EVENT_RECOGNIZE_END = 6,
+            HCI_RECORDER_ERROR_NO_VALID_SOUND = 7,
+            HCI_RECORDER_EVENT_RECORDER_END = 8
+        }
+
 
         /**
          * json格式字符串转为Result对象

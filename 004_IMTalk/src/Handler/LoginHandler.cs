@@ -6,11 +6,8 @@ using MIVATIX.DBComm;
 using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMSys;
 using IMComm.receiver;
-using IMTalk.common;
 using MIVATIX.DBComm.DBObject;
 using IMComm.client;
-using IMComm.message;
-using IMTalk.notify;
 using Lanletec.EAP.DB.SQLite;
 namespace IMTalk.Handler
 {

@@ -15,7 +15,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
-using Lanletec.EAP.Client;
 using Lanletec.EAP.DB.SQLite;
 
 namespace IMTalk.IMPanel

@@ -5,9 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using MIVATIX;
-using MIVATIX.BLL;
-using MIVATIX.DALFactory;
-using MIVATIX.Model;
 using MIVATIX.DBComm;
 using IMComm.client;
 using IMComm.database;
@@ -18,7 +15,6 @@ using IMSys;
 using IMTalkDB;
 using IMTalkDB.DBObject;
 using IMTalk.Handler;
-using IMTalk.IMPanel.Details;
 using Newtonsoft.Json.Linq;
 using IMComm.remotecall;
 

@@ -8,18 +8,12 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using GameClient.Common;
 using Glass;
 using IMComm.client;
 using IMLog;
 using IMSys;
-using IMTalk.Comm;
-using IMTalk.Control;
 using IMTalk.Handler;
-using IMTalk.Img;
 using Newtonsoft.Json.Linq;
-using Sys;
-using WindowsApplication1.Comm;
 using WindowsApplication1.UCControl;
 using BitmapData = System.Drawing.Imaging.BitmapData;
 using Color = System.Drawing.Color;
@@ -27,8 +21,6 @@ using DownFileTask = IMComm.remotecall.DownFileTask;
 using Graphics = System.Drawing.Graphics;
 using Message = System.Windows.Forms.Message;
 using Thread = System.Threading.Thread;
-using IMTalk.Comm.MIVATIX.DBComm;
-using IMLog.MIVATIX.COMMON;
 using MIVATIX.DBComm;
 
 #endregion

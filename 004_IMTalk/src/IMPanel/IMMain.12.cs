@@ -483,7 +483,7 @@ namespace IMTalk.IMPanel
                         //添加到黑名单
                         if (flag == true)
                         {
-                            BlackList bcontact = BizDb.DaoBlackList.getUID(Convert.ToInt32(obj));
+                            Blacklist bcontact = BizDb.DaoBlackList.getUID(Convert.ToInt32(obj));
                             Friends frd = BizDb.DaoFriends.getFriendForID(Convert.ToInt32(obj));
                             if (frd != null)
                             {

@@ -7,7 +7,6 @@ using IMTalkDB;
 using CCWin.SkinControl;
 using IMSys;
 using Newtonsoft.Json.Linq;
-using IMTalk.Local;
 using Newtonsoft.Json;
 using CCWin;
 using IMTalkDB.DBObject;

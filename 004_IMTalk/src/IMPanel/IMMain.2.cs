@@ -9,10 +9,8 @@ using System.Windows.Forms;
 
 using JustLib;
 using JustLib.Controls;
-using JustLib.DropFiles;
 using JustLib.UnitViews;
 
-using Lanletec.MUILib.Toolkit;
 
 using WindowsApplication1.UCControl;
 
@@ -21,33 +19,22 @@ using Lanletec.EAP.DB.SQLite;
 using Lanletec.EAP.DB;
 using IMJson;
 using IMComm;
-using IMJson.protocol;
-using Lanletec.MUILib.Json.serializer;
 using IMSys;
-using IMResource;
 using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
 using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMComm.client;
-using IMComm.transceiver;
 using IMComm.receiver;
 using IMComm.remotecall;
-using IMComm.handler;
 using IMTalkDB.DBObject;
 using IMTalk.Context;
-using WindowsApplication1.ExpandGroupControl;
 using IMTalk.IMPanel;
-using IMTalk.ExpandGroupControl;
 using ZXing;
 using ZXing.QrCode;
 using ZXing.QrCode.Internal;
 using ZXing.Common;
-using OMCS.Passive;
 using Newtonsoft.Json;
 using IMTalk.Properties;
-using IMTalk.HistoryMessageControl;
-using NICUI.Utils;
-using IMTalk.Util;
 using CCWin.SkinControl;
 using Glass;
 

@@ -8,23 +8,15 @@ using IMComm.LanguageAction;
 using IMComm.model;
 using IMComm.receiver;
 using IMComm.remotecall;
-using IMComm.websocket;
-using IMComm.zxingQRcode;
 using static IMTalk.IMSocketContext;
 using IMSys;
-using IMTalk.Comm;
 using IMTalk.Context;
 using IMTalk.Dlg;
 using IMTalk.HCIHandler;
-using IMTalk.IMPanel.ucpanel;
-using IMTalk.Utility;
-using IMTalkDB.DBCache;
 using IMTalkDB.DBObject;
-using IMTalkDB.dbcache;
+using SessionStat = IMTalkDB.DBObject.SessionStat;
+using GroupMember = IMTalkDB.DBObject.GroupMember;
 using JustLib;
-using JustLib.cm;
-using JustLib.Entity;
-using JustLib.recent;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -35,7 +27,6 @@ using System.IO;
 using System.Windows.Forms;
 using MIVATIX.DBComm;
 using MIVATIX.DBComm.DBObject;
-using MIVATIX.DBComm.HBDataService;
 using static MIVATIX.DBComm.IMTalkDBDAO;
 using IMLog;
 namespace IMTalk.IMPanel
@@ -225,7 +216,7 @@ namespace IMTalk.IMPanel
                                     {
                                         gmGid.CONTENT = text + "邀请" + text2.Substring(0, text2.Length - 1) + "进群";
                                     }
-                                    gmGid.FROMID = 1L;
+                                    gmGid.FROMID = 1;
                                     gmGid.MID = LYUUID.randomUUID();
                                     gmGid.MSGTYPE = 0;
                                     gmGid.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -1036,7 +1027,7 @@ namespace IMTalk.IMPanel
                             {
                                 return;
                             }
-                            gmGid.FROMID = 1L;
+                            gmGid.FROMID = 1;
                             gmGid.MID = LYUUID.randomUUID();
                             gmGid.MSGTYPE = 0;
                             gmGid.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");

@@ -18,20 +18,16 @@ using IMComm.model;
 using IMComm.remotecall;
 using IMSys;
 using IMTalk.Dlg;
-using IMTalk.DlgFrm;
 using IMTalk.Handler;
 using IMTalk.IMPanel;
-using IMTalk.IMUCPanels;
 using IMTalk.Properties;
 using JustLib;
 using JustLib.UnitViews;
 using IMComm;
 using IMComm.database;
 using IMTalk.Context;
-using IMTalk.UIAdapter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using IMComm.richEditor;
 
 namespace IMTalk.IMPanel
 {

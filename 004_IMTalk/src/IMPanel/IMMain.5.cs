@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using IMSocket;
 using CCWin;
-using JustLib.IMChat;
 using System.IO;
 using System.Drawing.Imaging;
 using System.Drawing;
@@ -15,28 +13,16 @@ using MIVATIX.DBComm.DBObject;
 using System.Collections;
 using IMSys;
 using MIVATIX.DBComm;
-using SuperSocket.ClientEngine;
 using IMTalkDB.DBObject;
+using Blacklist = IMTalkDB.DBObject.Blacklist;
 using CCWin.SkinControl;
 using Newtonsoft.Json.Linq;
 using IMComm.client;
 using IMComm.model;
 using IMTalk.IMControls;
-using OMCS.Comm;
-using IMTalk.IMControls.SystemSetup;
 using IMTalk.Context;
-using IMTalk.Control.GroupSet;
-using recordAudio;
 using IMJson;
-using zxing;
-using CSkin;
-using OMCS.Passive;
-using OMCS.MeetingControl;
-using DBAccess;
-using OMCS.Passive.OMPcs;
 using IMLog;
-using IMTalk.Util;
-using IMSys.IMChat;
 
 namespace IMTalk.IMPanel
 {

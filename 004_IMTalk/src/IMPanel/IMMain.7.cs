@@ -9,27 +9,16 @@ using System.Windows.Forms;
 using CCWin;
 using Glass;
 using IMComm;
-using IMComm.SessionResources;
-using IMComm.UConInner;
-using IMComm.UconProccess;
-using IMComm.UconProccess.Send;
 using IMComm.remotecall;
-using IMReportagency;
-using IMReportagency.LogAction;
 using IMSys;
-using IMTalk.audiorecord;
-using IMTalk.AudioVedio;
 using IMTalk.Context; 
 using JustLib;
-using JustLib.DaoAction;
-using JustLib.PackageAction;
-using JustLib.Status.DownLoadstatus;
 using IMLog;
 using Newtonsoft.Json.Linq;
 using MIVATIX.DBComm.DBObject;
 using static MIVATIX.DBComm.IMTalkDBDAO;
-using WindowsApplication1.NewConstance;
 using WindowsApplication1.UCControl;
+using MsgType = WindowsApplication1.UCControl.MsgType;
 using IMTalkDB.DBObject;
 using LanguageAction = IMComm.LanguageAction;
 
@@ -271,9 +260,9 @@ namespace IMTalk.IMPanel
                                     }
                                     if (!String.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                     {
-                                        // LngOrder means no language was detected in the original.
-                                        // The translation is then used for detection instead.
-                                        if (plt == LanguageAction.LangeuageEnum.LngOrder)
+                                        // Chinese (the undetected default) for the original:
+                                        // the translation is then used for detection instead.
+                                        if (plt == LanguageAction.LangeuageEnum.Chinese)
                                         {
                                             plt = LanguageAction.LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, (LanguageAction.LangeuageEnum)4);
                                         }
@@ -289,7 +278,7 @@ namespace IMTalk.IMPanel
                                     }
                                     if (!String.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                     {
-                                        if (plt == LanguageAction.LangeuageEnum.LngOrder)
+                                        if (plt == LanguageAction.LangeuageEnum.Chinese)
                                         {
                                             plt = LanguageAction.LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, (LanguageAction.LangeuageEnum)4);
                                         }
@@ -298,25 +287,25 @@ namespace IMTalk.IMPanel
                                 }
                             }
                             // If still undetected, the user's own language chooses the font.
-                            if (plt == LanguageAction.LangeuageEnum.LngOrder)
+                            if (plt == LanguageAction.LangeuageEnum.Chinese)
                                 plt = douLt;
-                            // Tub, Pin, Lth and Lbs use bundled font files added to a fresh
+                            // Tibetan, Mongolian, Uyghur and Kazakh use bundled font files added to a fresh
                             // private collection, so Families[0] is the file just added. Point
                             // sizes differ by script.
                             switch (plt)
                             {
-                                case LanguageAction.LangeuageEnum.Tub:
+                                case LanguageAction.LangeuageEnum.Tibetan:
                                     fontCollection.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                     FontFamily ff = fontCollection.Families[0];
                                     f = new System.Drawing.Font(ff, 12, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LanguageAction.LangeuageEnum.Pin:
+                                case LanguageAction.LangeuageEnum.Mongolian:
                                     fontCollection.AddFontFile("FZMWBTOT_Uni.ttf");
                                     FontFamily ff1 = fontCollection.Families[0];
                                     f = new System.Drawing.Font(ff1, 17, FontStyle.Regular, GraphicsUnit.Point);
                                     break;
-                                case LanguageAction.LangeuageEnum.Lth:
-                                case LanguageAction.LangeuageEnum.Lbs:
+                                case LanguageAction.LangeuageEnum.Uyghur:
+                                case LanguageAction.LangeuageEnum.Kazakh:
                                     fontCollection.AddFontFile("ALKATIP Basma.ttf");
                                     FontFamily ff2 = fontCollection.Families[0];
                                     f = new System.Drawing.Font(ff2, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -474,22 +463,22 @@ namespace IMTalk.IMPanel
                                         }
                                     }
                                 }
-                                if (plt == LanguageAction.LangeuageEnum.LngOrder)
+                                if (plt == LanguageAction.LangeuageEnum.Chinese)
                                     plt = douLt;
                                 switch (plt)
                                 {
-                                    case LanguageAction.LangeuageEnum.Tub:
+                                    case LanguageAction.LangeuageEnum.Tibetan:
                                         fontCollection.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                         FontFamily ff = fontCollection.Families[0];
                                         f = new System.Drawing.Font(ff, 12, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LanguageAction.LangeuageEnum.Pin:   
+                                    case LanguageAction.LangeuageEnum.Mongolian:   
                                         fontCollection.AddFontFile("FZMWBTOT_Uni.ttf");
                                         FontFamily ff1 = fontCollection.Families[0];
                                         f = new System.Drawing.Font(ff1, 17, FontStyle.Regular, GraphicsUnit.Point);
                                         break;
-                                    case LanguageAction.LangeuageEnum.Lth:
-                                    case LanguageAction.LangeuageEnum.Lbs:
+                                    case LanguageAction.LangeuageEnum.Uyghur:
+                                    case LanguageAction.LangeuageEnum.Kazakh:
                                         fontCollection.AddFontFile("ALKATIP Basma.ttf");
                                         FontFamily ff2 = fontCollection.Families[0];
                                         f = new System.Drawing.Font(ff2, 12, FontStyle.Regular, GraphicsUnit.Point);

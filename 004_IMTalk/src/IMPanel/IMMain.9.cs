@@ -11,7 +11,6 @@ using JustLib;
 using IMSys;
 using IMJson;
 using IMLog;
-using IMComm.local;
 using WindowsApplication1.UCControl;
 using System.Drawing.Printing;
 using Newtonsoft.Json.Linq;
@@ -106,7 +105,7 @@ namespace IMTalk.IMPanel
 
                     try
                     {
-                        LangeuageEnum language = LanguageChange.getLanguageFromText(friendsMsg.CONTENT,LangeuageEnum.other);//对方
+                        LangeuageEnum language = LanguageChange.getLanguageFromText(friendsMsg.CONTENT,LangeuageEnum.Chinese);//对方
                         LangeuageEnum myLanguage = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);//自己
 
                         // The add-friend greeting is never translated, and nothing is translated
@@ -128,9 +127,9 @@ namespace IMTalk.IMPanel
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
                                     //在聊天历史记录中消除翻译也要找到消除翻译之前的语言
-                                    if (language == LangeuageEnum.other)
+                                    if (language == LangeuageEnum.Chinese)
                                     {
-                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.other);
+                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT,LangeuageEnum.Chinese);
                                     }
                                     str = str+ SysHandler.splitchar+ friendsMsg.TRANSLATIONCONTENT;
                                 }
@@ -145,16 +144,16 @@ namespace IMTalk.IMPanel
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
                                     //在聊天历史记录中消除翻译也要找到消除翻译之前的语言
-                                    if (language == LangeuageEnum.other)
+                                    if (language == LangeuageEnum.Chinese)
                                     {
-                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     str = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + str;
                                 }
                             }
                         }
 
-                        if (language==LangeuageEnum.other)
+                        if (language==LangeuageEnum.Chinese)
                         {
                             //如果不验证就赋值为自己本去语言
                             language = myLanguage;
@@ -166,19 +165,19 @@ namespace IMTalk.IMPanel
                         // file throws, and the catch below keeps the default font.
                         switch (language)
                         {
-                            case LangeuageEnum.tibet:
+                            case LangeuageEnum.Tibetan:
                                 PFC.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                 FontFamily Font2= PFC.Families[0];
                                 font = new Font(Font2, 12, FontStyle.Regular, GraphicsUnit.Point);
 
                                 break;
-                            case LangeuageEnum.china:
+                            case LangeuageEnum.Mongolian:
                                 PFC.AddFontFile("FZMWBTOT_Uni.ttf");
                                 FontFamily Font1 = PFC.Families[0];
                                 font = new Font(Font1, 17, FontStyle.Regular, GraphicsUnit.Point);
                                 break;
-                            case LangeuageEnum.UI:
-                            case LangeuageEnum.ul:
+                            case LangeuageEnum.Uyghur:
+                            case LangeuageEnum.Kazakh:
                                 PFC.AddFontFile("ALKATIP Basma.ttf");
                                 FontFamily Font3 = PFC.Families[0];
                                 font = new Font(Font3, 12, FontStyle.Regular, GraphicsUnit.Point);
@@ -337,7 +336,7 @@ namespace IMTalk.IMPanel
 
                     try
                     {
-                        LangeuageEnum language = LanguageChange.getLanguageFromText(friendsMsg.CONTENT,LangeuageEnum.other);
+                        LangeuageEnum language = LanguageChange.getLanguageFromText(friendsMsg.CONTENT,LangeuageEnum.Chinese);
                         LangeuageEnum myLanguage = LanguageChange.LanguageJudge(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);//自己
 
                         if (isTransate)
@@ -352,9 +351,9 @@ namespace IMTalk.IMPanel
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
                                     //在聊天历史记录中消除翻译也要找到消除翻译之前的语言
-                                    if (language == LangeuageEnum.other)
+                                    if (language == LangeuageEnum.Chinese)
                                     {
-                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     str = str + SysHandler.splitchar + friendsMsg.TRANSLATIONCONTENT;
                                 }
@@ -368,16 +367,16 @@ namespace IMTalk.IMPanel
                                 }
                                 if (!string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
                                 {
-                                    if (language == LangeuageEnum.other)
+                                    if (language == LangeuageEnum.Chinese)
                                     {
-                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.other);
+                                        language = LanguageChange.getLanguageFromText(friendsMsg.TRANSLATIONCONTENT, LangeuageEnum.Chinese);
                                     }
                                     str = friendsMsg.TRANSLATIONCONTENT + SysHandler.splitchar + str;
                                 }
                             }
                         }
 
-                        if (language == LangeuageEnum.other)
+                        if (language == LangeuageEnum.Chinese)
                         {
                             //如果不验证就赋值为自己本去语言
                             language = myLanguage;
@@ -385,19 +384,19 @@ namespace IMTalk.IMPanel
                         switch (language)
                         {
                           
-                            case LangeuageEnum.tibet:
+                            case LangeuageEnum.Tibetan:
                                 PFC.AddFontFile("Jomolhari-alpha3c-0605331.ttf");
                                 FontFamily Font2 = PFC.Families[0];
                                 font = new Font(Font2, 12, FontStyle.Regular, GraphicsUnit.Point);
 
                                 break;
-                            case LangeuageEnum.china:
+                            case LangeuageEnum.Mongolian:
                                 PFC.AddFontFile("FZMWBTOT_Uni.ttf");
                                 FontFamily Font1 = PFC.Families[0];
                                 font = new Font(Font1, 17, FontStyle.Regular, GraphicsUnit.Point);
                                 break;
-                            case LangeuageEnum.UI:
-                            case LangeuageEnum.ul:
+                            case LangeuageEnum.Uyghur:
+                            case LangeuageEnum.Kazakh:
                                 PFC.AddFontFile("ALKATIP Basma.ttf");
                                 FontFamily Font3 = PFC.Families[0];
                                 font = new Font(Font3, 12, FontStyle.Regular, GraphicsUnit.Point);

@@ -33,6 +33,8 @@ using Lanletec.EAP.DB.SQLite;
 using System.Diagnostics;
 using User = MIVATIX.DBComm.DBObject.User;
 using GroupMember = IMTalkDB.DBObject.GroupMember;
+using Blacklist = IMTalkDB.DBObject.Blacklist;
+using SessionStat = IMTalkDB.DBObject.SessionStat;
 #endregion
 
 

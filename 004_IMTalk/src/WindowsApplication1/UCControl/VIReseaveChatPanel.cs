@@ -11,7 +11,7 @@ using IMComm.remotecall;
 
 namespace WindowsApplication1.UCControl
 {
-    public partial class VIReseaveChatPanel : UserControl
+    public partial class VIReseaveChatPanel : DefaultChatPanel
     {
 
         #region  事件
@@ -56,7 +56,7 @@ namespace WindowsApplication1.UCControl
         #endregion
 
          #region 属性
-        public  string  Uid
+        public override string  Uid
         {
             get { return _uid; }
             set { _uid = value; }

@@ -1,0 +1,11 @@
+// PENDING (issue 7): compile-only placeholder; replaced by the real class.
+using System;
+using IMTalk.IMControls;
+
+namespace IMTalk.Dlg
+{
+    public class DlgCodeShow : UCPanel
+    {
+        public DlgCodeShow() { throw new NotImplementedException(); }
+    }
+}
