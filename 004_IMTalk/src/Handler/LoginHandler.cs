@@ -74,19 +74,21 @@ namespace IMTalk.Handler
         /// </summary>
         public void run()
         {
-            // A failure while starting the session is caught here and raises none of the download
-            // events.
+            // A failure while starting the session is caught here and raised through
+            // onDownException.
             try
             {
                 IMSession i = new IMSession(Convert.ToInt32(SysConfig.GetParameterValue(SessionConfig.USER_ID)));
                 SingletonService ss = SingletonService.getInstance();
-                ss.startFenvovioIMClient(i);
-                // The handler is attached only after the client has started.
+                // The handler is attached before the client starts, so a download that finishes at
+                // once is not missed.
                 MessageDispatcher.onMsgNotify += new msgNotify(MessageDispatcher_onMsgNotify);
+                ss.startFenvovioIMClient(i);
             }
             catch (Exception e)
             {
-              
+                MessageDispatcher.onMsgNotify -= new msgNotify(MessageDispatcher_onMsgNotify);
+                DownException(e);
             } 
         }
 
