@@ -128,7 +128,13 @@ namespace IMTalk.Handler
                     IMTalkDBDAO.BizDb.ReleaseTransaction();
                 }
 
-
+                // Without the user's row the download failed: raised through onDownException.
+                if (user == null)
+                {
+                    MessageDispatcher.onMsgNotify -= new msgNotify(MessageDispatcher_onMsgNotify);
+                    DownException(new Exception("用户信息下载失败"));
+                    return;
+                }
                 // The current user is set even when the update failed, from whichever record user
                 // then holds.
                 IMSocketContext.GetCurrentUser.UserID = user.UID.ToString();

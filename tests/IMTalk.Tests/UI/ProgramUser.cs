@@ -1,37 +1,41 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using IMComm;
-using IMComm.HttpsAction;
-using IMComm.LanguageAction;
 using IMComm.service;
-using IMSys;
-using IMTalk.Context;
 using IMTalk.Handler;
+using IMTalk.IMPanel;
 using IMTalk.Tests.Server;
-using IMTalkDB;
-using MIVATIX.DBComm;
 
 namespace IMTalk.Tests.UI
 {
     /// <summary>One signed-in user of the program: an AppDomain of its own (the program keeps its state in static
-    /// fields) with its own working folder, logged in at the stand-in server, its database built and its session
-    /// started as the program's start does, and a UI thread with a message loop on which jobs run.</summary>
+    /// fields) with its own working folder, started by the program's own start (Program.Start, the login screen's sign-in
+    /// and start), so logged in at the stand-in server with its database built and its session started, and a UI
+    /// thread with a message loop on which jobs run.</summary>
     public sealed class ProgramUser : IDisposable
     {
         readonly AppDomain domain;
         readonly Remote remote;
         public readonly string Folder;
 
-        public ProgramUser(StandInServer server, string account, string password)
+        public ProgramUser(StandInServer server, string account, string password) : this(server)
+        {
+            string old = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Folder);
+            try { remote.SignIn(account, password); }
+            finally { Directory.SetCurrentDirectory(old); }
+        }
+
+        /// <summary>The program started in a folder of its own (its SysConfig.cfg pointing at the server) as far as
+        /// its login screen, not signed in; the UI thread's form is a login screen that is never shown.</summary>
+        public ProgramUser(StandInServer server)
         {
             Folder = TestDb.NewFolder();
-            domain = AppDomain.CreateDomain(account, null, AppDomain.CurrentDomain.SetupInformation);
+            domain = AppDomain.CreateDomain("user", null, AppDomain.CurrentDomain.SetupInformation);
             remote = (Remote)domain.CreateInstanceAndUnwrap(typeof(Remote).Assembly.FullName, typeof(Remote).FullName);
             string old = Directory.GetCurrentDirectory();
-            try { remote.Start(Folder, server.HttpPort, account, password); }
+            try { remote.Start(Folder, server.HttpPort); }
             finally { Directory.SetCurrentDirectory(old); }
         }
 
@@ -56,41 +60,19 @@ namespace IMTalk.Tests.UI
 
         public class Remote : MarshalByRefObject
         {
-            Form ui;
+            IMLogin ui;
 
             public override object InitializeLifetimeService() { return null; }
 
-            public void Start(string dir, int httpPort, string account, string password)
+            public void Start(string dir, int httpPort)
             {
-                Directory.SetCurrentDirectory(dir);
-                SysConfig.SetParameterValue("serverAdrr", "http://127.0.0.1:" + httpPort);
-                SysConfig.SetParameterValue("clientid", "imtalk-pc");
-                SysConfig.SetParameterValue("client_secret", "imtalk-pc-secret");
-                foreach (FieldInfo f in typeof(LangeuageURL).GetFields())
-                    f.SetValue(null, "http://127.0.0.1:" + httpPort + "/NiuTransServer/translation");
-                var login = new AccountOAuthAction();
-                login.exc(account, password, "");
-                if (!login.isSuccess) throw new InvalidOperationException("login: " + login.errorMsg);
-
-                new DBBuilder(DBBuilder.dbconfigxml).Build(Path.Combine(dir, "imtalkdb.db"));
-                IMTalkDBDAO.init();
-                DBhelper.init();
-                string uid = SysConfig.GetParameterValue(SessionConfig.USER_ID);
-                IMSocketContext.GetCurrentUser = new ContextUser(uid, account, account, "", "", "", "");
-                var done = new ManualResetEvent(false);
-                Exception failed = null;
-                var lh = new LoginHandler();
-                lh.onDownFinish += () => done.Set();
-                lh.onDownException += e => { failed = e; done.Set(); };
-                lh.exc();
-                if (!done.WaitOne(30000) || failed != null) throw new InvalidOperationException("session: " + failed);
-
+                File.WriteAllLines(Path.Combine(dir, "SysConfig.cfg"), new[] { "serverAdrr=http://127.0.0.1:" + httpPort,
+                    "clientid=imtalk-pc", "client_secret=imtalk-pc-secret", "translateAdrr=http://127.0.0.1:" + httpPort + "/NiuTransServer/translation" });
+                Program.Start(dir);
                 var ready = new ManualResetEvent(false);
                 var t = new Thread(() =>
                 {
-                    ui = new Form();
-                    ui.CreateControl();
-                    ui.Handle.ToString();
+                    ui = new IMLogin();
                     ready.Set();
                     Application.Run();
                 });
@@ -98,6 +80,27 @@ namespace IMTalk.Tests.UI
                 t.IsBackground = true;
                 t.Start();
                 ready.WaitOne();
+            }
+
+            /// <summary>Signs in through the login screen's own steps and waits for the session's download; the main
+            /// window, which the screen opens next, is left out.</summary>
+            public void SignIn(string account, string password)
+            {
+                var done = new ManualResetEvent(false);
+                Exception failed = null;
+                string refused = (string)ui.Invoke(new Func<string>(() =>
+                {
+                    ui.Controls.Find("txtAccount", true)[0].Text = account;
+                    ui.Controls.Find("txtPassword", true)[0].Text = password;
+                    if (!ui.signin(false)) return ui.Controls.Find("lblMsg", true)[0].Text;
+                    LoginHandler lh = ui.start();
+                    lh.onDownFinish += () => done.Set();
+                    lh.onDownException += e => { failed = e; done.Set(); };
+                    lh.exc();
+                    return null;
+                }));
+                if (refused != null) throw new InvalidOperationException("login: " + refused);
+                if (!done.WaitOne(30000) || failed != null) throw new InvalidOperationException("session: " + failed);
             }
 
             public string Run(Func<string[], string> job, string[] args) { return (string)ui.Invoke(job, new object[] { args }); }
