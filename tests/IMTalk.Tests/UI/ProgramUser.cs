@@ -69,6 +69,8 @@ namespace IMTalk.Tests.UI
                 File.WriteAllLines(Path.Combine(dir, "SysConfig.cfg"), new[] { "serverAdrr=http://127.0.0.1:" + httpPort,
                     "clientid=imtalk-pc", "client_secret=imtalk-pc-secret", "translateAdrr=http://127.0.0.1:" + httpPort + "/NiuTransServer/translation" });
                 Program.Start(dir);
+                // The working folder is the process's: the picture folder is taken while it is this user's.
+                IMSys.FileHandler.HeaderImagePath.ToString();
                 var ready = new ManualResetEvent(false);
                 var t = new Thread(() =>
                 {
