@@ -10,6 +10,7 @@ using IMTalk.IMPanel;
 using IMTalkDB;
 using IMTalkDB.DBObject;
 using MIVATIX.DBComm;
+using IMTalk.Tests.UI;
 using Xunit;
 
 namespace IMTalk.Tests.Dialogs
@@ -17,7 +18,6 @@ namespace IMTalk.Tests.Dialogs
     /// <summary>The history, settings and system-notice dialogs against a local database.</summary>
     public class RecordsSettingsTests
     {
-        static T Find<T>(Form f, string name) where T : Control { return (T)f.Controls.Find(name, true)[0]; }
 
         /// <summary>Me (1), friend 2 (session 100) with messages 1..n, group 10 with member 3.</summary>
         static BizDB Seed(int n)
@@ -55,26 +55,26 @@ namespace IMTalk.Tests.Dialogs
             {
                 f.Show();
                 Assert.Equal(new Point(5, 5), f.Location);
-                var txt = Find<TextBox>(f, "txtRecord");
+                var txt = Ui.Find<TextBox>(f, "txtRecord");
                 Assert.Equal(Enumerable.Range(14, 10).Select(i => (i % 2 == 0 ? "好友" : "我") + " 2024-01-01 10:00:" + i + ": f" + i), txt.Lines);
-                Find<Button>(f, "btnPrev").PerformClick();
-                Find<Button>(f, "btnPrev").PerformClick();
+                Ui.Find<Button>(f, "btnPrev").PerformClick();
+                Ui.Find<Button>(f, "btnPrev").PerformClick();
                 Assert.Equal(new[] { "我 2024-01-01 10:00:01: json1", "好友 2024-01-01 10:00:02: f2", "我 2024-01-01 10:00:03: [图片]" }, txt.Lines);
-                Assert.False(Find<Button>(f, "btnPrev").Enabled);
-                Assert.Equal("3/3", Find<Label>(f, "lblPage").Text);
-                Find<Button>(f, "btnNext").PerformClick();
+                Assert.False(Ui.Find<Button>(f, "btnPrev").Enabled);
+                Assert.Equal("3/3", Ui.Find<Label>(f, "lblPage").Text);
+                Ui.Find<Button>(f, "btnNext").PerformClick();
                 Assert.Equal("好友 2024-01-01 10:00:04: f4", txt.Lines[0]);
             }
             using (var f = new msgRecord(ChatType.GroupChat, 0, "10", new Point(5, 5)))
             {
                 f.Show();
-                var txt = Find<TextBox>(f, "txtRecord");
+                var txt = Ui.Find<TextBox>(f, "txtRecord");
                 Assert.Equal("我 2024-01-01 10:00:23: g23", txt.Lines.Last());
                 Assert.Equal("群友 2024-01-01 10:00:14: g14", txt.Lines[0]);
-                Find<Button>(f, "btnPrev").PerformClick();
-                Find<Button>(f, "btnPrev").PerformClick();
+                Ui.Find<Button>(f, "btnPrev").PerformClick();
+                Ui.Find<Button>(f, "btnPrev").PerformClick();
                 Assert.Equal(new[] { "g1", "g2", "g3" }, txt.Lines.Select(l => l.Substring(l.LastIndexOf(' ') + 1)));
-                Assert.False(Find<Button>(f, "btnPrev").Enabled);
+                Assert.False(Ui.Find<Button>(f, "btnPrev").Enabled);
             }
         }
 
@@ -84,8 +84,8 @@ namespace IMTalk.Tests.Dialogs
             using (var d = new DlgSysSetting())
             {
                 d.Show();
-                Find<CheckBox>(d, "chkVoice").Checked = true;
-                Find<Button>(d, "gbtnOk").PerformClick();
+                Ui.Find<CheckBox>(d, "chkVoice").Checked = true;
+                Ui.Find<Button>(d, "gbtnOk").PerformClick();
             }
         }
 
@@ -118,7 +118,7 @@ namespace IMTalk.Tests.Dialogs
             {
                 d.OnClearRecord += () => raised++;
                 d.Show();
-                Find<Button>(d, "gbtnClear").PerformClick();
+                Ui.Find<Button>(d, "gbtnClear").PerformClick();
             }
             Assert.Equal(1, raised);
             Assert.Equal(0, db.DaoFriendsMsg.getFiendsMsgRecord("100"));
@@ -142,9 +142,9 @@ namespace IMTalk.Tests.Dialogs
             using (var f = new IMSysNotify())
             {
                 f.Show();
-                var txt = Find<TextBox>(f, "txtNotify");
+                var txt = Ui.Find<TextBox>(f, "txtNotify");
                 Assert.Equal(new[] { "2024-01-02 09:00:00  欢迎使用", "2024-01-01 09:00:00  系统维护" }, txt.Lines);
-                Find<Button>(f, "gbtnclear").PerformClick();
+                Ui.Find<Button>(f, "gbtnclear").PerformClick();
                 Assert.Empty(txt.Lines);
             }
             Assert.Empty(db.DaoSysNotify.loadList());

@@ -4,22 +4,13 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using WindowsApplication1.UCControl;
+using IMTalk.Tests.UI;
 using Xunit;
 
 namespace IMTalk.Tests.Dialogs
 {
     public class RowsTests
     {
-        static void Click(Control c)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-        }
-
-        static T[] All<T>(Control c) where T : Control
-        {
-            return c.Controls.Cast<Control>().SelectMany(x => All<T>(x).Concat(x is T ? new[] { (T)x } : new T[0])).ToArray();
-        }
-
         /// <summary>A received picture row: the picture opens the big picture (OnShowPic), the avatar the profile
         /// (OnUCShowInfo), each with the row's Uid.</summary>
         [Fact]
@@ -29,11 +20,11 @@ namespace IMTalk.Tests.Dialogs
             string pic = null, info = null;
             row.OnShowPic += uid => pic = uid;
             row.OnUCShowInfo += uid => info = uid;
-            PictureBox[] boxes = All<PictureBox>(row);
-            Click(boxes.Single(b => b.Parent != row));
+            PictureBox[] boxes = Ui.All<PictureBox>(row);
+            Ui.Click(boxes.Single(b => b.Parent != row));
             Assert.Equal("42", pic);
             Assert.Null(info);
-            Click(boxes.Single(b => b.Parent == row));
+            Ui.Click(boxes.Single(b => b.Parent == row));
             Assert.Equal("42", info);
         }
 
@@ -57,12 +48,12 @@ namespace IMTalk.Tests.Dialogs
             var row = new FileReseaveChatPanel("f/9", null, "bob", false) { Uid = "m-1", filepath = "" };
             string objid = null;
             row.onDownFileSucess += (id, path) => objid = id;
-            LinkLabel link = All<LinkLabel>(row).Single();
+            LinkLabel link = Ui.All<LinkLabel>(row).Single();
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
             Assert.Equal("m-1", objid);
             row.showui(false, "");
             Assert.Equal("重新下载", link.Text);
-            Assert.Contains(All<Label>(row), l => l.Text == "下载失败");
+            Assert.Contains(Ui.All<Label>(row), l => l.Text == "下载失败");
             row.showui(true, "/tmp/a.txt");
             Assert.Equal("打开文件", link.Text);
             Assert.Equal("/tmp/a.txt", row.filepath);

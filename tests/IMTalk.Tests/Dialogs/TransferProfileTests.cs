@@ -23,18 +23,6 @@ namespace IMTalk.Tests.Dialogs
         static DlgSendProessing transfer;
         static string downloaded, events = "";
 
-        /// <summary>Answers every message box (confirmations, results) with OK.</summary>
-        static void AnswerBoxes()
-        {
-            var t = new Timer { Interval = 200 };
-            t.Tick += (s, e) =>
-            {
-                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                    f.DialogResult = DialogResult.OK;
-            };
-            t.Start();
-        }
-
         static void Click(Form f, string button) { ((Button)f.Controls.Find(button, true)[0]).PerformClick(); }
 
         [Fact]
@@ -70,7 +58,7 @@ namespace IMTalk.Tests.Dialogs
         /// the friend and blacklist rows of that user are there.</summary>
         static string Profile(string[] a)
         {
-            AnswerBoxes();
+            Ui.AnswerBoxes();
             events = "";
             var d = new DlgUserInfo(a[0]);
             d.OnDelFriends += u => events += "del " + u;
@@ -104,7 +92,7 @@ namespace IMTalk.Tests.Dialogs
             {
                 Assert.Equal("OK 爱丽丝 a@example.cn 爱丽丝", alice.Run(a =>
                 {
-                    AnswerBoxes();
+                    Ui.AnswerBoxes();
                     var d = new IMUpdateUserInfo();
                     d.Show();
                     d.Controls.Find("txtNick", true)[0].Text = a[0];
