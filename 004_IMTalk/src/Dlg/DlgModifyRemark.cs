@@ -212,66 +212,70 @@ namespace IMTalk.Dlg
                 }
 
 
-                // This request has no surrounding try, so the IOExceptions thrown below leave the
-                // click handler.
                 if (user.UID == IMSocketContext.GetCurrentUser.CurrentUser.UID)
                 {
-                    string mid = LYUUID.randomUUID();
-                    JObject json1 = new JObject();
-                    int packettype = 305;
-                    json1.Add("oi", mid);
-                    json1.Add("cd", packettype);
-                    JObject jsonCt1 = new JObject();
-                    jsonCt1.Add("nm", this.txtModifyRemark.Text);
-                    json1.Add("ct", jsonCt1);
-                    DataPacketEncoder encoder1 = new DataPacketEncoder(MessageType.PUBLISH, false, json1, null);
-                    encoder1.encode(MessageDispatcher.imSession.getAesKey(), MessageDispatcher.imSession.getAesIV(), MessageDispatcher.imSession.getAesIV());
-                    encoder1.setMessageID(mid);
-                    DataPacketDecoder puback = MessageDispatcher.transMessage(encoder1);//放入要发送的队列里
-                    if (puback == null || puback.getMessageType() != MessageType.PUBACK)
+                    try
                     {
-                        throw new System.IO.IOException("服务器连接哪去了！");
-                    }
-                    if (!puback.isEncrypt())
-                    {
-                        throw new System.IO.IOException("必须加密，不加密关闭！");
-                    }
-                    JObject jsonSession = puback.getJObject();
-                    if (jsonSession["ak"]!=null &&  jsonSession["ak"].ToString().Equals("0"))
-                    {
-                        //更新本地存储
-                        IMSocketContext.GetCurrentUser.CurrentUser.NICK = this.txtModifyRemark.Text;
+                        string mid = LYUUID.randomUUID();
+                        JObject json1 = new JObject();
+                        int packettype = 305;
+                        json1.Add("oi", mid);
+                        json1.Add("cd", packettype);
+                        JObject jsonCt1 = new JObject();
+                        jsonCt1.Add("nm", this.txtModifyRemark.Text);
+                        json1.Add("ct", jsonCt1);
+                        DataPacketEncoder encoder1 = new DataPacketEncoder(MessageType.PUBLISH, false, json1, null);
+                        encoder1.encode(MessageDispatcher.imSession.getAesKey(), MessageDispatcher.imSession.getAesIV(), MessageDispatcher.imSession.getAesIV());
+                        encoder1.setMessageID(mid);
+                        DataPacketDecoder puback = MessageDispatcher.transMessage(encoder1);//放入要发送的队列里
+                        if (puback == null || puback.getMessageType() != MessageType.PUBACK)
+                        {
+                            throw new System.IO.IOException("服务器连接哪去了！");
+                        }
+                        if (!puback.isEncrypt())
+                        {
+                            throw new System.IO.IOException("必须加密，不加密关闭！");
+                        }
+                        JObject jsonSession = puback.getJObject();
+                        if (jsonSession["ak"]!=null &&  jsonSession["ak"].ToString().Equals("0"))
+                        {
+                            //更新本地存储
+                            IMSocketContext.GetCurrentUser.CurrentUser.NICK = this.txtModifyRemark.Text;
 
-                        try
-                        {
-                            IMTalkDBDAO.BizDb.BeginTransaction();
-                            IMTalkDBDAO.BizDb.DaoUser.updateForUUid(IMSocketContext.GetCurrentUser.CurrentUser);
-                            // Doubling single quotes keeps the nickname inside the SQL literal.
-                            // The USERID part is an int, so only digits reach the statement. Every
-                            // group-member row for this user gets the new nickname.
-                            string sql = "update T_GROUPMEMBER set NICK='" + this.txtModifyRemark.Text.Replace("'", "''") + "' where USERID = " + Convert.ToInt32(userid);
-                            IMTalkDBDAO.BizDb.DaoGroups.excSql(sql);
-                            // Any remark row keyed by the current user's UID is dropped in the
-                            // same transaction.
-                            IMTalkDBDAO.BizDb.DaoUserRemarks.DeleteRecord(IMSocketContext.GetCurrentUser.CurrentUser.UID);
-                            IMTalkDBDAO.BizDb.CommitTransaction();
-                        }
-                        catch (Exception ex)
-                        {
-                            IMTalkDBDAO.BizDb.RollbackTransaction();
-                        }
-                        finally
-                        {
-                            IMTalkDBDAO.BizDb.ReleaseTransaction();
-                        }
+                            try
+                            {
+                                IMTalkDBDAO.BizDb.BeginTransaction();
+                                IMTalkDBDAO.BizDb.DaoUser.updateForUUid(IMSocketContext.GetCurrentUser.CurrentUser);
+                                // Doubling single quotes keeps the nickname inside the SQL literal.
+                                // The USERID part is an int, so only digits reach the statement. Every
+                                // group-member row for this user gets the new nickname.
+                                string sql = "update T_GROUPMEMBER set NICK='" + this.txtModifyRemark.Text.Replace("'", "''") + "' where USERID = " + Convert.ToInt32(userid);
+                                IMTalkDBDAO.BizDb.DaoGroups.excSql(sql);
+                                // Any remark row keyed by the current user's UID is dropped in the
+                                // same transaction.
+                                IMTalkDBDAO.BizDb.DaoUserRemarks.DeleteRecord(IMSocketContext.GetCurrentUser.CurrentUser.UID);
+                                IMTalkDBDAO.BizDb.CommitTransaction();
+                            }
+                            catch (Exception ex)
+                            {
+                                IMTalkDBDAO.BizDb.RollbackTransaction();
+                            }
+                            finally
+                            {
+                                IMTalkDBDAO.BizDb.ReleaseTransaction();
+                            }
 
-                        MessageBox.Show("好友备注成功", "提示");
-                        this.DialogResult = DialogResult.OK;
+                            MessageBox.Show("好友备注成功", "提示");
+                            this.DialogResult = DialogResult.OK;
+                        }
+                        else
+                        {
+                            // A missing "ad" makes ToString throw here.
+                            MessageBox.Show("修改昵称失败" + jsonSession["ad"].ToString(), "提示");
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        // A missing "ad" makes ToString throw here.
-                        MessageBox.Show("修改昵称失败" + jsonSession["ad"].ToString(), "提示");
                     }
 
                 }

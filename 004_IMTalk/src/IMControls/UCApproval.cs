@@ -155,10 +155,10 @@ namespace IMTalk.IMControls
             // ST must parse as a date. This sits outside the try, so a bad value makes
             // construction throw.
             this.label1.Text = DateTime.Parse(tmpVerify.ST).ToString("MM-dd HH:mm");
-            // There are four views. STATUS NONE with READED YES shows accepted, and with READED NO
-            // shows refused. VERIFYSEND shows sent. Every other combination leaves both buttons
+            // There are four views. A handled request (READED NO) shows accepted, or refused when
+            // STATUS is NONE. VERIFYSEND shows sent. Every other combination leaves both buttons
             // live.
-            if (IMTalkHelper.GetNotifyRet(tmpVerify.STATUS) == NotifyRet.NONE && IMTalkHelper.GetNotifyRet(tmpVerify.READED) == NotifyRet.YES)
+            if (IMTalkHelper.GetNotifyRet(tmpVerify.STATUS) != NotifyRet.NONE && IMTalkHelper.GetNotifyRet(tmpVerify.READED) == NotifyRet.NO)
             {
                 label2.Text = "已添加你为好友";
                 gbtnagree.Enabled = false;
@@ -304,19 +304,17 @@ namespace IMTalk.IMControls
             {
 
                 Verify sysnotify = IMTalkDBDAO.BizDb.DaoVerify.loadSysNotify(this.acc);//获取请求
-                // AddApproval returns 1 whenever an encrypted PUBACK comes back, including one
-                // with non-zero ak. In that case the record is still updated.
-                long result = AddApproval(sysnotify, 0);
+                // AddApproval returns 1 only for ak 0. A request a listener has already handled
+                // (READED not 0) is not sent again.
+                long result = sysnotify.READED != 0 ? 0 : AddApproval(sysnotify, 0);
                 if (result > 0)
                 {
                     sysnotify.VFD += "\r\n已经同意";
                     try
                     {
                         // The constructor reads STATUS and READED to pick the view on the next
-                        // load. Accept and refuse both write STATUS 2 and differ only in READED, 0
-                        // here and 1 on refuse.
-                        sysnotify.STATUS = 2;
-                        sysnotify.READED = 0;
+                        // load. Both choices write READED 1 (handled); refuse also writes STATUS 2.
+                        sysnotify.READED = 1;
                         IMTalkDBDAO.BizDb.BeginTransaction();
                         IMTalkDBDAO.BizDb.DaoVerify.updateForUUid(sysnotify);
                         IMTalkDBDAO.BizDb.CommitTransaction();
@@ -407,18 +405,19 @@ namespace IMTalk.IMControls
 
                 JObject tmpJobject = dataPacketDecoder.getJObject();
                 // ak "0" means success. The message shown depends on ac, 0 for accept and 1 for
-                // refuse. On failure, the reason in ad is shown, and a missing ad ends in a return
-                // of 0.
+                // refuse. On failure, the reason in ad is shown and 0 is returned.
                 if (tmpJobject["ak"] != null && tmpJobject["ak"].ToString().Equals("0"))
                 {
                     if (ac == 0)
                     {
                         JObject tmpJobject2 = JObject.Parse(tmpJobject["ct"].ToString());
 
+                        int sessionID = 0;
                         if (tmpJobject2["si"] != null)
                         {
-                            int sessionID = Convert.ToInt32(tmpJobject2["si"].ToString());
+                            sessionID = Convert.ToInt32(tmpJobject2["si"].ToString());
                         }
+                        agreeFriends(sysnotify.FROMUID, sessionID);
 
                         MessageBox.Show("用户添加成功", "提示"); 
                     }
@@ -430,6 +429,7 @@ namespace IMTalk.IMControls
                 else
                 {
                     MessageBox.Show("用户添加失败" + tmpJobject["ad"].ToString(), "提示");
+                    return 0;
                 }
             }
             catch (Exception e)
@@ -591,7 +591,7 @@ namespace IMTalk.IMControls
             {
 
                 Verify sysnotify = IMTalkDBDAO.BizDb.DaoVerify.loadSysNotify(this.acc);//获取请求
-                long result = AddApproval(sysnotify, 1);
+                long result = sysnotify.READED != 0 ? 0 : AddApproval(sysnotify, 1);
                 if (result > 0)
                 {
 

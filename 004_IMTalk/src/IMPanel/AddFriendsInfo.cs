@@ -208,6 +208,7 @@ namespace IMTalk.IMPanel
                 {
                     sysnotify.VFD += "\r\n已经拒绝";
                     sysnotify.READED = 1;
+                    sysnotify.STATUS = 2;
                     try
                     {
                         IMTalkDBDAO.BizDb.BeginTransaction();
@@ -322,9 +323,11 @@ namespace IMTalk.IMPanel
 
                 ctr.setFriendID(user.getUserID());
               
-                // Only account, phone, address and avatar are copied into the record the dialog
-                // displays.
+                // Nickname, account, phone, address and avatar are copied into the record the
+                // dialog displays.
                 this.user = new MIVATIX.DBComm.DBObject.User();
+                this.user.NICK = user.getNick();
+                this.user.AVATARD = user.getAvatarDownload();
                 this.user.ACC = user.getAccount();
                 this.user.PHONE = user.getPhone();
                 this.user.ADDRESS = user.getAddress();
@@ -571,7 +574,7 @@ namespace IMTalk.IMPanel
             this.PBClose.TabStop = false;
             this.PBClose.MouseLeave += new System.EventHandler(this.PBClose_MouseLeave);
             this.PBClose.Click += new System.EventHandler(this.PBClose_Click);
-            this.PBClose.MouseEnter += new System.EventHandler(this.PBClose_MouseLeave);
+            this.PBClose.MouseEnter += new System.EventHandler(this.PBClose_MouseEnter);
             // 
             // PBMin
             // 
@@ -584,9 +587,9 @@ namespace IMTalk.IMPanel
             this.PBMin.SizeMode = System.Windows.Forms.PictureBoxSizeMode.CenterImage;
             this.PBMin.TabIndex = 135;
             this.PBMin.TabStop = false;
-            this.PBMin.MouseLeave += new System.EventHandler(this.PBClose_MouseLeave);
+            this.PBMin.MouseLeave += new System.EventHandler(this.PBMin_MouseLeave);
             this.PBMin.Click += new System.EventHandler(this.PBMin_Click);
-            this.PBMin.MouseEnter += new System.EventHandler(this.PBClose_MouseLeave);
+            this.PBMin.MouseEnter += new System.EventHandler(this.PBMin_MouseEnter);
             // 
             // picAvr
             // 

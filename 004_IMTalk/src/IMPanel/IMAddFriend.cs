@@ -144,7 +144,7 @@ namespace IMTalk.IMPanel
                 //分解返回的消息
                 JObject all = rspPubAckPacket.getJObject();
                 //验证a标志
-                if (all["ak"] != null)
+                if (all["ak"] != null && all["ak"].ToString().Equals("0"))
                 {
                     Friends friend = new Friends();
                     friend.CRTTIME = new DateTime().ToString("yyyyMMddHHmmss");

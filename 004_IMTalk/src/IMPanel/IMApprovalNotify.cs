@@ -49,7 +49,9 @@ namespace IMTalk.IMPanel
             verifylst = IMTalkDBDAO.BizDb.DaoVerify.getVerifylst();
             for (int i = 0; i < verifylst.Count; i++)
             {
-                UCApproval approval = new UCApproval(verifylst[i].VFD, IMTalkHelper.GetNotifyRet(verifylst[i].STATUS), verifylst[i].UID.ToString());
+                // Only the own sent request (STATUS 3) comes up decided; handled rows are disabled
+                // below by READED.
+                UCApproval approval = new UCApproval(verifylst[i].VFD, verifylst[i].STATUS == 3 ? NotifyRet.VERIFYSEND : NotifyRet.NONE, verifylst[i].UID.ToString());
                 // Rows are 20 pixels narrower than the auto-scrolling panel, which keeps them
                 // clear of its vertical scroll bar.
                 approval.setwidth(panelControl.Width - 20);
@@ -65,7 +67,7 @@ namespace IMTalk.IMPanel
                 }
                 else
                 {
-                    ucpprovalHashTable.Add(verifylst[i].UID, approval);
+                    ucpprovalHashTable.Add(verifylst[i].UID.ToString(), approval);
                 }
                 this.panelControl.Controls.Add(approval);
             }
@@ -117,8 +119,9 @@ namespace IMTalk.IMPanel
                     ucAppro.setbtnStatus(false);
                     ucAppro.SetText(sysnotify.VFD);
                     // Marking the record read makes the next Init show this row with its buttons
-                    // disabled.
+                    // disabled; STATUS 2 marks it refused.
                     sysnotify.READED = 1;
+                    sysnotify.STATUS = 2;
                     try
                     {
                         // Commit or rollback always runs before ReleaseTransaction in finally. A
@@ -188,8 +191,8 @@ namespace IMTalk.IMPanel
         /// <returns></returns>
         private long AddApproval(Verify sysnotify, int ac)
         {
-            // Returns 0 only when something inside throws: no PUBACK, an unencrypted reply, or a
-            // missing ad on a non-zero ak. Otherwise it returns 1 after showing a message box.
+            // Returns 1 only for ak "0", after showing a message box; another ak, no PUBACK or an
+            // unencrypted reply returns 0.
             try
             {
 
@@ -231,13 +234,22 @@ namespace IMTalk.IMPanel
                     {
                         session = Convert.ToInt32(msg["si"].ToString());
                     }
-                    agreeFriends(sysnotify.FROMUID, session);
-                    MessageBox.Show("用户添加成功", "提示");
+                    // Only an acceptance saves the contact.
+                    if (ac == 0)
+                    {
+                        agreeFriends(sysnotify.FROMUID, session);
+                        MessageBox.Show("用户添加成功", "提示");
+                    }
+                    else
+                    {
+                        MessageBox.Show("已拒绝", "提示");
+                    }
 
                 }
                 else
                 {
                     MessageBox.Show("用户添加失败" + recvJson["ad"].ToString(), "提示");
+                    return 0;
                 }
             }
             catch (Exception e)

@@ -743,10 +743,11 @@ namespace IMTalk.IMPanel
                 // commit and a rollback.
                 MIVATIX.DBComm.IMTalkDBDAO.BizDb.BeginTransaction();
 
-                // An unchecked box stores the "off" row and a checked box removes it, matching the
-                // test in initData.
+                // An unchecked box stores the "off" row (replacing any earlier one) and a checked
+                // box removes it, matching the test in initData.
                 if (isSelect == false)
                 {
+                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.delforUID(user.UID, "1");
                     IMTalkDB.DBObject.Translate t = new IMTalkDB.DBObject.Translate();
                     t.UID = user.UID;
                     t.RSV = "1";

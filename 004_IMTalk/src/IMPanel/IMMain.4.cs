@@ -73,13 +73,14 @@ namespace IMTalk.IMPanel
                 } finally {
                     MIVATIX.DBComm.IMTalkDBDAO.BizDb.ReleaseTransaction();
                 }
+                // Hidden before InitRecent, so the friend-request row is not listed again.
+                SysConfig.SetParameterValue("SysNotifyShow", "false");
                 InitRecent();
                 pimtalk.Visible = false;
                 // Both current chats are dropped so the next click reopens a chat instead of only
                 // switching tabs.
                 currentfrineds = null;
                 currentGroups = null;
-                SysConfig.SetParameterValue("SysNotifyShow", "false");
                 newmsgHashFriends.Clear();
                 // Unread sets are emptied and the notice marked read, so the check below takes the
                 // no-unread branch.
@@ -104,11 +105,11 @@ namespace IMTalk.IMPanel
 
         private void InitFriends(IMTalkDB.DBObject.Friends fs) {
             user = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUser.getUserforUid(fs.FRIENDID);
-            fs.AVATARD = user.AVATARD;
-            fs.FRIENDNACKNAME = user.NICK;
-            currentfrineds.AVATARD = user.AVATARD;
-            currentfrineds.FRIENDNACKNAME = user.NICK;
             if (user != null) {
+                fs.AVATARD = user.AVATARD;
+                fs.FRIENDNACKNAME = user.NICK;
+                currentfrineds.AVATARD = user.AVATARD;
+                currentfrineds.FRIENDNACKNAME = user.NICK;
                 string nick = user.NICK;
                 IMTalkDB.DBObject.UserRemarks userr = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUserRemarks.getUserRemarkid(user.UID);
                 if (userr != null)

@@ -519,21 +519,6 @@ namespace IMTalk.IMPanel
                                     
                                 }
 
-                                try
-                                {
-                                    lst[i].READED = 0;
-                                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.BeginTransaction();
-                                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoVerify.updateForUUid(lst[i]);
-                                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.CommitTransaction();
-                                }
-                                catch (Exception)
-                                {
-                                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.RollbackTransaction();
-                                }
-                                finally
-                                {
-                                    MIVATIX.DBComm.IMTalkDBDAO.BizDb.ReleaseTransaction();
-                                }
                                 approvalinit.Controls.Add(ucap);
                                 ucap.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
 
@@ -556,7 +541,7 @@ namespace IMTalk.IMPanel
                             Friends findUid = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoFriends.findUid(Convert.ToInt32(unitID));
                             // Double-clicking the conversation already open returns without
                             // rebuilding it. The finally block still refreshes the icon.
-                            if (currentfrineds != null && currentfrineds.FRIENDID == findUid.FRIENDID)
+                            if (currentfrineds != null && findUid != null && currentfrineds.FRIENDID == findUid.FRIENDID)
                             {
                                 return;
                             }
