@@ -72,6 +72,19 @@ namespace IMTalk.IMControls
             dragging = false;
         }
 
+        /// <summary>
+        /// Many dialogs close themselves with Dispose(); a modal one must then also end its ShowDialog, which
+        /// Mono does only through Close.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Modal)
+            {
+                Close();
+            }
+            base.Dispose(disposing);
+        }
+
         public virtual void updateUI() { }
 
         public virtual void updateUI(object obj) { }
