@@ -687,6 +687,14 @@ namespace IMComm.client
 			}
 			group.setAvatar(avatar);
 			LocalData.saveGroup(group);
+			// saveGroup keeps a known group's picture: the new one is downloaded as the group list does.
+			Hashtable down = new Hashtable();
+			down.Add("fu", avatar);
+			down.Add("futype", 1);
+			down.Add("usertype", 8);
+			down.Add("acc", groupid.ToString());
+			remotecall.DownFileTask.downfileQueue.Enqueue(down);
+			remotecall.DownFileTask.downfileEvent.Set();
 
 			processChatMessage(session, jm, tradeCode, SessionStat.SESSIONOFGROUP);
 			Hashtable ht = new Hashtable();

@@ -102,12 +102,12 @@ namespace IMTalk.IMPanel
                      writer.Options = options;
                      Bitmap img = writer.Write(image);
 
-                     FileHandler.saveImg(img, groupid, "jpg");
-                     this.skinPicBox.BackgroundImage = img;
+                     FileHandler.saveImg(img, groupid, "png");
                  }
 
                  
              }
+             this.skinPicBox.BackgroundImage = FileHandler.getContentImg(groupid + ".png");
         }
 
         private void IMGroupCodePic_Paint(object sender, PaintEventArgs e)

@@ -177,9 +177,9 @@ namespace IMTalk.IMPanel
             {
                 for (int i = 0; i < delGroupMember.ContextUserLst.Count; i++)
                 {
-                    // Rows are matched by comparing each row's Tag, as a string, to the user id.
-                    // Users with no matching row are skipped.
-                    ChatListSubItem item = clsiLst.Find(p => p.Tag.ToString() == delGroupMember.ContextUserLst[i].UserID);
+                    // Rows are matched by the user id of each row's Tag (a ContextUser). Users with
+                    // no matching row are skipped.
+                    ChatListSubItem item = clsiLst.Find(p => ((ContextUser)p.Tag).UserID == delGroupMember.ContextUserLst[i].UserID);
                     if (item != null)
                     {
                         groupMemberLstBox.Items[0].SubItems.Remove(item);
@@ -470,6 +470,7 @@ namespace IMTalk.IMPanel
                     user.UserStatus = UserStatus.ONLINE;
                     this.AddUserItem(user);
                 }
+                lblgroupname.Text = "群成员（" + groupMemberLstBox.Items[0].SubItems.Count + "）";
 
                 try
                 {
@@ -522,7 +523,7 @@ namespace IMTalk.IMPanel
             {
                 for (int i = 0; i < delGroupMember.ContextUserLst.Count; i++)
                 {
-                    ChatListSubItem item = clsiLst.Find(p => p.Tag.ToString() == delGroupMember.ContextUserLst[i].UserID);
+                    ChatListSubItem item = clsiLst.Find(p => ((ContextUser)p.Tag).UserID == delGroupMember.ContextUserLst[i].UserID);
                     if (item != null)
                     {
                         groupMemberLstBox.Items[0].SubItems.Remove(item);
@@ -551,6 +552,7 @@ namespace IMTalk.IMPanel
                         this.AddUserItem(user);
                     }
                 }
+                lblgroupname.Text = "群成员（" + groupMemberLstBox.Items[0].SubItems.Count + "）";
                 
                 try
                 {

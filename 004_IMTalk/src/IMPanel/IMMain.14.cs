@@ -36,7 +36,7 @@ namespace IMTalk.IMPanel
                 if (!isgroup)
                 {
                     Friends f = (Friends)obj;
-                    if (currentfrineds != null && currentfrineds.FRIENDID == f.FRIENDID)
+                    if (f == null || currentfrineds != null && currentfrineds.FRIENDID == f.FRIENDID)
                     {
                         return;
                     }
@@ -111,6 +111,8 @@ namespace IMTalk.IMPanel
                     {
                         // Group identity is compared by the string form of GID.
                         Groups f = (Groups)obj;
+                        if (f == null)
+                            return;
                         if (currentGroups != null)
                         {
                             if (currentGroups.GID.ToString().Equals(f.GID.ToString()))

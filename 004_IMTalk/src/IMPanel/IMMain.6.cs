@@ -340,7 +340,7 @@ namespace IMTalk.IMPanel
                 Groups gsm = IMTalkDBDAO.BizDb.DaoGroups.getGroupId(Convert.ToInt32(group.ID));
                 // The owner may leave only when he is the last member. With 2 or more member rows
                 // the request is never sent.
-                if (gsm.MNGERID == IMSocketContext.GetCurrentUser.CurrentUser.UID)
+                if (gsm != null && gsm.MNGERID == IMSocketContext.GetCurrentUser.CurrentUser.UID)
                 {
                     List<GroupMember> gmlst = IMTalkDBDAO.BizDb.DaoGroupsMember.getListGroupId(Convert.ToInt32(group.ID));
                     if (gmlst.Count > 1)
@@ -376,8 +376,8 @@ namespace IMTalk.IMPanel
                 }
 
                 JObject response = decoder.getJObject();
-                // The local group, list entry and recent row are removed only when the reply
-                // carries "ak".
+                // The local group, list entry and recent row are removed, and the success shown,
+                // only when the reply carries "ak".
                 if (response["ak"] != null)
                 {
                     try
@@ -397,9 +397,9 @@ namespace IMTalk.IMPanel
 
                     grouplsb.RemoveGroup(group.ID);
                     recentlsb.RemoveUser(group.ID.ToString());
-                }
 
-                MessageBox.Show("成功！", string.Format("您已经退出群{0}({1})。", group.ID, group.Name));
+                    MessageBox.Show(string.Format("您已经退出群{0}({1})。", group.ID, group.Name), "成功！");
+                }
             }
             catch (Exception ex)
             {
@@ -597,18 +597,13 @@ namespace IMTalk.IMPanel
             int ud = 0;
             if (statelist != null)
             {
-                // With no sessions but a pending notice, only the notice row is shown. The return
-                // also skips the BtnTalk update at the end of this method.
+                // With no sessions but a pending notice, only the notice row is shown.
                 if (statelist.Count == 0 && lastRecord != null)
                 {
                     //初始化系统提示未读传参数
-                    if (lastRecord.READED == 0)
-                    {
-                        newmsgSysnotify.read = 0;
-                    }
+                    newmsgSysnotify.read = lastRecord.READED == 0 ? 0 : 1;
 
                     newmsgSysnotify.uid = lastRecord.UID+"";
-                    newmsgSysnotify.read = 1;
 
                     // The "-" prefix marks this row as the system notice.
                     // recentlsb_DeleteRecordClicked relies on such an id parsing to zero or below.
@@ -618,8 +613,6 @@ namespace IMTalk.IMPanel
                     recentlsb.AddRecentUnit(sysNotify, ud);
 
                     ud++;
-
-                    return;
                 }
                 for (int i = 0; i < statelist.Count; i++)
                 {
@@ -631,11 +624,7 @@ namespace IMTalk.IMPanel
                         //初始化系统提示未读传参数
                         newmsgSysnotify.uid = lastRecord.UID + "";
 
-                        if (lastRecord.READED == 0)
-                        {
-                            newmsgSysnotify.read = 0;
-                        }
-                        newmsgSysnotify.read = 1;
+                        newmsgSysnotify.read = lastRecord.READED == 0 ? 0 : 1;
 
                         ContextUser sysNotify = new ContextUser("-" + lastRecord.UID, "", "好友验证", lastRecord.UID + "", "", FileHandler.GetImgPath("xiaoxi03.png", VarType.UserMiddeHeadIcon), "");
                         // 添加系统提示tup

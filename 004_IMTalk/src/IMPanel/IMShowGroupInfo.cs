@@ -264,12 +264,14 @@ namespace IMTalk.IMPanel
 					upinfo.Add("filetype", "");
 					upinfo.Add("filepath", filepath);
 					upinfo.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+					uploadresertevent.Reset();
+					IMComm.remotecall.DownFileTask.OnUpLoadEvent += new IMComm.remotecall.UpLoadEvent(DownFileTask_OnUpLoadEvent);
 					IMComm.remotecall.DownFileTask.uploadfile.Enqueue(upinfo);
 					IMComm.remotecall.DownFileTask.uploadfileEvent.Set();
-					IMComm.remotecall.DownFileTask.OnUpLoadEvent += new IMComm.remotecall.UpLoadEvent(DownFileTask_OnUpLoadEvent);
-					// Waits at most 15000 ms for the upload callback. After that it goes on with
+					// Waits at most 15000 ms for this upload's callback. After that it goes on with
 					// whatever uploadurl holds at that moment.
 					uploadresertevent.WaitOne(15000);
+					IMComm.remotecall.DownFileTask.OnUpLoadEvent -= new IMComm.remotecall.UpLoadEvent(DownFileTask_OnUpLoadEvent);
 					String msgid = IMSys.LYUUID.randomUUID();
 					Newtonsoft.Json.Linq.JObject objMain = new Newtonsoft.Json.Linq.JObject();
 					objMain.Add("oi", msgid);
@@ -351,12 +353,13 @@ namespace IMTalk.IMPanel
 			this.stxtGroupNotify.Text = CurrentGroups.NOTICE;
 			this.spicBox.Image = IMSys.FileHandler.GetImg(CurrentGroups.AVATARD, IMSys.VarType.Group);
 			
-			// Users other than the manager get read-only fields and no picture link.
+			// Users other than the manager get read-only fields and no picture link or button.
 			if (CurrentGroups.MNGERID != IMSocketContext.GetCurrentUser.CurrentUser.UID)
 			{
 				this.stxtGroupName.ReadOnly = true;
 				this.stxtGroupNotify.ReadOnly = true;
 				this.linkLabel1.Visible = false;
+				this.button1.Visible = false;
 			}
 			else
 			{
