@@ -56,9 +56,9 @@ namespace IMTalk.Chat
         private string picname;
 
         /// <summary>
-        /// If the picture is already on disk it opens in the system viewer and this panel closes at
-        /// once. Otherwise a worker requests the download and the panel waits for the matching
-        /// event.
+        /// If the picture is already on disk it opens in the system viewer and this panel closes as
+        /// soon as it is shown. Otherwise a worker requests the download and the panel waits for the
+        /// matching event.
         /// </summary>
         public ShowPic(DownFileType _filetype, string uid)
         {
@@ -75,12 +75,19 @@ namespace IMTalk.Chat
             {
                 IMTalkDB.DBObject.FriendMsg friemdmsg = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoFriendsMsg.getMsgObj(objid);
 
-                if (File.Exists(FileHandler.HeaderImagePath))
+                // A picture sent from here is the local file CONTENT; a received one's CONTENT is
+                // its downloaded thumbnail (ISDOWN 1), so its original is downloaded below.
+                string local = Path.Combine(FileHandler.HeaderImagePath, friemdmsg.CONTENT);
+                if (friemdmsg.ISDOWN == 0 && File.Exists(local))
                 {
-                    showpic(FileHandler.HeaderImagePath);
-                    this.onClosePic(objid);
-                    this.Close();
-                    this.Dispose();
+                    // Opened once the caller has shown this panel.
+                    this.Shown += delegate
+                    {
+                        if (!showpic(local)) return;
+                        this.onClosePic(objid);
+                        this.Close();
+                        this.Dispose();
+                    };
                     return;
                 }
 
@@ -93,25 +100,17 @@ namespace IMTalk.Chat
             {
                 IMTalkDB.DBObject.GmGid gmgid = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoGmGid.getMsgObj(objid);
 
-                if (string.IsNullOrEmpty(gmgid.JSONCONTENT) || File.Exists(Path.Combine(FileHandler.HeaderImagePath, gmgid.CONTENT)))
+                if (string.IsNullOrEmpty(gmgid.JSONCONTENT) || (gmgid.ISDOWN == 0 && File.Exists(Path.Combine(FileHandler.HeaderImagePath, gmgid.CONTENT))))
                 {
-                    // A parse failure, including an empty JSONCONTENT, is ignored and CONTENT is
-                    // used as stored.
-                    try
-                    {
-                        JObject jcontent = JObject.Parse(gmgid.JSONCONTENT);
-                        gmgid.CONTENT = jcontent["ab"].ToString();
-                    }
-                    catch (Exception)
-                    {
-                    }
-
-                    showpic(Path.Combine(FileHandler.HeaderImagePath, gmgid.CONTENT));
                     // picname is only filled on this path and becomes the default name in Save As.
                     picname = gmgid.CONTENT;
-                    this.onClosePic(objid);
-                    this.Close();
-                    this.Dispose();
+                    this.Shown += delegate
+                    {
+                        if (!showpic(Path.Combine(FileHandler.HeaderImagePath, gmgid.CONTENT))) return;
+                        this.onClosePic(objid);
+                        this.Close();
+                        this.Dispose();
+                    };
                     return;
                 }
 
@@ -122,22 +121,36 @@ namespace IMTalk.Chat
             }
         }
 
-        private void showpic(string filePathName)
+        /// <summary>
+        /// Shows the picture in this panel (so 另存为 saves it) and opens it in the system viewer;
+        /// false when no viewer could be started, and the panel then stays open with the picture.
+        /// </summary>
+        private bool showpic(string filePathName)
         {
             // Names taken from message content that resolve outside HeaderImagePath, for example
             // through ".." parts, are silently not opened.
             if (!IsInsideFolder(FileHandler.HeaderImagePath, filePathName))
             {
-                return;
+                return false;
             }
+            pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
+            pictureBox1.Image = FileHandler.getContentImg(filePathName) ?? pictureBox1.Image;
             Process showp = new Process();
             showp.StartInfo.FileName = filePathName;
             showp.StartInfo.Arguments = "rundl132.exe C://WINDOWS//system32//shimgvw.dll,ImageView_Fullscreen";
             showp.StartInfo.UseShellExecute = true;
             showp.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            showp.Start();
+            try
+            {
+                showp.Start();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
             // Close only frees this Process object. The viewer keeps running.
             showp.Close();
+            return true;
         }
 
         /// <summary>
@@ -179,7 +192,7 @@ namespace IMTalk.Chat
                 {
                     this.BeginInvoke(new SafeInvoke(delegate
                     {
-                        showpic(Path.Combine(FileHandler.HeaderImagePath, hashtable["filepath"].ToString()));
+                        if (!showpic(Path.Combine(FileHandler.HeaderImagePath, hashtable["filepath"].ToString()))) return;
                         this.onClosePic(objid);
                         this.Close();
                         this.Dispose();
@@ -226,7 +239,7 @@ namespace IMTalk.Chat
                     {
                         this.BeginInvoke(new SafeInvoke(delegate
                         {
-                            showpic(Path.Combine(FileHandler.HeaderImagePath, friemdmsg.CONTENT));
+                            if (!showpic(Path.Combine(FileHandler.HeaderImagePath, friemdmsg.CONTENT))) return;
                             this.onClosePic(objid);
                             this.Close();
                             this.Dispose();
@@ -257,7 +270,7 @@ namespace IMTalk.Chat
                     {
                         this.BeginInvoke(new SafeInvoke(delegate
                         {
-                            showpic(Path.Combine(FileHandler.HeaderImagePath, gg.CONTENT));
+                            if (!showpic(Path.Combine(FileHandler.HeaderImagePath, gg.CONTENT))) return;
                             this.onClosePic(objid);
                             this.Close();
                             this.Dispose();

@@ -344,15 +344,14 @@ namespace  IMTalk.IMPanel
                     // File uploads use the plain MID, without a "suo_" or "gao_" prefix.
                     sendfile.Add("mid", friendmsg.MID);
                     sendfile.Add("userid", IMSocketContext.GetCurrentUser.CurrentUser.UID);
+                    fileupmid = friendmsg.MID;
+                    fileurl = "";
+                    fileupevent.Reset();
                     DownFileTask.uploadfile.Enqueue(sendfile);
                     DownFileTask.uploadfileEvent.Set();
-                    // These handlers are added on each call to this method and are not removed
-                    // here.
-                    DownFileTask.OnUpLoadFilePro += DownFileTask_OnUpLoadFilePro;
-                    DownFileTask.OnUpLoadEvent += upLoadEvent;
-                    // fileurl is read right after the job is queued. It holds whatever the last
-                    // upLoadEvent stored, because upLoadEvent assigns it only when the UI thread
-                    // runs the queued delegate.
+                    // upLoadEvent sets fileurl when this upload is done; no URL within 30
+                    // seconds counts as failed.
+                    fileupevent.WaitOne(30000);
                     if (String.IsNullOrEmpty(fileurl))
                     {
                         friendmsg.STAT = "-1";
@@ -466,14 +465,18 @@ namespace  IMTalk.IMPanel
             };
             BeginInvoke(si);
         }
+        private string fileupmid = "";
+        private ManualResetEvent fileupevent = new ManualResetEvent(false);
         private void upLoadEvent(Object obj, string avurl)
         {
             try
             {
-                // BeginInvoke queues the assignment on the UI thread and returns at once, so
-                // fileurl changes later, not during this call.
-                SafeInvoke si = delegate { fileurl = avurl; };
-                BeginInvoke(si);
+                // Only the upload of the file being sent (by its MID) ends the send's wait.
+                if (obj.Equals(fileupmid))
+                {
+                    fileurl = avurl;
+                    fileupevent.Set();
+                }
             }
             catch (Exception ex)
             {

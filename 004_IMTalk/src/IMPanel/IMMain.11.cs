@@ -248,10 +248,12 @@ namespace IMTalk.IMPanel
                     fileopenintable.Add("filepath", msg.CONTENT);
                     fileopenintable.Add("mid", msg.MID);
                     fileopenintable.Add("userid", IMSocketContext.GetCurrentUser.CurrentUser.UID);
+                    fileupmid = msg.MID;
+                    fileurl = "";
+                    fileupevent.Reset();
                     DownFileTask.uploadfile.Enqueue(fileopenintable);
                     DownFileTask.uploadfileEvent.Set();
-                    DownFileTask.OnUpLoadFilePro += new UpLoadFilePro(DownFileTask_OnUpLoadFilePro);
-                    DownFileTask.OnUpLoadEvent += new UpLoadEvent(upLoadEvent);
+                    fileupevent.WaitOne(30000);
 
                     // An empty fileurl is treated as a failed file upload and stored with STAT
                     // "-1".
@@ -281,7 +283,8 @@ namespace IMTalk.IMPanel
                     filects.Add("mt", 4);
                     JObject fileObj = new JObject();
 
-                    fileObj.Add("ab", uploadurl);
+                    fileObj.Add("mb", fileurl);
+                    fileObj.Add("ab", fileurl.Substring(fileurl.LastIndexOf('/') + 1));
                     fileObj.Add("ln", "hw");
                     // The file name is optional. If Path.GetFileName throws, "fn" is simply left
                     // out of the payload.
@@ -615,6 +618,8 @@ namespace IMTalk.IMPanel
             beginspeak();
         }
 
+        private bool hciEvents;
+
         //开始或停止语音识别
         private bool beginspeak()
         {
@@ -624,19 +629,25 @@ namespace IMTalk.IMPanel
             // without changing begin.
             try
             {
-                // The deleted-friend check applies to both starting and stopping.
-                if (!isDelFriend())
+                // The deleted-friend check applies to both starting and stopping in a friend
+                // chat; a group chat has no friend to check.
+                if (currentfrineds != null && !isDelFriend())
                 {
                     MessageBox.Show("好友已经被删除，不能再发送消息！");
                     return false;
                 }
                 if (!begin)
                 {
-                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError += new Callback_Fenvovio_RecorderEventError(FriendsChat_OnCallback_Fenvovio_RecorderEventError);
-                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish += new Callback_Fenvovio_RecorderEventRecogFinish(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish);
-                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess += new Callback_Fenvovio_RecorderEventRecogProcess(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess);
-                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventStateChange += new Callback_Fenvovio_RecorderEventStateChange(FriendsChat_OnCallback_Fenvovio_RecorderEventStateChange);
-                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderRecording += new Callback_Fenvovio_RecorderRecording(FriendsChat_OnCallback_Fenvovio_RecorderRecording);
+                    // The recorder handlers are attached at the first start only.
+                    if (!hciEvents)
+                    {
+                        hciEvents = true;
+                        hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError += new Callback_Fenvovio_RecorderEventError(FriendsChat_OnCallback_Fenvovio_RecorderEventError);
+                        hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish += new Callback_Fenvovio_RecorderEventRecogFinish(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish);
+                        hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess += new Callback_Fenvovio_RecorderEventRecogProcess(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess);
+                        hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventStateChange += new Callback_Fenvovio_RecorderEventStateChange(FriendsChat_OnCallback_Fenvovio_RecorderEventStateChange);
+                        hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderRecording += new Callback_Fenvovio_RecorderRecording(FriendsChat_OnCallback_Fenvovio_RecorderRecording);
+                    }
                     int re = hciOperation.getHciOperation().InitRecorder();
                     // A non-zero result from InitRecorder returns false, and begin stays false.
                     if (re != 0)

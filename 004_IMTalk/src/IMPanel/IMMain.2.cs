@@ -74,6 +74,9 @@ namespace IMTalk.IMPanel
             DownFileTask.updateLoadFile();
             DownFileTask.OnDownEvent += new DownEvent(DownFileTask_OnDownEvent);
             DownFileTask.OnUpLoadEvent += new UpLoadEvent(DownFileTask_OnUpLoadEvent);
+            DownFileTask.OnUpLoadFilePro += new UpLoadFilePro(DownFileTask_OnUpLoadFilePro);
+            DownFileTask.OnUpLoadEvent += new UpLoadEvent(upLoadEvent);
+            DownFileTask.OnGroupChatPic += new GroupChatPic(DownFileTask_OnDownEvent);
 
             splitContainer2.FixedPanel = FixedPanel.Panel1;
 
@@ -163,6 +166,10 @@ namespace IMTalk.IMPanel
                 // The event is set after the table update, so a thread woken by it reads the new
                 // url. A ManualResetEvent stays signalled until it is Reset.
                 uploadresertevent.Set();
+                if (msg.StartsWith("gao_"))
+                {
+                    uploadabtevent.Set();
+                }
             }
             catch (Exception)
             {
@@ -394,20 +401,40 @@ namespace IMTalk.IMPanel
                         {
                             SafeInvoke sinvoke = new SafeInvoke(() =>
                             {
-                                FileReseaveChatPanel frcptemp = (FileReseaveChatPanel)fileDown[hashtable["msgid"].ToString()];
-                                frcptemp.showui(true, hashtable["varpath"].ToString());
+                                FileReseaveChatPanel frcptemp = fileDown[hashtable["msgid"] + ""] as FileReseaveChatPanel;
+                                if (frcptemp != null)
+                                {
+                                    frcptemp.showui(true, hashtable["varpath"].ToString());
+                                }
                                 //更新数据库的变动
-                                FriendMsg fm = BizDb.DaoFriendsMsg.getMsgId(hashtable["msgid"].ToString());
+                                FriendMsg fm = BizDb.DaoFriendsMsg.getMsgId(hashtable["msgid"] + "");
+                                // A group file has no friend message: its group message is updated.
+                                GmGid gm = fm == null ? BizDb.DaoGmGid.getMsgId(hashtable["msgid"] + "") : null;
+                                if (fm == null && gm == null)
+                                {
+                                    return;
+                                }
                                 // The message row now records the local path and the downloaded
                                 // flag. On failure the update is rolled back, and the transaction
                                 // is always released. BizDb must be a SQLiteDataBase for these
                                 // casts.
-                                fm.TRANSLATIONCONTENT = hashtable["varpath"].ToString();
-                                fm.ISDOWN = 1;
+                                if (fm != null)
+                                {
+                                    fm.TRANSLATIONCONTENT = hashtable["varpath"].ToString();
+                                    fm.ISDOWN = 1;
+                                }
+                                else
+                                {
+                                    gm.TRANSLATIONCONTENT = hashtable["varpath"].ToString();
+                                    gm.ISDOWN = 1;
+                                }
                                 try
                                 {
                                     ((SQLiteDataBase)IMTalkDBDAO.BizDb).BeginTransaction();
-                                    BizDb.DaoFriendsMsg.updateForUUid(fm);
+                                    if (fm != null)
+                                        BizDb.DaoFriendsMsg.updateForUUid(fm);
+                                    else
+                                        BizDb.DaoGmGid.updateForUUid(gm);
                                     ((SQLiteDataBase)IMTalkDBDAO.BizDb).CommitTransaction();
                                 }
                                 catch (Exception)
@@ -423,8 +450,18 @@ namespace IMTalk.IMPanel
                         }
                         break;
                     #endregion
-                    // Type 13 is accepted and deliberately ignored.
+                    // 13: a group chat picture (OnGroupChatPic), shown like case 12.
                     case 13:
+                        this.BeginInvoke(new SafeInvoke(() =>
+                        {
+                            GmGid gm = BizDb.DaoGmGid.getMsgId(hashtable["msgid"].ToString());
+                            ReseaveChatPanel rcptemp = gm == null ? null : (ReseaveChatPanel)showPicHashtable[gm.MID];
+                            if (rcptemp != null)
+                            {
+                                rcptemp.showsuolietu(FileHandler.getContentImg(gm.CONTENT, SysHandler.fileSize.Width, SysHandler.fileSize.Height));
+                                showPicHashtable.Remove(gm.MID);
+                            }
+                        }));
                         break;
                 }
             }

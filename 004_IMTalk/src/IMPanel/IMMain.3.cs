@@ -141,6 +141,13 @@ namespace IMTalk.IMPanel
                             if (currentfrineds != null && currentfrineds.FRIENDID == friendMsg.FROMID)
                             {
                                 AddFriendMsg(friendMsg, tableLayoutPanel1.RowCount, friendMsg.FROMID);
+                                // A text is read aloud as in a group, in its translation when
+                                // AddFriendMsg made one.
+                                string voice = LanguageChange.LanguageContent(GetCurrentUser.CurrentUser.LANGUAGE);
+                                if (friendMsg.MSGTYPE == 1 && !string.IsNullOrEmpty(voice) && SysConfig.GetIsVoice(GetCurrentUser.UserID))
+                                {
+                                    hciOperation.getHciOperation().play(string.IsNullOrEmpty(friendMsg.TRANSLATIONCONTENT) ? friendMsg.CONTENT : friendMsg.TRANSLATIONCONTENT, voice);
+                                }
                             }
                             else
                             {
@@ -1017,6 +1024,9 @@ namespace IMTalk.IMPanel
                     }
                     if (msgType.Equals(ActionMessage.ACTION_GROUPNUMBER_CHANGED))
                     {
+                        // The notice and the open chat are handled on the UI thread.
+                        base.BeginInvoke(new SafeInvoke(delegate
+                        {
                         // Only type 1 is handled, with a notice built from "nm". Other types are
                         // ignored.
                         if (Convert.ToInt32(hashtable["type"]) == 1)
@@ -1109,6 +1119,8 @@ namespace IMTalk.IMPanel
                             return;
                         }
                         return;
+                        }));
+                        return;
                     }
                     else
                     {
@@ -1117,7 +1129,7 @@ namespace IMTalk.IMPanel
                             // This only removes the group from the group list. The recent list and
                             // any open chat are left as they are.
                             string gId = hashtable["gid"] + "";
-                            grouplsb.RemoveGroup(gId);
+                            base.BeginInvoke(new SafeInvoke(delegate { grouplsb.RemoveGroup(gId); }));
                             return;
                         }
                         if (msgType.Equals(ActionMessage.ACTION_CONTACTER_VERIFY))

@@ -602,6 +602,7 @@ namespace IMTalk.IMPanel
                     content.Add("usertype", (int)userType.group);
                     content.Add("msgid", friendsMsg.MID);
                     DownFileTask.downfileQueue.Enqueue(content);
+                    DownFileTask.downfileEvent.Set();
                 }
             }
             catch (Exception ex)

@@ -171,8 +171,9 @@ namespace IMTalk.IMPanel
                 else {
                     // A message that is not a friend message is looked up as a group message. If
                     // neither exists, the exception path below runs.
+                    // A received group message keeps the file's address in its JSON only.
                     GmGid sgmsg = IMTalkDBDAO.BizDb.DaoGmGid.getMsgId(objectid);
-                    fu = sgmsg.CONTENT;
+                    fu = Newtonsoft.Json.Linq.JObject.Parse(sgmsg.JSONCONTENT)["mb"].ToString();
                 }
 
                 Hashtable ht = new Hashtable();

@@ -217,8 +217,7 @@ namespace IMTalk.IMPanel
                 }
                 else if (friendsMsg.MSGTYPE == 4)//文件
                 {
-                    // File bubbles are always wrapped in a panel at postion, whatever the row
-                    // count. Here Uid is MID, while image and text bubbles use OBJID.
+                    // Here Uid is MID, while image and text bubbles use OBJID.
                     chatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT,
                         FileHandler.GetImg(currentfrineds.AVATARD, VarType.HeadImg), currentfrineds.FRIENDNACKNAME, friendsMsg.ISDOWN == 1 ? true : false);
                     chatPanel.Uid = friendsMsg.MID.ToString();
@@ -235,11 +234,19 @@ namespace IMTalk.IMPanel
                         this.fileDown.Remove(friendsMsg.MID.ToString());
                     }
                     this.fileDown.Add(friendsMsg.MID.ToString(), chatPanel);
-                    Panel panel = new Panel();
-                    panel.Dock = System.Windows.Forms.DockStyle.Top;
-                    panel.Height = chatPanel.Height + 30;
-                    this.tableLayoutPanel1.Controls.Add(panel, 0, postion);
-                    panel.Controls.Add(chatPanel);
+                    chatPanel.Anchor = AnchorStyles.Left;
+                    if (this.tableLayoutPanel1.RowCount == 1)
+                    {
+                        Panel panel = new Panel();
+                        panel.Dock = System.Windows.Forms.DockStyle.Top;
+                        panel.Height = chatPanel.Height + 30;
+                        this.tableLayoutPanel1.Controls.Add(panel, 0, postion);
+                        panel.Controls.Add(chatPanel);
+                    }
+                    else
+                    {
+                        this.tableLayoutPanel1.Controls.Add(chatPanel, 0, postion + 1);
+                    }
 
 
                 }
@@ -529,6 +536,7 @@ namespace IMTalk.IMPanel
                     table.Add("usertype", 12);
 
                     IMComm.remotecall.DownFileTask.downfileQueue.Enqueue(table);
+                    IMComm.remotecall.DownFileTask.downfileEvent.Set();
 
 
                 }

@@ -47,7 +47,11 @@ namespace WindowsApplication1.UCControl
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new Glass.SafeInvoke(delegate { setsendpic(flag); }));
+                // A row no longer shown (its chat was closed) has no window to invoke on.
+                if (IsHandleCreated)
+                {
+                    BeginInvoke(new Glass.SafeInvoke(delegate { setsendpic(flag); }));
+                }
                 return;
             }
             setsendpicok(flag);

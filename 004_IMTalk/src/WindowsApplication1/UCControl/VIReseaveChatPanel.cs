@@ -374,6 +374,12 @@ namespace WindowsApplication1.UCControl
         }
         private void DownMP4Event(int filetype, Hashtable hashtable)
         {
+            // Only the clip this row asked for ("ab"), once.
+            if (!(hashtable["fu"] + "").Equals(JObject.Parse(friendmsg.JSONCONTENT)["ab"] + ""))
+            {
+                return;
+            }
+            DownFileTask.OnDownEvent -= new DownEvent(DownMP4Event);
             Glass.SafeInvoke del = new Glass.SafeInvoke(delegate()
             {
                 try
@@ -401,6 +407,12 @@ namespace WindowsApplication1.UCControl
         }
         private void DownEvent(int filetype, Hashtable hashtable)
         {
+            // Only the preview this row asked for ("mb"), once.
+            if (!(hashtable["fu"] + "").Equals(JObject.Parse(friendmsg.JSONCONTENT)["mb"] + ""))
+            {
+                return;
+            }
+            DownFileTask.OnDownEvent -= new DownEvent(DownEvent);
             Glass.SafeInvoke del = new Glass.SafeInvoke(delegate()
             {
                 try
