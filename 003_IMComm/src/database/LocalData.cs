@@ -143,8 +143,33 @@ namespace IMComm.database
 
         public static void updateContacterVerifyStatus(long contacterID, int status)
         {
+            execute("update T_VERIFY set STATUS=@VALUE where UID=@ID", status, contacterID);
+        }
 
-
+        /// <summary>
+        /// Runs one update with its two values as parameters, in a transaction of its own.
+        /// </summary>
+        private static void execute(string sql, object value, long id)
+        {
+            try
+            {
+                IMTalkDBDAO.BizDb.BeginTransaction();
+                using (SQLiteCommand cmd = new SQLiteCommand(sql, IMTalkDBDAO.BizDb.CurrentConnection, IMTalkDBDAO.BizDb.CurrentTransaction))
+                {
+                    SQLiteCommandUtils.Add(cmd, "@VALUE", value);
+                    SQLiteCommandUtils.Add(cmd, "@ID", id);
+                    cmd.ExecuteNonQuery();
+                }
+                IMTalkDBDAO.BizDb.CommitTransaction();
+            }
+            catch (Exception)
+            {
+                IMTalkDBDAO.BizDb.RollbackTransaction();
+            }
+            finally
+            {
+                IMTalkDBDAO.BizDb.ReleaseTransaction();
+            }
         }
 
         public static void markAllContacterVerifyReaded()
@@ -997,8 +1022,7 @@ namespace IMComm.database
 
         public static void saveGroupStat(long groupid, int stat)
         {
-
-
+            execute("update T_GROUPS set STAT=@VALUE where GID=@ID", stat.ToString(), groupid);
         }
 
 

@@ -702,18 +702,14 @@ namespace IMTalk.IMPanel
                                     string groupIdText = hashtable["gid"].ToString();
 
                                     Groups groupId = BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupIdText));
-                                    // The entry is rebuilt only when the group has an avatar name
-                                    // and that file is not yet on disk. Here the full path is
-                                    // passed, while other branches pass the result of GetImgPath.
-                                    if (groupId != null && !string.IsNullOrEmpty(groupId.AVATARD))
+                                    // The entry is rebuilt with the new name.
+                                    if (groupId != null)
                                     {
-                                        string text = Path.Combine(FileHandler.HeaderImagePath, groupId.AVATARD);
-                                        if (!File.Exists(text))
+                                        string text = FileHandler.GetImgPath(groupId.AVATARD, VarType.Group);
                                         {
                                             int gID = groupId.GID;
                                             GroupContext @group = new GroupContext(gID.ToString(), groupId.NAME, groupId.MNGERID.ToString(), groupId.NOTICE, groupId.MEMBERVER.ToString(), text);
-                                            grouplsb.RemoveGroup(groupId.GID.ToString());
-                                            grouplsb.AddGroup(@group);
+                                            grouplsb.insertGroup(@group, grouplsb.GroupPostion(groupId.GID.ToString()));
                                         }
                                     }
                                 }
@@ -979,7 +975,8 @@ namespace IMTalk.IMPanel
                                                 // The group row is read again after saving so the
                                                 // list entries below use the updated name and
                                                 // avatar.
-                                                LocalData.saveMyGroupList(list);
+                                                // Only the groups found are saved: the others stay.
+                                                foreach (Group g in list) LocalData.saveGroup(g);
                                                 groups = BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupid));
                                             }
                                             catch (Exception)
@@ -1124,6 +1121,22 @@ namespace IMTalk.IMPanel
                     }
                     else
                     {
+                        if (msgType.Equals(ActionMessage.ACTION_GROUPLIST_CHANGED))
+                        {
+                            // A group this user was put in (push 54) is listed; one the user was
+                            // removed from (STAT 1) stays out.
+                            base.BeginInvoke(new SafeInvoke(delegate
+                            {
+                                foreach (Groups g in BizDb.DaoGroups.getAllList())
+                                {
+                                    if (g.STAT != "1" && grouplsb.GroupPostion(g.GID + "") < 0)
+                                    {
+                                        addGroup(g);
+                                    }
+                                }
+                            }));
+                            return;
+                        }
                         if (msgType.Equals(ActionMessage.ACTION_GROUPNUMBER_KICKOUT))
                         {
                             // This only removes the group from the group list. The recent list and

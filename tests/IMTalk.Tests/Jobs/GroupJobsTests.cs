@@ -161,9 +161,11 @@ namespace IMTalk.Tests.Jobs
             using (var bob = new ProgramUser(server, "bob", "bob123"))
             {
                 alice.Run(Open);
+                bob.Run(Open);
                 string gid = alice.Run(Create, "周末", "1002", "1003");
                 Assert.Contains("周末", alice.Run(Groups));
                 Assert.True(ProgramUser.Wait(() => bob.Run(Group, gid) == "周末   1001,1002,1003"), bob.Run(Group, gid));
+                Assert.True(ProgramUser.Wait(() => bob.Run(Groups).Contains("周末")), bob.Run(Groups));
             }
         }
 
