@@ -5,10 +5,12 @@ set -e
 cd "$(dirname "$0")"
 dotnet build IMTalk.sln -nologo -v q -clp:ErrorsOnly
 export MONO_IOMAP=all
-mkdir -p out
+# A home of their own, so that no earlier run's settings (Mono keeps its file dialog's last folder there) matter.
+rm -rf out/home
+mkdir -p out/home
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/IMTalk.Tests/bin/Debug/IMTalk.Tests.dll -noshadow -xml out/tests.xml "$@"
+HOME="$PWD/out/home" xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/IMTalk.Tests/bin/Debug/IMTalk.Tests.dll -noshadow -xml out/tests.xml "$@"
 rc=$?
 set -e
 python3 - <<'PY'
