@@ -61,7 +61,7 @@ namespace IMTalk.Dlg
                 JObject ct = new JObject();
                 ct.Add("nm", txtGroupName.Text.Trim());
                 ct.Add("ls", ls);
-                JObject reply = IMCommDeleterGroupMember.publish(53, ct);
+                JObject reply = DlgUserInfo.send(53, ct);
                 if (Convert.ToInt32(reply["ak"].ToString()) != 0)
                 {
                     MessageBox.Show("创建群失败：" + reply["ad"], "提示");

@@ -46,31 +46,6 @@ namespace IMTalk.Dlg
             pic.Image = FileHandler.GetImg(user != null ? user.AVATARD : f.AVATARD, VarType.UserMiddeHeadIcon);
         }
 
-        /// <summary>
-        /// 发送呼叫（191）或呼叫回应（193），返回服务器应答
-        /// </summary>
-        internal static JObject send(int cd, JObject ct)
-        {
-            string mid = LYUUID.randomUUID();
-            JObject json = new JObject();
-            json.Add("oi", mid);
-            json.Add("cd", cd);
-            json.Add("ct", ct);
-            DataPacketEncoder encoder = new DataPacketEncoder(MessageType.PUBLISH, false, json, null);
-            encoder.encode(MessageDispatcher.imSession.getAesKey(), MessageDispatcher.imSession.getAesIV(), MessageDispatcher.imSession.getAesIV());
-            encoder.setMessageID(mid);
-            DataPacketDecoder puback = MessageDispatcher.transMessage(encoder);
-            if (puback == null || puback.getMessageType() != MessageType.PUBACK)
-            {
-                throw new IOException("服务器连接哪去了！");
-            }
-            if (!puback.isEncrypt())
-            {
-                throw new IOException("必须加密，不加密关闭！");
-            }
-            return puback.getJObject();
-        }
-
         private void DlgCall_Shown(object sender, EventArgs e)
         {
             try
@@ -78,7 +53,7 @@ namespace IMTalk.Dlg
                 JObject ct = new JObject();
                 ct.Add("si", friends.SESSIONID);
                 ct.Add("ui", friends.FRIENDID);
-                JObject ret = send(191, ct);
+                JObject ret = DlgUserInfo.send(191, ct);
                 if (ret["ak"] != null && ret["ak"].ToString().Equals("0"))
                 {
                     return;
@@ -100,7 +75,7 @@ namespace IMTalk.Dlg
                 ct.Add("sr", 1);
                 ct.Add("si", friends.SESSIONID);
                 ct.Add("ui", friends.FRIENDID);
-                send(193, ct);
+                DlgUserInfo.send(193, ct);
             }
             catch (Exception)
             {

@@ -35,7 +35,7 @@ namespace IMTalk.Dlg
             {
                 try
                 {
-                    JObject reply = IMCommDeleterGroupMember.publish(202, new JObject());
+                    JObject reply = DlgUserInfo.send(202, new JObject());
                     if (Convert.ToInt32(reply["ak"].ToString()) != 0)
                     {
                         MessageBox.Show("获取二维码失败" + reply["ad"], "提示");

@@ -41,7 +41,7 @@ namespace IMTalk.Dlg
                 ct.Add("sr", sr);
                 ct.Add("si", Friends.SESSIONID);
                 ct.Add("ui", Friends.FRIENDID);
-                JObject ret = DlgCall.send(193, ct);
+                JObject ret = DlgUserInfo.send(193, ct);
                 if (ret["ak"] == null || !ret["ak"].ToString().Equals("0"))
                 {
                     MessageBox.Show("回应失败：" + ret["ad"], "提示");

@@ -94,31 +94,6 @@ namespace IMTalk.Dlg
             return gm;
         }
 
-        /// <summary>
-        /// 发一个请求 {oi, cd, ct}，返回服务器的回复 {ak, ad, ct}。
-        /// </summary>
-        internal static JObject publish(int cd, JObject ct)
-        {
-            string mid = LYUUID.randomUUID();
-            JObject json = new JObject();
-            json.Add("oi", mid);
-            json.Add("cd", cd);
-            json.Add("ct", ct);
-            DataPacketEncoder encoder = new DataPacketEncoder(MessageType.PUBLISH, false, json, null);
-            encoder.encode(MessageDispatcher.imSession.getAesKey(), MessageDispatcher.imSession.getAesIV(), MessageDispatcher.imSession.getAesIV());
-            encoder.setMessageID(mid);
-            DataPacketDecoder puback = MessageDispatcher.transMessage(encoder);
-            if (puback == null || puback.getMessageType() != MessageType.PUBACK)
-            {
-                throw new IOException("服务器连接哪去了！");
-            }
-            if (!puback.isEncrypt())
-            {
-                throw new IOException("必须加密，不加密关闭！");
-            }
-            return puback.getJObject();
-        }
-
         private void gBtnOK_Click(object sender, EventArgs e)
         {
             ContextUserLst.Clear();
@@ -138,7 +113,7 @@ namespace IMTalk.Dlg
                 JObject ct = new JObject();
                 ct.Add("gid", groups.GID);
                 ct.Add("ls", ls);
-                JObject reply = publish(modify == GroupMemberModify.addMember ? 59 : 61, ct);
+                JObject reply = DlgUserInfo.send(modify == GroupMemberModify.addMember ? 59 : 61, ct);
                 if (Convert.ToInt32(reply["ak"].ToString()) != 0)
                 {
                     MessageBox.Show("操作失败：" + reply["ad"], "提示");

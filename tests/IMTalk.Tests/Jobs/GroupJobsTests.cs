@@ -507,7 +507,7 @@ namespace IMTalk.Tests.Jobs
             using (var dave = new ProgramUser(server, "dave", "dave123"))
             using (var carol = new ProgramUser(server, "carol", "carol123"))
             {
-                dave.Run(a => typeof(IMCommDeleterGroupMember).GetMethod("publish", BindingFlags.NonPublic | BindingFlags.Static)
+                dave.Run(a => typeof(DlgUserInfo).GetMethod("send", BindingFlags.NonPublic | BindingFlags.Static)
                     .Invoke(null, new object[] { 13, new Newtonsoft.Json.Linq.JObject { { "ui", 1003 }, { "vfd", "我是Dave" } } }).ToString());
                 Assert.True(ProgramUser.Wait(() => carol.Run(a => (IMTalkDBDAO.BizDb.DaoVerify.LoglastRecord() != null).ToString()) == "True"));
                 Assert.Equal("4", carol.Run(a => { Open(a); return F<Button>("BtnTalk").Tag.ToString(); }));
