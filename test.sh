@@ -10,7 +10,7 @@ rm -rf out/home
 mkdir -p out/home
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 set +e
-HOME="$PWD/out/home" xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/IMTalk.Tests/bin/Debug/IMTalk.Tests.dll -noshadow -xml out/tests.xml "$@"
+HOME="$PWD/out/home" xvfb-run -a -s "-screen 0 1280x1024x24" mono --debug "$runner" tests/IMTalk.Tests/bin/Debug/IMTalk.Tests.dll -noshadow -xml out/tests.xml "$@"
 rc=$?
 set -e
 python3 - <<'PY'

@@ -327,9 +327,12 @@ namespace IMTalk.Tests.Jobs
                 bob.Run(a => { Ui.All<Button>(Dialog<DlgReceiveCall>()).Single(b => b.Name == "gbtnOk").PerformClick(); return ""; });
                 Assert.True(Wait(() => bob.Run(a => F<bool>("begin") + " " + F<IMTalkDB.DBObject.Friends>("currentfrineds")?.FRIENDID) == "True 1001"));
                 Assert.True(Wait(() => alice.Run(a => F<bool>("begin") + " " + (Dialog<DlgCall>() == null)) == "True True"));
-                alice.Run(speak);
-                bob.Run(speak);
-                Assert.True(Wait(() => bob.Run(Rows).Split('|').Count(r => r == "1:0:0") == 3 && bob.Run(Rows).Contains("1:1:0")));
+                // The speech stand-in, like the engine, is one per process and reports to the last program that
+                // set it up; here both users share one process, so each takes it back before it stops.
+                Func<string[], string> stop = a => { hciOperation.getHciOperation().InitRecorder(); F<ToolStripButton>("toolStripButton1").PerformClick(); return ""; };
+                alice.Run(stop);
+                bob.Run(stop);
+                Assert.True(Wait(() => bob.Run(Rows).Split('|').Count(r => r == "1:0:0") == 3 && bob.Run(Rows).Contains("1:1:0")), bob.Run(Rows) + " / " + alice.Run(Rows) + " / " + bob.Run(Texts));
                 Assert.Equal(4, bob.Run(Texts).Split('|').Count(t => t.Contains("语音说的话")));
             });
         }
