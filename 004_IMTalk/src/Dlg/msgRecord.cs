@@ -97,7 +97,7 @@ namespace IMTalk.Dlg
             }
             if (friends != null)
             {
-                return friends.FRIENDNACKNAME;
+                return IMTalkDBDAO.BizDb.DaoUser.getUserforUid(uid).NICK;
             }
             GroupMember gm = IMTalkDBDAO.BizDb.DaoGroupsMember.getListGroupId(Convert.ToInt32(id), uid);
             return gm != null ? gm.NICK : uid.ToString();

@@ -280,7 +280,7 @@ namespace IMTalk.IMControls
 
         public void SetText(string lblinfo)
         {
-            lblApproval.Text = lblinfo;
+            lblverinfo.Text = "验证消息: " + lblinfo;
         }
 
         public void setwidth(int width)

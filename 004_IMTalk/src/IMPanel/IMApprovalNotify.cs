@@ -49,9 +49,9 @@ namespace IMTalk.IMPanel
             verifylst = IMTalkDBDAO.BizDb.DaoVerify.getVerifylst();
             for (int i = 0; i < verifylst.Count; i++)
             {
-                // Only the own sent request (STATUS 3) comes up decided; handled rows are disabled
-                // below by READED.
-                UCApproval approval = new UCApproval(verifylst[i].VFD, verifylst[i].STATUS == 3 ? NotifyRet.VERIFYSEND : NotifyRet.NONE, verifylst[i].UID.ToString());
+                // The row shows the requester, the request's time and its message; handled rows are
+                // disabled below by READED.
+                UCApproval approval = new UCApproval(verifylst[i]);
                 // Rows are 20 pixels narrower than the auto-scrolling panel, which keeps them
                 // clear of its vertical scroll bar.
                 approval.setwidth(panelControl.Width - 20);
@@ -75,9 +75,9 @@ namespace IMTalk.IMPanel
 
         List<Verify> verifylst;
         /// <summary>
-        /// Opens the sender's details modally, then reloads the request. The row text changes only
-        /// if the record is now marked read and the row is still in the table. Any failure is
-        /// dropped silently.
+        /// Opens the sender's details modally, then reloads the request. The row is disabled and its
+        /// text changes only if the record is now marked read and the row is still in the table. Any
+        /// failure is dropped silently.
         /// </summary>
         void ucApproval_OnDoubleClick(string acc)
         {
@@ -92,6 +92,7 @@ namespace IMTalk.IMPanel
                     UCApproval approval = (UCApproval)ucpprovalHashTable[acc];
                     if (approval!=null)
                     {
+                        approval.setbtnStatus(false);
                         approval.SetText(sysnotify.VFD);
                     }
                 }

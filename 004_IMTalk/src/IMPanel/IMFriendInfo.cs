@@ -459,7 +459,7 @@ namespace IMTalk.IMPanel
             this.slblSigninfo.Name = "slblSigninfo";
             this.slblSigninfo.Size = new System.Drawing.Size(313, 35);
             this.slblSigninfo.TabIndex = 8;
-            this.slblSigninfo.Text = "测试完全测试测试测试测试测试";
+            this.slblSigninfo.Text = "";
             this.slblSigninfo.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // skinLabel4

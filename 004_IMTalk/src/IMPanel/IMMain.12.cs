@@ -846,6 +846,8 @@ namespace IMTalk.IMPanel
             MIVATIX.DBComm.DBObject.User user = BizDb.DaoUser.getUserforUid(currentfrineds.FRIENDID);
             IMFriendInfo dlg = new IMFriendInfo(user);
             dlg.ShowDialog();
+            // The dialog may have switched translation for this friend, as opening the chat reads it.
+            this.isTransate = BizDb.DaoTranslate.getUID(currentfrineds.FRIENDID, "1") == null;
         }
 
         private void toolStripButton3_Click(object sender, EventArgs e)

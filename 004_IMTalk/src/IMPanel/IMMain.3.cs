@@ -442,9 +442,13 @@ namespace IMTalk.IMPanel
                                                             contextGroup.MemberList.Clear();
                                                             recentlsb.RemoveUnit(contextGroup);
                                                             grouplsb.RemoveGroup(sessionMessage.getSessionID() + "");
-                                                            // The chat area is emptied because the group the
-                                                            // user may be viewing is gone.
-                                                            splitContainer2.Panel2.Controls.Clear();
+                                                            // The chat area is emptied, and the group forgotten, only
+                                                            // when it is the group the user is viewing.
+                                                            if (currentGroups != null && currentGroups.GID == gID)
+                                                            {
+                                                                splitContainer2.Panel2.Controls.Clear();
+                                                                currentGroups = null;
+                                                            }
                                                         }
                                                     }
                                                 }

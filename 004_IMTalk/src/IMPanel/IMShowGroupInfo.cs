@@ -322,6 +322,10 @@ namespace IMTalk.IMPanel
 				
 				MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoGroups.updateForUUid(CurrentGroups);
 				MIVATIX.DBComm.IMTalkDBDAO.BizDb.CommitTransaction();
+				// LocalData's cached group is saved again on member pushes, so it takes the new name and notice too.
+				IMComm.model.Group cached = IMComm.database.LocalData.queryGroupWithGroupID(CurrentGroups.GID);
+				cached.setGroupName(CurrentGroups.NAME);
+				cached.setNotice(CurrentGroups.NOTICE);
 			}
 			catch (Exception ex)
 			{

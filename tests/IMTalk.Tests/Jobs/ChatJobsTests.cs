@@ -167,7 +167,7 @@ namespace IMTalk.Tests.Jobs
         {
             Both((alice, bob) =>
             {
-                Assert.Equal("我的好友:1001,1002,1003 黑名单: 我的群组:5001 最近联系人:", alice.Run(a => string.Join(" ", new[] { "userlsb", "grouplsb", "recentlsb" }
+                Assert.Equal("我的好友:1001,1002,1003 黑名单:1004 我的群组:5001 最近联系人:", alice.Run(a => string.Join(" ", new[] { "userlsb", "grouplsb", "recentlsb" }
                     .SelectMany(l => List(l).Items).Select(i => i.Text + ":" + string.Join(",", i.SubItems.Select(s => s.ID))))));
                 bob.Run(OpenChat, "1003");
                 alice.Run(OpenChat, "1002");
@@ -197,16 +197,21 @@ namespace IMTalk.Tests.Jobs
                 Assert.True(Wait(() => bob.Run(Texts).Contains("[ko] 你好")));
                 Assert.True(Wait(() => alice.Run(Rows) == "1:1:0"));
                 Assert.Equal("True", bob.Run(a => typeof(hciOperation).GetField("playerInit", Own).GetValue(hciOperation.getHciOperation()) + ""));
-                bob.Run(a =>
+                // Switched off from the open chat's header (好友资料), the next text comes alone.
+                bob.Run(Click, "toolStripButton2");
+                string off = "";
+                Assert.True(Wait(() => (off += bob.Run(a =>
                 {
-                    var info = new IMFriendInfo(IMTalkDBDAO.BizDb.DaoUser.getUserforUid(1001));
-                    info.Show();
+                    IMFriendInfo info = Dialog<IMFriendInfo>();
+                    if (info == null) return "";
                     Ui.All<CheckBox>(info).Single(c => c.Name == "cbbIsTranslate").Checked = false;
                     Ui.All<Button>(info).Single(c => c.Name == "gbtnNickUpdata").PerformClick();
-                    OpenChat(new[] { "1003" });
-                    return OpenChat(new[] { "1001" });
-                });
-                Assert.Equal("Alice|你好", bob.Run(Texts));
+                    return "off";
+                })) != ""));
+                alice.Run(Say, "再见");
+                Assert.True(Wait(() => bob.Run(Texts).EndsWith("Alice|再见")), bob.Run(Texts));
+                bob.Run(a => { OpenChat(new[] { "1003" }); return OpenChat(new[] { "1001" }); });
+                Assert.Equal("Alice|你好|Alice|再见", bob.Run(Texts));
             });
         }
 
@@ -361,6 +366,10 @@ namespace IMTalk.Tests.Jobs
                 Assert.True(Wait(() => (got = alice.Run(history)) != ""));
                 alice.Run(history, "close");
                 Assert.Matches("^Alice .*: 第一句\r?\n小B .*: 回答$", got);
+                bob.Run(Click, "toolStripButton13");
+                Assert.True(Wait(() => (got = bob.Run(history)) != ""));
+                bob.Run(history, "close");
+                Assert.Matches("^Alice .*: 第一句\r?\nBob .*: 回答$", got);
                 alice.Run(OpenChat, "g", "5001");
                 alice.Run(Say, "群里说");
                 alice.Run(Click, "toolStripButton13");

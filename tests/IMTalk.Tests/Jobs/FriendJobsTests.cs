@@ -20,7 +20,7 @@ using Xunit;
 namespace IMTalk.Tests.Jobs
 {
     /// <summary>Job 8 (friends) and the recent list's delete jobs, run in the main window of signed-in users of the
-    /// stand-in server (alice 1001, bob 1002, carol 1003 are friends; dave 1004 is nobody's friend). The static
+    /// stand-in server (alice 1001, bob 1002, carol 1003 are friends; dave 1004 is alice's, on her blacklist). The static
     /// helpers run in a user's domain (ProgramUser.Run), where main is that user's main window.</summary>
     public class FriendJobsTests : IClassFixture<StandInServer>
     {
@@ -198,13 +198,13 @@ namespace IMTalk.Tests.Jobs
             using (var alice = new ProgramUser(server, "alice", "alice123"))
             {
                 alice.Run(Open);
-                Assert.Equal("Bob True False", alice.Run(a =>
+                Assert.Equal("Bob| True False", alice.Run(a =>
                 {
                     string s = "";
                     When<IMFriendInfo>(d =>
                     {
                         var on = Ui.Find<CheckBox>(d, "cbbIsTranslate");
-                        s = Ui.Find<Control>(d, "slblNick").Text + " " + on.Checked;
+                        s = Ui.Find<Control>(d, "slblNick").Text + "|" + Ui.Find<Control>(d, "slblSigninfo").Text + " " + on.Checked;
                         on.Checked = false;
                         Ui.Click(Button(d, "gbtnNickUpdata"));
                     });
@@ -293,17 +293,18 @@ namespace IMTalk.Tests.Jobs
         }
 
         /// <summary>The details dialog of a request (AddFriendsInfo, a double click on a row of 审批): the nickname of a
-        /// user it had to ask the server for, its hover colours, and the row it answers.</summary>
+        /// user it had to ask the server for, its hover colours; the row (requester, time, message) it answers is
+        /// disabled after.</summary>
         [Fact]
         public void A_request_answered_in_its_details_updates_its_row_once()
         {
             using (var dave = new ProgramUser(server, "dave", "dave123"))
-            using (var alice = new ProgramUser(server, "alice", "alice123"))
+            using (var carol = new ProgramUser(server, "carol", "carol123"))
             {
                 dave.Run(Open);
-                alice.Run(Open);
-                dave.Run(Ask, "alice");
-                Assert.Equal("Alice Red Red Transparent", dave.Run(a =>
+                carol.Run(Open);
+                dave.Run(Ask, "carol");
+                Assert.Equal("Carol Red Red Transparent", dave.Run(a =>
                 {
                     string s = "";
                     When<IMApprovalNotify>(d =>
@@ -318,24 +319,23 @@ namespace IMTalk.Tests.Jobs
                             s += " " + min.BackColor.Name;
                             Ui.Click(close);
                         });
-                        Fire(Ui.Find<Label>((UCApproval)d.ucpprovalHashTable["1001"], "lblApproval"), "OnDoubleClick", EventArgs.Empty);
+                        Fire(Ui.Find<Label>((UCApproval)d.ucpprovalHashTable["1003"], "lblApproval"), "OnDoubleClick", EventArgs.Empty);
                         Ui.Click(Ui.Find<PictureBox>(d, "PBClose"));
                     });
                     MainMenu("审批");
                     return s;
                 }));
-                Assert.True(ProgramUser.Wait(() => alice.Run(a => Asked(1004)) != "none"));
-                Assert.Equal("True 2 1 1", alice.Run(a =>
+                Assert.True(ProgramUser.Wait(() => carol.Run(a => Asked(1004)) != "none"));
+                Assert.Equal("Dave True 验证消息: 我是Dave False False True 2 1 1", carol.Run(a =>
                 {
                     string s = "";
                     When<IMApprovalNotify>(d =>
                     {
                         var row = (UCApproval)d.ucpprovalHashTable["1004"];
+                        s = Ui.Find<Label>(row, "lblApproval").Text + " " + (Ui.Find<Label>(row, "label1").Text == DateTime.Parse(Request(1004).ST).ToString("MM-dd HH:mm")) + " " + Ui.Find<Label>(row, "lblverinfo").Text;
                         When<AddFriendsInfo>(f => Ui.Click(Button(f, "gbtnRefuse")));
                         Fire(Ui.Find<Label>(row, "lblApproval"), "OnDoubleClick", EventArgs.Empty);
-                        s = Ui.Find<Label>(row, "lblApproval").Text.Contains("已经拒绝") + "";
-                        // Refused again from the row: the server has no such request any more.
-                        Ui.Click(Button(row, "gbtnRefuse"));
+                        s += " " + Button(row, "gbtnagree").Enabled + " " + Button(row, "gbtnRefuse").Enabled + " " + Ui.Find<Label>(row, "lblverinfo").Text.Contains("已经拒绝");
                         Ui.Click(Ui.Find<PictureBox>(d, "PBClose"));
                     });
                     MainMenu("审批");

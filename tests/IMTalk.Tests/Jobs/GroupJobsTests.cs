@@ -208,6 +208,12 @@ namespace IMTalk.Tests.Jobs
                     GroupMenu("5001", "群资料");
                     return seen;
                 }));
+                // A member leaving keeps the new name and notice at the manager.
+                string ver = alice.Run(a => IMTalkDBDAO.BizDb.DaoGroups.getGroupId(5001).MEMBERVER + "");
+                using (var carol = new ProgramUser(server, "carol", "carol123"))
+                    carol.Run(a => { Open(a); GroupMenu("5001", "退出该群"); return ""; });
+                Assert.True(ProgramUser.Wait(() => alice.Run(a => IMTalkDBDAO.BizDb.DaoGroups.getGroupId(5001).MEMBERVER + "") != ver));
+                Assert.Equal("测试组 周四发版 ffff0000 1001,1002", alice.Run(Group, "5001"));
             }
         }
 
@@ -284,9 +290,12 @@ namespace IMTalk.Tests.Jobs
                 Assert.True(ProgramUser.Wait(() => carol.Run(Group, gid) == "项目   1001,1002,1003"), carol.Run(Group, gid));
                 Assert.True(ProgramUser.Wait(() => carol.Run(Groups).Contains("项目")), carol.Run(Groups));
                 Assert.True(ProgramUser.Wait(() => bob.Run(Group, gid) == "项目   1001,1002,1003"), bob.Run(Group, gid));
+                bob.Run(OpenGroup, "5001");
                 Assert.Equal("群成员（2） 1001,1003", alice.Run(ChangeMembers, "del", "1002"));
                 Assert.True(ProgramUser.Wait(() => carol.Run(Group, gid) == "项目   1001,1003"), carol.Run(Group, gid));
                 Assert.True(ProgramUser.Wait(() => !bob.Run(Groups).Contains("项目")), bob.Run(Groups));
+                // Removed from a group that is not open: the open chat stays.
+                Assert.Equal("True", bob.Run(a => F<SplitContainer>("splitContainer2").Panel2.Controls.Contains(F<Control>("pimtalk")) + ""));
             }
         }
 
