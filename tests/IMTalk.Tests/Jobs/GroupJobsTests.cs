@@ -191,6 +191,9 @@ namespace IMTalk.Tests.Jobs
             {
                 alice.Run(Open);
                 bob.Run(Open);
+                // A message of the group before: the program keeps the group it read for it (LocalData).
+                bob.Run(a => { OpenGroup(a); F<TextBox>("chatBoxSend").Text = "改名前"; F<Button>("gbtnSend").PerformClick(); return ""; }, "5001");
+                Assert.True(ProgramUser.Wait(() => alice.Run(a => IMTalkDBDAO.BizDb.DaoGmGid.getGmGidList(0, "5001").Count + "") != "0"));
                 Assert.Equal("|修改成功", alice.Run(EditGroup, "测试组", "周四发版"));
                 Assert.StartsWith("测试组", alice.Run(Groups));
                 Assert.Equal("测试组 周四发版 ffff0000 1001,1002,1003", alice.Run(Group, "5001"));
