@@ -31,15 +31,15 @@ namespace IMTalk.IMPanel
         public IMApprovalNotify()
         {
             InitializeComponent();
-            // Uses Width and Height after InitializeComponent has set the size. With a 282-wide
-            // client on a 1920-pixel screen, the left edge lands near 819.
+            // The rows come first, since the window widens to their width.
+            Init();
+            // Uses Width and Height once InitializeComponent and the rows have set the size.
             this.Location = new System.Drawing.Point((System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width - this.Width) / 2,
                    (System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);
             // ORs the drop-shadow bit into the current class style, so the other class style bits
             // are kept.
             SetClassLong(this.Handle, GCL_STYLE, GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW);
             settitle("好友审批");
-            Init();
         }
 
         private void Init()
@@ -52,8 +52,12 @@ namespace IMTalk.IMPanel
                 // The row shows the requester, the request's time and its message; handled rows are
                 // disabled below by READED.
                 UCApproval approval = new UCApproval(verifylst[i]);
-                // Rows are 20 pixels narrower than the auto-scrolling panel, which keeps them
-                // clear of its vertical scroll bar.
+                // The window widens to the width the row is drawn for. Rows are 20 pixels narrower
+                // than the auto-scrolling panel, which keeps them clear of its vertical scroll bar.
+                if (i == 0)
+                {
+                    this.Width += approval.Width + 20 - panelControl.Width;
+                }
                 approval.setwidth(panelControl.Width - 20);
                 approval.Location = new System.Drawing.Point(0, approval.Height * i);
                 approval.onAgree += new OnAgree(ucApproval_onAgree);
