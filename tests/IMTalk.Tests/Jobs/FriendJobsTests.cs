@@ -332,7 +332,8 @@ namespace IMTalk.Tests.Jobs
                     When<IMApprovalNotify>(d =>
                     {
                         var row = (UCApproval)d.ucpprovalHashTable["1004"];
-                        s = Ui.Find<Label>(row, "lblApproval").Text + " " + (Ui.Find<Label>(row, "label1").Text == DateTime.Parse(Request(1004).ST).ToString("MM-dd HH:mm")) + " " + Ui.Find<Label>(row, "lblverinfo").Text;
+                        Label time = Ui.Find<Label>(row, "label1");
+                        s = Ui.Find<Label>(row, "lblApproval").Text + " " + (time.Text == DateTime.Parse(Request(1004).ST).ToString("MM-dd HH:mm") && time.Width >= time.PreferredWidth) + " " + Ui.Find<Label>(row, "lblverinfo").Text;
                         When<AddFriendsInfo>(f => Ui.Click(Button(f, "gbtnRefuse")));
                         Fire(Ui.Find<Label>(row, "lblApproval"), "OnDoubleClick", EventArgs.Empty);
                         s += " " + Button(row, "gbtnagree").Enabled + " " + Button(row, "gbtnRefuse").Enabled + " " + Ui.Find<Label>(row, "lblverinfo").Text.Contains("已经拒绝");
