@@ -28,7 +28,8 @@ namespace IMTalk.Tests.Dialogs
             try
             {
                 db.DaoUser.Insert(new MIVATIX.DBComm.DBObject.User { UID = 1, NICK = "我" });
-                db.DaoFriends.Insert(new Friends { FRIENDID = 2, SESSIONID = 100, FRIENDNACKNAME = "好友", STAT = "0" });
+                db.DaoUser.Insert(new MIVATIX.DBComm.DBObject.User { UID = 2, NICK = "好友" });
+                db.DaoFriends.Insert(new Friends { FRIENDID = 2, SESSIONID = 100, STAT = "0" });
                 db.DaoGroupsMember.Insert(new GroupMember { GROUPID = 10, USERID = 3, NICK = "群友", STAT = "0" });
                 for (int i = 1; i <= n; i++)
                 {

@@ -326,7 +326,7 @@ namespace IMTalk.Tests.Jobs
                 Assert.Equal("False", alice.Run(speak));
                 alice.Run(speak);
                 alice.Run(speak);
-                Assert.True(Wait(() => alice.Run(Rows) == "1:1:0|1:1:0"));
+                Assert.True(Wait(() => alice.Run(Rows) == "1:1:0|1:1:0"), alice.Run(Rows) + " / " + alice.Run(Texts));
                 alice.Run(Click, "btnCall");
                 Assert.True(Wait(() => bob.Run(a => (Dialog<DlgReceiveCall>() != null) + "") == "True"));
                 bob.Run(a => { Ui.All<Button>(Dialog<DlgReceiveCall>()).Single(b => b.Name == "gbtnOk").PerformClick(); return ""; });
