@@ -324,6 +324,8 @@ namespace IMTalk.Tests.Jobs
                 Func<string[], string> speak = a => { F<ToolStripButton>("toolStripButton1").PerformClick(); return F<bool>("begin") + ""; };
                 Assert.Equal("True", alice.Run(speak));
                 Assert.Equal("False", alice.Run(speak));
+                // Each text is seen sent before the next is spoken, as the user sees it.
+                Assert.True(Wait(() => alice.Run(Rows) == "1:1:0"), alice.Run(Rows));
                 alice.Run(speak);
                 alice.Run(speak);
                 Assert.True(Wait(() => alice.Run(Rows) == "1:1:0|1:1:0"), alice.Run(Rows) + " / " + alice.Run(Texts));
@@ -336,8 +338,9 @@ namespace IMTalk.Tests.Jobs
                 // set it up; here both users share one process, so each takes it back before it stops.
                 Func<string[], string> stop = a => { hciOperation.getHciOperation().InitRecorder(); F<ToolStripButton>("toolStripButton1").PerformClick(); return ""; };
                 alice.Run(stop);
+                Assert.True(Wait(() => bob.Run(Rows).Split('|').Count(r => r == "1:0:0") == 3), bob.Run(Rows) + " / " + alice.Run(Rows));
                 bob.Run(stop);
-                Assert.True(Wait(() => bob.Run(Rows).Split('|').Count(r => r == "1:0:0") == 3 && bob.Run(Rows).Contains("1:1:0")), bob.Run(Rows) + " / " + alice.Run(Rows) + " / " + bob.Run(Texts));
+                Assert.True(Wait(() => bob.Run(Rows).Contains("1:1:0")), bob.Run(Rows) + " / " + alice.Run(Rows) + " / " + bob.Run(Texts));
                 Assert.Equal(4, bob.Run(Texts).Split('|').Count(t => t.Contains("语音说的话")));
             });
         }
