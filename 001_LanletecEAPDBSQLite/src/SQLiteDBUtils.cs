@@ -620,6 +620,18 @@ namespace Lanletec.EAP.DB.SQLite
             {
                 return DbType.Single;
             }
+            else if (type == typeof(double))
+            {
+                return DbType.Double;
+            }
+            else if (type == typeof(long))
+            {
+                return DbType.Int64;
+            }
+            else if (type == typeof(short))
+            {
+                return DbType.Int16;
+            }
             else if (type == typeof(int))
             {
                 return DbType.Int32;
@@ -675,10 +687,14 @@ namespace Lanletec.EAP.DB.SQLite
                 // underlying types throw InvalidCastException.
                 return (int)pInfo.GetValue(obj, null);
             }
+            else if (type == typeof(double) || type == typeof(long) || type == typeof(short))
+            {
+                return pInfo.GetValue(obj, null);
+            }
             else
             {
-                // Only string, float, int, DateTime and enum properties are written; all others,
-                // including long, double and short, are written as null.
+                // Only string, float, int, double, long, short, DateTime and enum properties are
+                // written; all others are written as null.
                 return null;
             }
         }
