@@ -9,8 +9,12 @@ namespace IMComm
    /// </summary>
    public class CommFileHelper
    {
-       [DllImport("kernel32.dll")]
-       public extern static IntPtr _lopen(string lpPathName, int iReadWrite);
+       [DllImport("kernel32.dll", EntryPoint = "_lopen")]
+       private extern static int _lopenNative(string lpPathName, int iReadWrite);
+       public static IntPtr _lopen(string lpPathName, int iReadWrite)
+       {
+           return new IntPtr(_lopenNative(lpPathName, iReadWrite));
+       }
        [DllImport("kernel32.dll")]
        public extern static bool CloseHandle(IntPtr hObject);
        public static readonly IntPtr HFILE_ERROR = new IntPtr(-1);
