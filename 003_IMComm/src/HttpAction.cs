@@ -61,9 +61,10 @@ namespace IMComm
         {
             Encoding encoding = Encoding.UTF8;
 
-            // This adds a handler to the process-wide callback on every call, so the number of
-            // handlers grows with each request. Validation accepts a certificate only when there
+            // This registers one shared handler on the process-wide callback; repeated calls do
+            // not add more. Validation accepts a certificate only when there
             // are no policy errors.
+            ServicePointManager.ServerCertificateValidationCallback -= new RemoteCertificateValidationCallback(ValidateServerCertificate);
             ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(ValidateServerCertificate);
             request = (HttpWebRequest)WebRequest.Create(URL + "/" + _method);
             request.Method = "post";
@@ -104,7 +105,7 @@ namespace IMComm
             return res;
         }
 
-        private bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == SslPolicyErrors.None;
         }
