@@ -55,23 +55,37 @@ namespace IMComm.HttpsAction
         private void versionjudge(UploadAppResponse accountResponse)
         {
             uploadUrl = accountResponse.upgradeurl;
-            // Versions are compared as plain strings, so a multi-digit part sorts before a shorter
-            // one. For example, "1.10" sorts below "1.9".
-            if (accountResponse.minver.CompareTo(SysHandler.sysVersion) > 0)//如果服务器版本大于当前客户端版本
+            // Versions are compared part by part, numerically where both parts are numbers.
+            // For example, "1.10" sorts above "1.9".
+            if (CompareVersion(accountResponse.minver, SysHandler.sysVersion) > 0)//如果服务器版本大于当前客户端版本
             {
                 // A forced upgrade returns immediately, so IsNewVersion is never evaluated in that
                 // case.
                 isLastVertion = true;//强制升级
                 return;
             }
-            else if (accountResponse.minver.CompareTo(SysHandler.sysVersion) <= 0)
+            else if (CompareVersion(accountResponse.minver, SysHandler.sysVersion) <= 0)
             {
                 isLastVertion = false;
             }
-            if (accountResponse.lastver.CompareTo(SysHandler.sysVersion) > 0)
+            if (CompareVersion(accountResponse.lastver, SysHandler.sysVersion) > 0)
             {
                 isNewVersion = true;//提示升级
             }
+        }
+
+        private static int CompareVersion(string a, string b)
+        {
+            if (a == null || b == null) return a.CompareTo(b);
+            string[] pa = a.Split('.'), pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "0", sb = i < pb.Length ? pb[i] : "0";
+                int na, nb;
+                int c = int.TryParse(sa, out na) && int.TryParse(sb, out nb) ? na.CompareTo(nb) : sa.CompareTo(sb);
+                if (c != 0) return c;
+            }
+            return 0;
         }
     }
 }
