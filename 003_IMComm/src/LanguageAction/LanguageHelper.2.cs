@@ -16,7 +16,8 @@ namespace IMComm.LanguageAction
         public string OpenReadWithHttps(string url, string strPostdata, string strEncoding = "UTF-8")
         {
             Encoding encoding = Encoding.UTF8;
-            // As in HttpAction, each call adds a handler to the process-wide validation callback.
+            // As in HttpAction, a handler is registered on the process-wide validation callback, replacing the earlier one.
+            ServicePointManager.ServerCertificateValidationCallback -= new RemoteCertificateValidationCallback(ValidateServerCertificate);
             ServicePointManager.ServerCertificateValidationCallback += new RemoteCertificateValidationCallback(ValidateServerCertificate);
             var httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             httpWebRequest.Method = "post";
@@ -36,7 +37,7 @@ namespace IMComm.LanguageAction
             }
 
         }
-        private bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return sslPolicyErrors == SslPolicyErrors.None;
         }
