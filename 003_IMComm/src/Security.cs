@@ -246,7 +246,7 @@ namespace IMComm
 
             provider.FromXmlString(privateKey);
 
-            encriptedString = encriptedString.Replace('(', ',').Replace(')', ',');
+            encriptedString = encriptedString.Replace('(', '+').Replace(')', '/');
             byte[] eStr = Convert.FromBase64String(encriptedString);
             byte[] dstr = provider.Decrypt(eStr, false);
             return System.Convert.ToBase64String(dstr);
