@@ -606,7 +606,10 @@ namespace IMComm.client
 						user = new User();
 						user.setNick(member.getNick());
 					}
-					user.setAvatar(ms["au"].ToString());
+					if (ms["au"] != null)
+					{
+						user.setAvatar(ms["au"].ToString());
+					}
 					user.setUserID(member.getUserID());
 					user.setUserVersion(0);
 					member.setUser(user);
@@ -752,7 +755,10 @@ namespace IMComm.client
 					user = new User();
 					user.setNick(member.getNick());
 				}
-				user.setAvatar(jd["au"].ToString());
+				if (jd["au"] != null)
+				{
+					user.setAvatar(jd["au"].ToString());
+				}
 				user.setUserID(member.getUserID());
 				user.setUserVersion(0);
 				member.setUser(user);
@@ -962,7 +968,10 @@ namespace IMComm.client
 					user = new User();
 					user.setNick(member.getNick());
 				}
-				user.setAvatar(msg["au"].ToString());
+				if (msg["au"] != null)
+				{
+					user.setAvatar(msg["au"].ToString());
+				}
 				user.setUserID(member.getUserID());
 				user.setUserVersion(0);
 				member.setUser(user);
