@@ -830,10 +830,13 @@ namespace IMComm.client
             {
                 while (true)
                 {
-                    recvManualResetEvent.Reset();
-                    // This waits up to 1 s for new packets. When the queue is empty it breaks out,
-                    // so run can recheck the connection before waiting again.
-                    recvManualResetEvent.WaitOne(1000);
+                    if (recvmq.Count <= 0)
+                    {
+                        recvManualResetEvent.Reset();
+                        // This waits up to 1 s for new packets. When the queue is empty it breaks out,
+                        // so run can recheck the connection before waiting again.
+                        recvManualResetEvent.WaitOne(1000);
+                    }
                     DataPacketDecoder decoder = null;
                     try
                     {
@@ -901,7 +904,7 @@ namespace IMComm.client
                             // socket is closed and the session invalidated.
                             if (ackResult == 21)
                             {
-                                OnMsgNotify(ActionMessage.ACTION_KICKOUT_USER);
+                                MessageDispatcher.OnMsgNotify(ActionMessage.ACTION_KICKOUT_USER);
                                 socketChannel.closeSocket();
                                 imSession.invalid();
                             }
