@@ -1445,10 +1445,10 @@ namespace IMComm.database
         public static GroupMember queryGroupMember(long groupID, long userID)
         {
             StringBuilder sbSql = new StringBuilder(512);
-            // REMARK is the first non-null of: the user remark nick, the group nick, then the
+            // REMARK is the first non-empty of: the user remark nick, the group nick, then the
             // user's own nick.
             sbSql.Append("select g.USERID,g.GROUPID,g.NICK,")
-                    .Append("case when M.NICK is not null or M.NICK <> '' then M.NICK when g.NICK is not null or g.NICK <> ''")
+                    .Append("case when M.NICK is not null and M.NICK <> '' then M.NICK when g.NICK is not null and g.NICK <> ''")
                     .Append(" then g.NICK else u.NICK end REMARK,g.CRTTIME,g.STAT,")
                     .Append("  u.UID,u.SEX,u.NICK,u.ACC,u.PHONE,u.LANGUAGE,u.BIRTHDAY,")
                     .Append("   u.EMAIL,u.AVATARD,u.AVATAR,u.DEPTID,u.UVER,u.SIGNINFO,u.ADDRESS ")
