@@ -41,6 +41,7 @@ namespace IMComm.service
             }
             catch (Exception ex)
             {
+                Console.WriteLine(ex.Message);
             }
         }
 
