@@ -1123,7 +1123,7 @@ namespace IMTalk.Chat
 							bool constructRecent = this.RecentChat.GetConstructRecent(chatrecentuser);
 							if (constructRecent)
 							{
-								this.RecentChat.RemoveUser(this.friends.FRIENDID.ToString());
+								this.RecentChat.RemoveUser(friendForID.FRIENDID.ToString());
 								this.RecentChat.AddRecentUnit(chatrecentuser, 0);
 							}
 							else
@@ -1260,6 +1260,8 @@ namespace IMTalk.Chat
 			this.friends = IMTalkDBDAO.BizDb.DaoFriends.getFriendForID(Convert.ToInt32(unitID));
 			this.groups = IMTalkDBDAO.BizDb.DaoGroups.getGroupId(Convert.ToInt32(unitID));
 			this.tableLayoutPanel1.Controls.Clear();
+			this.ucpanelhashtable.Clear();
+			this.fileDown.Clear();
 			if (this.friends != null)
 			{
 				this.groupMemberLstBox.Visible = false;
@@ -1740,15 +1742,15 @@ namespace IMTalk.Chat
                         showpic.Show();
 						this.showpiclst.Add(uid, showpic);
 					}
-				}
-				else
-				{
-                    ShowPic showpic2 = (ShowPic)this.showpiclst[uid];
-					if (showpic2.WindowState == FormWindowState.Minimized)
+					else
 					{
-						showpic2.WindowState = FormWindowState.Normal;
+                        ShowPic showpic2 = (ShowPic)this.showpiclst[uid];
+						if (showpic2.WindowState == FormWindowState.Minimized)
+						{
+							showpic2.WindowState = FormWindowState.Normal;
+						}
+						SysDelegate.SetForegroundWindow(showpic2.Handle);
 					}
-					SysDelegate.SetForegroundWindow(showpic2.Handle);
 				}
 			}
 		}
@@ -1859,12 +1861,14 @@ namespace IMTalk.Chat
 				jObject.Add("cd", 1);
 				JObject jObject2 = new JObject();
 				jObject2.Add("si", friendMsg.SESSIONID);
-				jObject2.Add("tu", this.friends.FRIENDID);
+				jObject2.Add("tu", IMTalkDBDAO.BizDb.DaoFriends.getFriendForSessionID(friendMsg.SESSIONID).FRIENDID);
 				if (friendMsg.MSGTYPE == 2)
 				{
+					// The thumbnail name was stored on the message before this thread started.
+					string thumbPic = ((object)JObject.Parse(friendMsg.JSONCONTENT)["mb"]).ToString();
 					Hashtable uploadfileHashtable = new Hashtable();
 					uploadfileHashtable.Add("filetype", "");
-					uploadfileHashtable.Add("filepath", Path.Combine(IMSys.FileHandler.HeaderImagePath, suoliePic));
+					uploadfileHashtable.Add("filepath", Path.Combine(IMSys.FileHandler.HeaderImagePath, thumbPic));
 					uploadfileHashtable.Add("userid", IMSocketContext.GetCurrentUser.UserID);
 					DownFileTask.uploadfile.Enqueue(uploadfileHashtable);
 					DownFileTask.uploadfileEvent.Set();
@@ -1886,10 +1890,10 @@ namespace IMTalk.Chat
 
 					jObject2.Add("mt", 2);
 					JObject jObject3 = new JObject();
-					// uploadurl and suoliePic are instance fields set by SendPic or savepic. They
-					// must still name this picture when the thread reaches this line.
-					jObject3.Add("ab", this.uploadurl);
-					jObject3.Add("mb", this.suoliePic);
+					// The full picture name is the message's CONTENT and the thumbnail name was
+					// read from the message above, so later sends cannot change them.
+					jObject3.Add("ab", friendMsg.CONTENT);
+					jObject3.Add("mb", thumbPic);
 					jObject3.Add("ln", "hw");
 					jObject2.Add("ms", jObject3);
 					jObject.Add("ct", jObject2);
@@ -2741,7 +2745,9 @@ namespace IMTalk.Chat
 					jObject2.Add("mt", 4);
 					JObject jObject6 = new JObject();
 
-					jObject6.Add("ab", uploadurl);
+					jObject6.Add("mb", dsp.Fileurl);
+					string[] spilts = dsp.Fileurl.Split('/');
+					jObject6.Add("ab", spilts[spilts.Length - 1]);
 					jObject6.Add("ln", "hw");
 					// Here "fs" is the raw length in bytes. groupSend sends a size formatted by
 					// convertFileSize.
@@ -2976,6 +2982,7 @@ namespace IMTalk.Chat
 			// Clearing the list stops this extension from being used for the next picture.
 			this.fileTypeList.Clear();
 			this.AddFriendMsg(friendsMsg, this.tableLayoutPanel1.Controls.Count, this.friends.FRIENDID);
+			friendsMsg.JSONCONTENT = new JObject(new JProperty("mb", this.suoliePic)).ToString();
 			this.chatBoxSend.Text = string.Empty;
 			this.chatBoxSend.Focus();
 			this.isSend = true;
@@ -3195,7 +3202,7 @@ namespace IMTalk.Chat
 
 			try
 			{
-				if (!isDelFriend())
+				if (this.friends != null && !isDelFriend())
 				{
 					MessageBox.Show("好友已经被删除，不能再发送消息！");
 					return false;
@@ -3203,6 +3210,11 @@ namespace IMTalk.Chat
 				if (!begin)
 				{
 					toolStripButton1.ToolTipText = "录音";
+					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError -= FriendsChat_OnCallback_Fenvovio_RecorderEventError;
+					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish -= FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish;
+					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess -= FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess;
+					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventStateChange -= FriendsChat_OnCallback_Fenvovio_RecorderEventStateChange;
+					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderRecording -= FriendsChat_OnCallback_Fenvovio_RecorderRecording;
 					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError += FriendsChat_OnCallback_Fenvovio_RecorderEventError;
 					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish += FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish;
 					hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess += FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess;
