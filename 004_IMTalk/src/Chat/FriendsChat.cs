@@ -75,6 +75,7 @@ namespace IMTalk.Chat
         private ManualResetEvent uploadresertevent = new ManualResetEvent(false);
         private ManualResetEvent uploadabtevent = new ManualResetEvent(false);
         private string uploadurl = "";
+        private readonly object sendPicLock = new object();
         private Hashtable ucpanelhashtable = new Hashtable();
         private EmotionForm emotionForm;
         private string friendid;
@@ -342,6 +343,7 @@ namespace IMTalk.Chat
             // Number of history pages, rounded up. Example: 23 messages at 10 per page give
             // Math.Ceiling(2.3) = 3.
             pageAllCount = (int)Math.Ceiling(pagerecord * 1.0 / pagecout);
+            this.maxFriendmsg = pagerecord;
 
             // Offset 0 with a count of pagecout returns the newest 10. Reverse puts them oldest
             // first, so the newest ends at the bottom.
@@ -401,15 +403,15 @@ namespace IMTalk.Chat
                         showpc.Show();
                         this.showpiclst.Add(uid, showpc);
                     }
-                }
-                else
-                {
-                    ShowPic showpc = (ShowPic)this.showpiclst[uid];
-                    if (showpc.WindowState == FormWindowState.Minimized)
+                    else
                     {
-                        showpc.WindowState = FormWindowState.Normal;
+                        ShowPic showpc = (ShowPic)this.showpiclst[uid];
+                        if (showpc.WindowState == FormWindowState.Minimized)
+                        {
+                            showpc.WindowState = FormWindowState.Normal;
+                        }
+                        SysDelegate.SetForegroundWindow(showpc.Handle);
                     }
-                    SysDelegate.SetForegroundWindow(showpc.Handle);
                 }
             }
         }
@@ -622,6 +624,8 @@ namespace IMTalk.Chat
         {
             fileTypeList.Add("png");
             FriendMsg msgobj = new FriendMsg();
+            string picUpload = "";
+            string picSuolie = "";
             if (img != null)
             {
                 string imgpic = LYUUID.randomUUID();
@@ -637,10 +641,10 @@ namespace IMTalk.Chat
                 string suoiliepic = LYUUID.randomUUID();
                 SysHandler.GetPicThumbnail(Path.Combine(FileHandler.HeaderImagePath, imgpic + "." + fileTypeList[0]), Path.Combine(System.IO.Path.Combine(FileHandler.HeaderImagePath, suoiliepic + "." + fileTypeList[0])), 800, 600, 50);
                 msgobj.CONTENT = imgpic + "." + fileTypeList[0];
-                // uploadurl holds the local file name until DownFileTask_OnUpLoadAbEvent replaces
-                // it with the server's value.
-                uploadurl = imgpic + "." + fileTypeList[0];
-                suoliePic = suoiliepic + "." + fileTypeList[0];
+                // The send thread puts the local file name in uploadurl, where it stays until
+                // DownFileTask_OnUpLoadAbEvent replaces it with the server's value.
+                picUpload = imgpic + "." + fileTypeList[0];
+                picSuolie = suoiliepic + "." + fileTypeList[0];
             }
 
             msgobj.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;
@@ -704,8 +708,17 @@ namespace IMTalk.Chat
             this.onSendMsg(friends.FRIENDID.ToString());
             isSend = true;
             // The upload waits can block for up to 33 seconds, so they run off the UI thread.
-            Thread sendtd = new Thread(new ParameterizedThreadStart(send));
-            sendtd.Start(msgobj);
+            // Picture sends from this window take turns on the shared upload fields.
+            Thread sendtd = new Thread(() =>
+            {
+                lock (sendPicLock)
+                {
+                    uploadurl = picUpload;
+                    suoliePic = picSuolie;
+                    send(msgobj);
+                }
+            });
+            sendtd.Start();
         }
         /// <summary>
         /// 文件发送
@@ -1202,7 +1215,12 @@ namespace IMTalk.Chat
 
         private void FriendsChat_FormClosed(object sender, FormClosedEventArgs e)
         {
-            this.speakCall(1);
+            if (begin)
+            {
+                hciOperation.getHciOperation().endRecorder();
+                begin = false;
+                this.endSpeakCallbacks();
+            }
         }
         private void toolStripSplitButton4_ButtonClick(object sender, EventArgs e)
         {
@@ -1288,8 +1306,8 @@ namespace IMTalk.Chat
 
                 }
                 this.AddFriendMsg(lstmsg[i], tableLayoutPanel1.Controls.Count);
-                // maxFriendmsg counts rows added after Init. updateUI() uses it as the index of
-                // the first stored message not yet shown.
+                // maxFriendmsg starts at the history count taken in Init and grows with each row
+                // added. updateUI() uses it as the index of the first stored message not yet shown.
                 this.maxFriendmsg += 1;
              
             }
@@ -1818,6 +1836,7 @@ namespace IMTalk.Chat
                 // Second press: stop recording and give the call button back.
                 this.toolStripButton1.ToolTipText = "停止";
                 hciOperation.getHciOperation().endRecorder();
+                this.endSpeakCallbacks();
                 btnCall.Image = global::IMTalk.Properties.Resources.hujiao;
                 btnCall.Enabled = true;
                 begin = false;
@@ -1828,6 +1847,15 @@ namespace IMTalk.Chat
             {
                 return false;
             }
+        }
+
+        private void endSpeakCallbacks()
+        {
+            hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError -= new Callback_Fenvovio_RecorderEventError(FriendsChat_OnCallback_Fenvovio_RecorderEventError);
+            hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish -= new Callback_Fenvovio_RecorderEventRecogFinish(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish);
+            hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess -= new Callback_Fenvovio_RecorderEventRecogProcess(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess);
+            hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventStateChange -= new Callback_Fenvovio_RecorderEventStateChange(FriendsChat_OnCallback_Fenvovio_RecorderEventStateChange);
+            hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderRecording -= new Callback_Fenvovio_RecorderRecording(FriendsChat_OnCallback_Fenvovio_RecorderRecording);
         }
 
         void FriendsChat_OnCallback_Fenvovio_RecorderRecording(int nVolume, int pUsrParam)
@@ -2080,6 +2108,10 @@ namespace IMTalk.Chat
             if (!this.isDelFriend())
             {
                 MessageBox.Show("好友已经被删除，不能再进行操作！");
+                return;
+            }
+            if (user == null)
+            {
                 return;
             }
             IMTalk.Dlg.DlgModifyRemark dlg = new IMTalk.Dlg.DlgModifyRemark(user.UID.ToString());
