@@ -2241,6 +2241,11 @@ namespace IMTalk.Chat
                 // and starts free-talk recognition; the next click ends it.
                 if (begin == false)
                 {
+                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError -= new Callback_Fenvovio_RecorderEventError(FriendsChat_OnCallback_Fenvovio_RecorderEventError);
+                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish -= new Callback_Fenvovio_RecorderEventRecogFinish(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish);
+                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess -= new Callback_Fenvovio_RecorderEventRecogProcess(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess);
+                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventStateChange -= new Callback_Fenvovio_RecorderEventStateChange(FriendsChat_OnCallback_Fenvovio_RecorderEventStateChange);
+                    hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderRecording -= new Callback_Fenvovio_RecorderRecording(FriendsChat_OnCallback_Fenvovio_RecorderRecording);
                     hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventError += new Callback_Fenvovio_RecorderEventError(FriendsChat_OnCallback_Fenvovio_RecorderEventError);
                     hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogFinish += new Callback_Fenvovio_RecorderEventRecogFinish(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogFinish);
                     hciOperation.getHciOperation().OnCallback_Fenvovio_RecorderEventRecogProcess += new Callback_Fenvovio_RecorderEventRecogProcess(FriendsChat_OnCallback_Fenvovio_RecorderEventRecogProcess);
@@ -2723,7 +2728,9 @@ namespace IMTalk.Chat
                     FileInfo fileInfo = new FileInfo(gg.CONTENT);
                     contentObj.Add("mt", 4);
                     JObject msgObj = new JObject();
-                    msgObj.Add("ab", uploadurl);
+                    msgObj.Add("mb", dlgSend.Fileurl);
+                    string[] spilts = dlgSend.Fileurl.Split('/');
+                    msgObj.Add("ab", spilts[spilts.Length - 1]);
                     msgObj.Add("ln","hw");
                     // The size goes out as raw bytes here, while Send formats it with
                     // SysHelp.convertFileSize.
