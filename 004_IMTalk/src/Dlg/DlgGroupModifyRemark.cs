@@ -347,7 +347,8 @@ namespace IMTalk.Dlg
 
                     if (backMsg2 == null || backMsg2.getMessageType() != MessageType.PUBACK)
                     {
-                        throw new IOException("服务器连接哪去了！");
+                        MessageBox.Show("修改昵称失败", "提示");
+                        return;
                     }
 
                     if (!backMsg2.isEncrypt())
