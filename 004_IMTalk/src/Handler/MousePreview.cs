@@ -15,11 +15,14 @@ namespace IMTalk.Handler
         /// The delegate is kept in a field so it stays alive while the native hook still calls it.
         /// </summary>
         private HOOKPROC m_HookProc;
+        private int m_Hook;
 
         [DllImport("kernel32", CharSet = CharSet.Auto)]
         public static extern int GetCurrentThreadId();
         [DllImport("user32", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
         public static extern int SetWindowsHookEx(int idHook, HOOKPROC lpfn, int hmod, int dwThreadId);
+        [DllImport("user32")]
+        private static extern bool UnhookWindowsHookEx(int hhk);
         [DllImport("user32.dll")]
         public static extern int SendMessage(IntPtr hwnd, int wMsg, int wParam, int lParam);  //发送消息函数
 
@@ -31,8 +34,9 @@ namespace IMTalk.Handler
             m_HookProc = new HOOKPROC(MyMouseProc);
             // The hook is bound to the current thread, so it only sees mouse input for windows of
             // this thread.
-            SetWindowsHookEx(7, m_HookProc, 0, GetCurrentThreadId());
+            m_Hook = SetWindowsHookEx(7, m_HookProc, 0, GetCurrentThreadId());
             m_Control = p_Control;
+            p_Control.Disposed += delegate { UnhookWindowsHookEx(m_Hook); };
         }
 
         public int MyMouseProc(int nCode, int wParam, int lParam)
@@ -59,6 +63,10 @@ namespace IMTalk.Handler
                 // control at (100,200), X=50, Y=30 and lParam = 30<<16 + 50 = 1966130.
                 iLParam = Y << 16;
                 iLParam = iLParam + X;
+                if (Marshal.ReadIntPtr(new IntPtr(lParam), 8) == m_Control.Handle)
+                {
+                    return 0;
+                }
                 switch (wParam)
                 {
                     // Only these five codes are forwarded, each sent to the control as the message
