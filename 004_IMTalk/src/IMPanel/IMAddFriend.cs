@@ -53,6 +53,7 @@ namespace IMTalk.IMPanel
 
             //查找好友 - 回调方法
             DownFileTask.OnQueryFriendsPic += DownFileTask_OnDownEvent;
+            this.Disposed += (s, e) => DownFileTask.OnQueryFriendsPic -= DownFileTask_OnDownEvent;
 
             // This collapses the dialog until a search finds someone. The designer height of 350
             // minus 194 leaves 156, which is the 8-pixel title strip plus the 148-pixel search
@@ -130,8 +131,8 @@ namespace IMTalk.IMPanel
                 dataPacket.setMessageID(msgid);
                 //传输数据并解码服务器的响应
                 DataPacketDecoder rspPubAckPacket = MessageDispatcher.transMessage(dataPacket);
-                // Any exception thrown in this try lands in the outer catch. DialogResult is still
-                // set to OK afterwards.
+                // Any exception thrown in this try lands in the outer catch, which shows it and keeps
+                // the dialog open.
                 if (rspPubAckPacket == null || rspPubAckPacket.getMessageType() != MessageType.PUBACK)
                 {
                     throw new IOException("服务器连接哪去了！");
@@ -199,6 +200,9 @@ namespace IMTalk.IMPanel
             }
             catch (Exception ex)
             {
+                Log.Error(ex.Message, ex);
+                MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK);
+                return;
             }
 
             this.DialogResult = DialogResult.OK;
