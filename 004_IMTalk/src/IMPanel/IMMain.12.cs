@@ -335,7 +335,7 @@ namespace IMTalk.IMPanel
 
                 //更新friendslistbox 
                 Friends fdsUser = BizDb.DaoFriends.getFriendForID(fds.UID);
-                ContextUser msguser = new ContextUser(fds.UID + "", "", nick, fdsUser.SESSIONID + "", "", headimg, "");
+                ContextUser msguser = new ContextUser(fds.UID + "", "", nick, fdsUser != null ? fdsUser.SESSIONID + "" : "", "", headimg, "");
                 msguser.UserStatus = UserStatus.Online;
 
                 userlsb.UserInfoChanged(msguser);
