@@ -297,7 +297,7 @@ namespace IMTalk.IMPanel
 
                 JObject jobjresContent = decoder.getJObject();
                 // Local cleanup runs only when the reply carries "ak". Without it the local row
-                // and the lists stay as they are, and the message below is still shown.
+                // and the lists stay as they are, and the user is told the leave failed.
                 if (null != jobjresContent["ak"])
                 {
                     try
@@ -330,6 +330,11 @@ namespace IMTalk.IMPanel
                     // The open chat area is emptied so the group just left is no longer shown.
                     tableLayoutPanel1.Controls.Clear();
                     splitContainer2.Panel2.Controls.Clear();
+                }
+                else
+                {
+                    MessageBox.Show(String.Format("退出群{0}({1})失败！", currentGroups.GID, currentGroups.NAME), "失败");
+                    return;
                 }
                
                 MessageBox.Show(String.Format("您已经退出群{0}({1})。", currentGroups.GID, currentGroups.NAME), "成功！");
