@@ -356,11 +356,13 @@ namespace IMTalk.IMPanel
                 return;
             }
             IMTalkDB.DBObject.Friends fs = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoFriends.findUid(Convert.ToInt32(uid));
+            if (fs == null)
+                return;
             if (currentfrineds != null && fs.FRIENDID == currentfrineds.FRIENDID) {
                 pimtalk.Visible = false;
             }
             MIVATIX.DBComm.DBObject.User friendUser = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUser.getUserforUid(Convert.ToInt32(uid));
-            if (MessageBox.Show("确定要删除好友【" + friendUser.NICK + "】", "删除好友", MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK) {
+            if (MessageBox.Show("确定要删除好友【" + (friendUser != null ? friendUser.NICK : fs.FRIENDNACKNAME) + "】", "删除好友", MessageBoxButtons.OKCancel) == System.Windows.Forms.DialogResult.OK) {
                 try {
                     string oi = IMSys.LYUUID.randomUUID();
                     JObject jobj = new JObject();
