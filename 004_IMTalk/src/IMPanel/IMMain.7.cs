@@ -609,6 +609,7 @@ namespace IMTalk.IMPanel
             { }
             }
         catch (Exception ex) {
+                IMLog.Log.Error("分组消息加载异常", ex);
 
             }
     }
