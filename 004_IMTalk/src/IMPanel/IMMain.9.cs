@@ -31,6 +31,7 @@ namespace IMTalk.IMPanel
         /// </summary>
         private void AddFriendMsg(FriendMsg friendsMsg, int postion, int friendid)
         {
+            string oldTranslation = friendsMsg.TRANSLATIONCONTENT;
             // The table starts with one empty row. Resetting it to zero here means the first
             // message ends up with RowCount 1, which the branches below use to spot the first
             // bubble.
@@ -486,9 +487,9 @@ namespace IMTalk.IMPanel
             // Scrolls to the bottom, assuming each row is roughly rowheight tall. For example, 10
             // rows of 60 px gives a position of 600.
             this.tableLayoutPanel1.AutoScrollPosition = new Point(0, rowheight * tableLayoutPanel1.RowCount);
-            // Writes back when the status is not yet "0", or when the translation is still empty,
-            // so a newly fetched translation gets saved.
-            if (!(friendsMsg.STAT.Equals("0"))||string.IsNullOrEmpty(friendsMsg.TRANSLATIONCONTENT))
+            // Writes back when the status is not yet "0", or when the translation was empty before
+            // rendering, so a newly fetched translation gets saved.
+            if (!(friendsMsg.STAT.Equals("0"))||string.IsNullOrEmpty(oldTranslation))
             {
                 
                 try
