@@ -665,8 +665,8 @@ namespace IMTalk.IMPanel
                 }
                 else if (msgType.Equals(ActionMessage.ACTION_GROUPNUMBER_KICKOUT))
                 {
-                    // This branch is not posted through BeginInvoke. The database work and
-                    // grouplsb.RemoveGroup run on whichever thread raised the event.
+                    // The database work runs on whichever thread raised the event, and
+                    // grouplsb.RemoveGroup is posted to the UI thread through BeginInvoke.
                     string gid = hashtable["gid"].ToString();
                     try
                     {
@@ -685,7 +685,11 @@ namespace IMTalk.IMPanel
                     {
                         IMTalkDBDAO.BizDb.ReleaseTransaction();
                     }
-                    grouplsb.RemoveGroup(gid);
+                    SafeInvoke safeInvoke = new SafeInvoke(() =>
+                    {
+                        grouplsb.RemoveGroup(gid);
+                    });
+                    this.BeginInvoke(safeInvoke);
                 }
                 else if (msgType.Equals(ActionMessage.ACTION_CONTACTER_VERIFY))
                 {
@@ -817,6 +821,7 @@ namespace IMTalk.IMPanel
         private void updateGroups()
         {
             int nextPageFlag = 1;
+            long pgFrom = Convert.ToInt32(SysConfig.GetParameterValue("GroupVersion"));
             int total = 0;
             List<Group> lst = new List<Group>(50);
             do
@@ -827,7 +832,7 @@ namespace IMTalk.IMPanel
                 req.Add("cd", 230);
 
                 JObject content = new JObject();
-                content.Add("pg", Convert.ToInt32(SysConfig.GetParameterValue("GroupVersion")));
+                content.Add("pg", pgFrom);
 
                 req.Add("ct", content);
 
@@ -873,6 +878,7 @@ namespace IMTalk.IMPanel
                 }
 
                 long groupVersion = Int64.Parse(json["pg"].ToString());
+                pgFrom = groupVersion;
                 nextPageFlag = Convert.ToInt32(json["nxt"].ToString());
                 JArray ls = (JArray)JsonConvert.DeserializeObject(json["ls"].ToString());
 
@@ -1353,7 +1359,7 @@ namespace IMTalk.IMPanel
                                     for (int i = 0; i < friendmsg.Count; i++)
                                     {
                                         // A message whose sender is not in friendslst only lights
-                                        // that friend's entry. Otherwise the whole batch goes to
+                                        // that friend's entry. Otherwise the message goes to
                                         // the open panel.
                                         string key = friendslst.Find((string str) => { return str.Equals(friendmsg[i].FROMID.ToString()); });
                                         if (string.IsNullOrEmpty(key))
@@ -1365,7 +1371,9 @@ namespace IMTalk.IMPanel
                                             UCPanel p = (UCPanel)friendsUCPanelLst[friendmsg[i].FROMID.ToString()];
                                             if (p != null)
                                             {
-                                                p.updateUI(obj);
+                                                List<FriendMsg> tmp = new List<FriendMsg>();
+                                                tmp.Add(friendmsg[i]);
+                                                p.updateUI(tmp);
                                             }
                                         }
                                     }
@@ -1619,8 +1627,8 @@ namespace IMTalk.IMPanel
 
                 JObject json = resp_pkt.getJObject();
 
-                // Success is taken from the presence of "ak"; its value is not read.
-                if (json["ak"] != null)
+                // Success requires "ak" to be present and equal to "0".
+                if (json["ak"] != null && json["ak"].ToString().Equals("0"))
                 {
                     try
                     {
@@ -1699,7 +1707,7 @@ namespace IMTalk.IMPanel
 
                 JObject json = resp_pkt.getJObject();
 
-                if (json["ak"] != null)
+                if (json["ak"] != null && json["ak"].ToString().Equals("0"))
                 {
                     try
                     {
@@ -2343,7 +2351,7 @@ namespace IMTalk.IMPanel
                     }
                     JObject resp_content = resp_pkt.getJObject();
                     //更新
-                    if (resp_content["ak"] != null)
+                    if (resp_content["ak"] != null && resp_content["ak"].ToString().Equals("0"))
                     {
                         try
                         {
