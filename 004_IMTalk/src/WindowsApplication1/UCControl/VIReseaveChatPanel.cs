@@ -262,7 +262,7 @@ namespace WindowsApplication1.UCControl
                 friendmsg = new IMTalkDB.DBObject.FriendMsg();
                 friendmsg.JSONCONTENT = this.gmgid.JSONCONTENT;
             }
-            if (friendmsg.JSONCONTENT != null && friendmsg.JSONCONTENT.Length > 0)
+            if (friendmsg != null && friendmsg.JSONCONTENT != null && friendmsg.JSONCONTENT.Length > 0)
             {
                 JObject jsonmsg = JObject.Parse(friendmsg.JSONCONTENT);
                 if (jsonmsg["mb"] != null)
@@ -307,6 +307,12 @@ namespace WindowsApplication1.UCControl
                 }
             }
 
+
+            this.Disposed += delegate
+            {
+                DownFileTask.OnDownEvent -= new DownEvent(DownEvent);
+                DownFileTask.OnDownEvent -= new DownEvent(DownMP4Event);
+            };
 
             System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
             // The play button is clipped to the ellipse inscribed in its client rectangle, which
