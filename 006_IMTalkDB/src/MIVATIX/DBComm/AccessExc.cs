@@ -141,8 +141,8 @@ namespace MIVATIX.DBComm
             lock (AccessExc.obj)
             {
                 SQLiteDataReader reader = null;
-                // The connection is not disposed here, because the returned reader still needs it
-                // open.
+                // On success the connection is not disposed here, because the returned reader still
+                // needs it open; closing the reader closes it.
                 SQLiteConnection oleConn = new SQLiteConnection(DBHandle.getConnectionStr());
                 try
                 {
@@ -151,11 +151,12 @@ namespace MIVATIX.DBComm
                     {
                         command.Connection = oleConn;
                         command.CommandText = sql;
-                        reader = command.ExecuteReader();
+                        reader = command.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
                     }
                 }
                 catch (Exception)
                 {
+                    oleConn.Dispose();
                 }
                 // Returns null if opening or executing fails.
                 return reader;
