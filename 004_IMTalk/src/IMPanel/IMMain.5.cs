@@ -72,9 +72,9 @@ namespace IMTalk.IMPanel
                 }
 
                 JObject jpacketback = dpd_back.getJObject();
-                // Any AK value counts as acceptance. The local row changes only after the server
+                // Only AK "0" counts as acceptance. The local row changes only after the server
                 // has replied with an encrypted PUBACK.
-                if (jpacketback[JsonDef.JK_AK] != null)
+                if (jpacketback[JsonDef.JK_AK] != null && jpacketback[JsonDef.JK_AK].ToString().Equals("0"))
                 {
                     try
                     {
@@ -266,7 +266,7 @@ namespace IMTalk.IMPanel
                     }
 
                     JObject jpacketback = dpd_back.getJObject();
-                    if (jpacketback[JsonDef.JK_AK] != null)
+                    if (jpacketback[JsonDef.JK_AK] != null && jpacketback[JsonDef.JK_AK].ToString().Equals("0"))
                     {
                         try
                         {
@@ -329,7 +329,7 @@ namespace IMTalk.IMPanel
                 }
 
                 JObject jpacketback = dpd_back.getJObject();
-                if (jpacketback[JsonDef.JK_AK] != null)
+                if (jpacketback[JsonDef.JK_AK] != null && jpacketback[JsonDef.JK_AK].ToString().Equals("0"))
                 {
                     try
                     {
