@@ -55,7 +55,7 @@ namespace IMTalk.Tests.Comm
         }
 
         [Fact]
-        public void A_push_that_I_joined_a_group_asks_for_that_group_by_gid()
+        public void A_push_that_I_joined_a_group_asks_for_that_group_by_gid_and_members_added_by_others_are_stored()
         {
             TestDb.Create();
             IMSession s = Session(Iv, DateTime.Now);
@@ -76,6 +76,18 @@ namespace IMTalk.Tests.Comm
             finally { DispatchPushMessage.OnUpdateNotify -= h; }
             Assert.Equal(500L, got["gid"]);
             Assert.NotNull(LocalData.queryGroupWithGroupID(500));
+
+            // Members added by someone else: an entry may come without an avatar.
+            entry = new JObject { { "cd", MessageTradeCode.ADDGROUPMEMBERPUSH }, { "oi", "o2" }, { "si", 500 }, { "st", "2024-01-02 03:04:06" },
+                { "pi", 8 }, { "mt", 0 }, { "ms", new JObject { { "ls", new JArray(new JObject { { "uid", 8 }, { "nm", "eight" } },
+                    new JObject { { "uid", 9 }, { "nm", "nine" }, { "au", "files/n.png" } }) } } } };
+            enc = new DataPacketEncoder(MessageType.PUSHSUBS, true, new JObject { { "mi", "p2" }, { "ms", new JArray(entry) } }, null);
+            enc.encode(s.getAesKey(), s.getAesIV(), s.getAesIV());
+            dec = PacketTests.Receive(enc.getPacket());
+            dec.decode(s.getAesKey(), s.getAesIV(), s.getAesIV());
+            DispatchPushMessage.dispatchMessage(s, dec);
+            Assert.NotNull(LocalData.queryGroupMember(500, 8));
+            Assert.NotNull(LocalData.queryGroupMember(500, 9));
         }
 
         [Fact]

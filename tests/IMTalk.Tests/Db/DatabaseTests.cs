@@ -161,5 +161,33 @@ namespace IMTalk.Tests.Db
             Assert.Null(user.NICK);
             Assert.Equal(0, user.DEPTID);
         }
+        public class Reading
+        {
+            public long ID { get; set; }
+            public double VALUE { get; set; }
+            public short UNIT { get; set; }
+        }
+
+        [Fact]
+        public void Insert_and_update_write_long_double_and_short_properties()
+        {
+            using (var cn = new SQLiteConnection("Data Source=" + Path.Combine(TestDb.NewFolder(), "r.db")))
+            {
+                cn.Open();
+                new SQLiteCommand("create table T_READING (ID integer, VALUE real, UNIT integer)", cn).ExecuteNonQuery();
+                using (SQLiteTransaction trans = cn.BeginTransaction())
+                {
+                    SQLiteDBUtils.Insert(new Reading { ID = 5000000000, VALUE = 2.5, UNIT = 3 }, "T_READING", trans);
+                    SQLiteDBUtils.Update(new Reading { ID = 5000000000, VALUE = 7.25, UNIT = 4 }, "T_READING", "ID", trans);
+                    trans.Commit();
+                }
+                using (var cmd = new SQLiteCommand("select * from T_READING", cn))
+                using (SQLiteDataReader r = cmd.ExecuteReader())
+                {
+                    Reading got = SQLiteDBUtils.Read<Reading>(r);
+                    Assert.Equal(new object[] { 5000000000L, 7.25, (short)4 }, new object[] { got.ID, got.VALUE, got.UNIT });
+                }
+            }
+        }
     }
 }

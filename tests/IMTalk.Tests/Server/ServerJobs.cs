@@ -133,6 +133,8 @@ namespace IMTalk.Tests.Server
                 }));
                 Assert.Equal("True False http://127.0.0.1:18080/IMTalkAutoSetup.exe",
                     p.Run(a => { var x = new UpLoadVersion(); x.exc(); return x.isSuccess + " " + x.IsLastVertion + " " + x.UploadUrl; }));
+                // Each request registers the certificate check once, not once more per request.
+                Assert.Equal("1", p.Run(a => System.Net.ServicePointManager.ServerCertificateValidationCallback.GetInvocationList().Length.ToString()));
             }
         }
 
@@ -167,6 +169,13 @@ namespace IMTalk.Tests.Server
                 Assert.Equal("True", bob.Run(a => Wait(() =>
                     Count("select count(*) from T_FRIENDMSG where FROMID=1001 and JSONCONTENT like '%hi bob%'") == 1
                     && Count("select count(*) from T_GM_GID where SESSIONID=5001 and FROMID=1001 and JSONCONTENT like '%hi all%'") == 1).ToString()));
+
+                // Texts sent one after another reach bob as pushes that queue up; each is handled at once, not after a wait.
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                for (int i = 0; i < 6; i++)
+                    Assert.Equal("0", alice.Run(Send, "1", "{\"si\":" + sid + ",\"tu\":1002,\"mt\":1,\"ms\":{\"mb\":\"row " + i + "\",\"ln\":\"hw\"}}"));
+                Assert.Equal("True", bob.Run(a => Wait(() => Count("select count(*) from T_FRIENDMSG where FROMID=1001 and JSONCONTENT like '%row %'") == 6).ToString()));
+                Assert.True(watch.ElapsedMilliseconds < 2500, watch.ElapsedMilliseconds + " ms");
             }
         }
 
