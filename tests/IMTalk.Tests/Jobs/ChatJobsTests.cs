@@ -160,10 +160,10 @@ namespace IMTalk.Tests.Jobs
             return path;
         }
 
-        /// <summary>Job 1: the friend (我的好友/黑名单), group and recent lists; a message for a chat that is not open
+        /// <summary>The friend (我的好友/黑名单), group and recent lists; a message for a chat that is not open
         /// makes its recent entry twinkle and lights the tab until that chat is opened from the recent list.</summary>
         [Fact]
-        public void Job1_lists_and_unread_marks()
+        public void Lists_and_unread_marks()
         {
             Both((alice, bob) =>
             {
@@ -182,11 +182,11 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 2: a text typed and sent reaches the friend, shown with its translation and read aloud (the
+        /// <summary>A text typed and sent reaches the friend, shown with its translation and read aloud (the
         /// speech stand-in's player) when the settings say so; the sender's copy is acknowledged. With translation
         /// switched off for that friend (IMFriendInfo) the reopened chat shows the text alone.</summary>
         [Fact]
-        public void Job2_friend_text_translated_and_read_aloud()
+        public void Friend_text_translated_and_read_aloud()
         {
             Both((alice, bob) =>
             {
@@ -215,11 +215,11 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 3: a picture picked from a file and an emotion: thumbnail and original uploaded, then the
+        /// <summary>A picture picked from a file and an emotion: thumbnail and original uploaded, then the
         /// message sent without waiting out the 3 s for the original; the friend's thumbnail is downloaded and
         /// shown; clicking a picture shows the original (the sender's own file; the friend's downloaded).</summary>
         [Fact]
-        public void Job3_pictures_and_emotions_sent_received_and_viewed()
+        public void Pictures_and_emotions_sent_received_and_viewed()
         {
             string photo = NewPicture(800, 600);
             Both((alice, bob) =>
@@ -241,10 +241,10 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 4: a file picked and sent (uploaded, then its message) arrives under the text before it; the
+        /// <summary>A file picked and sent (uploaded, then its message) arrives under the text before it; the
         /// friend downloads it and the row offers to open it.</summary>
         [Fact]
-        public void Job4_file_sent_downloaded()
+        public void File_sent_downloaded()
         {
             string file = Path.Combine(TestDb.NewFolder(), "报告.txt");
             File.WriteAllText(file, "第一季度");
@@ -271,11 +271,11 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 5: the group chat: its member pane, a text (read aloud when the settings say so), voice input,
+        /// <summary>The group chat: its member pane, a text (read aloud when the settings say so), voice input,
         /// an emotion (the sender views it) and a file reach the other member, who downloads the file; a member's
         /// profile.</summary>
         [Fact]
-        public void Job5_group_chat()
+        public void Group_chat()
         {
             string file = Path.Combine(TestDb.NewFolder(), "纪要.txt");
             File.WriteAllText(file, "开会");
@@ -313,10 +313,10 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 6: voice input (识别 to start, again to stop) sends what was recognised, once per stop; a call
+        /// <summary>Voice input (识别 to start, again to stop) sends what was recognised, once per stop; a call
         /// (呼叫) rings at the friend, who accepts: both chats start voice input, and what each says is sent.</summary>
         [Fact]
-        public void Job6_voice_input_and_call()
+        public void Voice_input_and_call()
         {
             Both((alice, bob) =>
             {
@@ -345,9 +345,9 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>Job 7: 聊天记录 lists the chat's messages with who sent them, for a friend and for a group.</summary>
+        /// <summary>聊天记录 lists the chat's messages with who sent them, for a friend and for a group.</summary>
         [Fact]
-        public void Job7_history()
+        public void History()
         {
             Both((alice, bob) =>
             {
@@ -382,7 +382,7 @@ namespace IMTalk.Tests.Jobs
             });
         }
 
-        /// <summary>F8: a member leaving (pushed off the UI thread) rebuilds the open group chat without that member,
+        /// <summary>A member leaving (pushed off the UI thread) rebuilds the open group chat without that member,
         /// with every row made on the UI thread.</summary>
         [Fact]
         public void Group_member_leaving_rebuilds_the_open_chat_on_the_UI_thread()

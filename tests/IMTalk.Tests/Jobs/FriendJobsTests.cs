@@ -19,7 +19,7 @@ using Xunit;
 
 namespace IMTalk.Tests.Jobs
 {
-    /// <summary>Job 8 (friends) and the recent list's delete jobs, run in the main window of signed-in users of the
+    /// <summary>The friend jobs and the recent list's delete jobs, run in the main window of signed-in users of the
     /// stand-in server (alice 1001, bob 1002, carol 1003 are friends; dave 1004 is alice's, on her blacklist). The static
     /// helpers run in a user's domain (ProgramUser.Run), where main is that user's main window.</summary>
     public class FriendJobsTests : IClassFixture<StandInServer>
