@@ -38,7 +38,7 @@ namespace IMComm.client
         public static SocketChannel socketChannel;
         public static IMSession imSession;
         private static volatile bool isInitChannel;
-        private static msgNotify j;
+        private static msgNotify msgNotifyHandlers;
         private ChannelStatus channelStatus;
 
         private static long sendHeartbeatTime = 0;
@@ -785,21 +785,21 @@ namespace IMComm.client
         // dispatcher task 
         private class DispatcherTask
         {
-            private msgNotify k;
+            private msgNotify msgNotifyHandlers;
             /// <summary>
             /// These handlers belong to this DispatcherTask instance only and are separate from the
             /// static onMsgNotify of MessageDispatcher.
             /// </summary>
             public event msgNotify onMsgNotify
             {
-                add { k += value; }
-                remove { k -= value; }
+                add { msgNotifyHandlers += value; }
+                remove { msgNotifyHandlers -= value; }
             }
             private void OnMsgNotify(string str)
             {
-                if (k != null)
+                if (msgNotifyHandlers != null)
                 {
-                    k(str);
+                    msgNotifyHandlers(str);
                 }
             }
 
@@ -853,19 +853,19 @@ namespace IMComm.client
                     decoder.decode(imSession.getAesKey(), imSession.getAesIV(), imSession.getVerifySerial());
                     switch (decoder.getMessageType().getType())
                     {
-                        case 4://MessageType.PUBACK
+                        case MessageType.PUBACKValue:
                             {
                                 // process publish response
                                 processPublishResponse(decoder);
                                 break;
                             }
-                        case 5://MessageType.PUSH
+                        case MessageType.PUSHSUBSValue:
                             {
                                 // process push request
                                 processPushRequest(decoder);
                                 break;
                             }
-                        case 8://MessageType.ONLINERESP
+                        case MessageType.ONLINERESPValue:
                             {
                                 processOnlineResp(decoder);
                                 break;
@@ -879,7 +879,7 @@ namespace IMComm.client
                                 imSession.invalid();
                                 return;
                             }
-                        case 12:
+                        case MessageType.FILEOPERRESPValue:
                             {
                                 // process file response
                                 processFileResp(decoder);
@@ -1045,16 +1045,16 @@ namespace IMComm.client
         // onMsgNotify
         public static event msgNotify onMsgNotify
         {
-            add { j += value; }
-            remove { j -= value; }
+            add { msgNotifyHandlers += value; }
+            remove { msgNotifyHandlers -= value; }
         }
 
         // onMsgNotify
         private static void OnMsgNotify(string str)
         {
-            if (j != null)
+            if (msgNotifyHandlers != null)
             {
-                j(str);
+                msgNotifyHandlers(str);
             }
         }
 
