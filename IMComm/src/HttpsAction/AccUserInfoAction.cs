@@ -95,7 +95,7 @@ namespace IMComm.HttpsAction
                                 // Opening and closing the file checks that it can be opened.
                                 // Image.FromFile then checks that it decodes. If either throws,
                                 // the cached file is deleted and downloaded again.
-                                IntPtr h = CommFileHelper._lopen(files[0], 0x00000042);
+                                IntPtr h = CommFileHelper._lopen(files[0], CommFileHelper.OF_READWRITE | CommFileHelper.OF_SHARE_DENY_NONE);
 
                                 CommFileHelper.CloseHandle(h);
                                 System.Drawing.Image img = System.Drawing.Image.FromFile(files[0]);

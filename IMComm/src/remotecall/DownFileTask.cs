@@ -239,7 +239,7 @@ namespace IMComm.remotecall
                             // The file is opened and closed, then decoded as an image. If the
                             // decode throws, the cached copy is deleted and the file is downloaded
                             // again.
-                            IntPtr handle = CommFileHelper._lopen(imageArr[0], 66);
+                            IntPtr handle = CommFileHelper._lopen(imageArr[0], CommFileHelper.OF_READWRITE | CommFileHelper.OF_SHARE_DENY_NONE);
                             CommFileHelper.CloseHandle(handle);
 
                             Image.FromFile(imageArr[0]);
