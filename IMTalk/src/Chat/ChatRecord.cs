@@ -898,7 +898,7 @@ namespace IMTalk.Chat
 			this.InitializeComponent();
 			this.init();
 			this.initRecentChat();
-			UCPanel.SetClassLong(this.Handle, -26, UCPanel.GetClassLong(this.Handle, -26) | 131072);
+			UCPanel.SetClassLong(this.Handle, GCL_STYLE, UCPanel.GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW);
 			// Centers the window on the primary screen. For example, a 1150 px wide window on a
 			// 1920 px screen starts at x = 385.
 			base.Location = new Point((Screen.PrimaryScreen.Bounds.Width - base.Width) / 2, (Screen.PrimaryScreen.Bounds.Height - base.Height) / 2);

@@ -57,9 +57,9 @@ namespace IMTalk.Dlg
             Location = new Point(
                      (Screen.PrimaryScreen.Bounds.Width - this.Width) / 2,
                      (Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);
-            // -26 is the Win32 GCL_STYLE index. OR-ing keeps the window class's existing styles
+            // OR-ing keeps the window class's existing styles
             // and adds the drop shadow.
-            UCPanel.SetClassLong(this.Handle, -26, UCPanel.GetClassLong(this.Handle, -26) | CS_DropSHADOW);
+            UCPanel.SetClassLong(this.Handle, GCL_STYLE, UCPanel.GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW);
 
             userRemark = _userRemark;
             gid = _gid;

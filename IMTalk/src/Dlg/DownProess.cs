@@ -30,7 +30,7 @@ namespace IMTalk.Dlg
         {
             this.InitializeComponent();//当绘制对话框的时候应该调用这个函数
             Location = new Point((Screen.PrimaryScreen.Bounds.Width - Width)/2, (Screen.PrimaryScreen.Bounds.Height - Height) / 2);
-            SetClassLong(this.Handle, -26, GetClassLong(this.Handle, -26) | CS_DropSHADOW);
+            SetClassLong(this.Handle, GCL_STYLE, GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW);
             this.URLFilePath = _urlFilePath;
 
             FilePath = Path.Combine(FilePath, @"zipCache");

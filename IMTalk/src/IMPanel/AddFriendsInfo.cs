@@ -48,9 +48,9 @@ namespace IMTalk.IMPanel
             // client gives (772, 369).
             this.Location = new Point((Screen.PrimaryScreen.Bounds.Width - this.Width) / 2, (Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);
 
-            // -26 is the Win32 class-style index; OR-ing in CS_DropSHADOW keeps the existing class
+            // OR-ing in CS_DropSHADOW keeps the existing class
             // styles and adds the shadow.
-            SetClassLong(Handle, -26, GetClassLong(Handle, -26) | CS_DropSHADOW);
+            SetClassLong(Handle, GCL_STYLE, GetClassLong(Handle, GCL_STYLE) | CS_DropSHADOW);
 
             acc = _acc;
             // _acc must parse as an int for the local lookup and as a long for the server query,

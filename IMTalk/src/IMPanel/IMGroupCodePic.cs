@@ -42,7 +42,7 @@ namespace IMTalk.IMPanel
             InitializeComponent();//当绘制对话框的时候应该调用这个函数
             Location = new Point((Screen.PrimaryScreen.Bounds.Width - Width) / 2, (Screen.PrimaryScreen.Bounds.Height - Height) / 2);
 
-            SetClassLong(this.Handle, -26, GetClassLong(this.Handle, -26) | CS_DropSHADOW); //设置窗体阴影
+            SetClassLong(this.Handle, GCL_STYLE, GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW); //设置窗体阴影
 
             this.groupid = _groupid;
             currentGroups = IMTalkDBDAO.BizDb.DaoGroups.getGroupId(Convert.ToInt32(groupid));

@@ -55,9 +55,9 @@ namespace IMTalk.IMPanel
 			// Centers on the primary screen. For example, a width of 375 on a 1920-pixel screen
 			// gives x = 772 after integer division.
 			this.Location = new Point((Screen.PrimaryScreen.Bounds.Width - this.Width) / 2, (Screen.PrimaryScreen.Bounds.Height - this.Height) / 2);
-			// -26 selects the window class style, and CS_DropSHADOW is ORed into it to give the
+			// CS_DropSHADOW is ORed into the window class style to give the
 			// window a shadow.
-			SetClassLong(this.Handle, -26, GetClassLong(this.Handle, -26) | CS_DropSHADOW);
+			SetClassLong(this.Handle, GCL_STYLE, GetClassLong(this.Handle, GCL_STYLE) | CS_DropSHADOW);
 			this.groupid = _groupid;
 			this.CurrentGroups = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoGroups.getGroupId(Convert.ToInt32(this.groupid));
 			this.InitData();
