@@ -1066,7 +1066,7 @@ namespace IMTalk.Chat
 					{
 						if (list[i].MSGTYPE == 1)
 						{
-							string mb = ((object)JObject.Parse(list[i].JSONCONTENT)["mb"]).ToString();
+							string mb = JObject.Parse(list[i].JSONCONTENT)["mb"].ToString();
 							LanguageChange.getLanguageFromText(mb, LangeuageEnum.Chinese);
 							string text3 = LanguageChange.LanguageContent(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 							if (!string.IsNullOrEmpty(text3))
@@ -1150,7 +1150,7 @@ namespace IMTalk.Chat
 					{
 						if (JObject.Parse(list2[j].JSONCONTENT) != null)
 						{
-							string mb = ((object)JObject.Parse(list2[j].JSONCONTENT)["mb"]).ToString();
+							string mb = JObject.Parse(list2[j].JSONCONTENT)["mb"].ToString();
 							string text3 = LanguageChange.LanguageContent(IMSocketContext.GetCurrentUser.CurrentUser.LANGUAGE);
 							if (!string.IsNullOrEmpty(text3))
 							{
@@ -1396,7 +1396,7 @@ namespace IMTalk.Chat
 					if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT))
 					{
 						// When JSON is present, its "mb" value replaces CONTENT for display.
-						friendsMsg.CONTENT = ((object)JObject.Parse(friendsMsg.JSONCONTENT)["mb"]).ToString();
+						friendsMsg.CONTENT = JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString();
 					}
 					string text = friendsMsg.CONTENT;
 					PrivateFontCollection pfc = new PrivateFontCollection();
@@ -1541,7 +1541,7 @@ namespace IMTalk.Chat
 			{
 				if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT))
 				{
-					friendsMsg.CONTENT = ((object)JObject.Parse(friendsMsg.JSONCONTENT)["mb"]).ToString();
+					friendsMsg.CONTENT = JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString();
 				}
 				string text2 = friendsMsg.CONTENT;
 				PrivateFontCollection pfc = new PrivateFontCollection();
@@ -1865,7 +1865,7 @@ namespace IMTalk.Chat
 				if (friendMsg.MSGTYPE == 2)
 				{
 					// The thumbnail name was stored on the message before this thread started.
-					string thumbPic = ((object)JObject.Parse(friendMsg.JSONCONTENT)["mb"]).ToString();
+					string thumbPic = JObject.Parse(friendMsg.JSONCONTENT)["mb"].ToString();
 					Hashtable uploadfileHashtable = new Hashtable();
 					uploadfileHashtable.Add("filetype", "");
 					uploadfileHashtable.Add("filepath", Path.Combine(IMSys.FileHandler.HeaderImagePath, thumbPic));
@@ -1929,7 +1929,7 @@ namespace IMTalk.Chat
 				JObject jObject5 = dataPacketDecoder.getJObject();
 				// For one-to-one sends only an "ak" equal to "0" counts as accepted and moves STAT
 				// to "1". Any other value shows the server's "ad" text instead.
-				if (jObject5["ak"] != null && ((object)jObject5["ak"]).ToString().Equals("0"))
+				if (jObject5["ak"] != null && jObject5["ak"].ToString().Equals("0"))
 				{
 					friendMsg.STAT = "1";
 					try
@@ -1949,7 +1949,7 @@ namespace IMTalk.Chat
 				}
 				else
 				{
-					MessageBox.Show(((object)jObject5["ad"]).ToString(), "提示");
+					MessageBox.Show(jObject5["ad"].ToString(), "提示");
 				}
 				Console.WriteLine(jObject5);
 			}
@@ -2116,7 +2116,7 @@ namespace IMTalk.Chat
 					{
 						if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT))
 						{
-							friendsMsg.CONTENT = ((object)JObject.Parse(friendsMsg.JSONCONTENT)["mb"]).ToString();
+							friendsMsg.CONTENT = JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString();
 						}
 						string text = friendsMsg.CONTENT;
 						PrivateFontCollection pfc = new PrivateFontCollection();
@@ -2246,7 +2246,7 @@ namespace IMTalk.Chat
 					{
 						if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT) && (JObject.Parse(friendsMsg.JSONCONTENT)["mb"] != null))
 						{
-							friendsMsg.CONTENT = ((object)JObject.Parse(friendsMsg.JSONCONTENT)["mb"]).ToString();
+							friendsMsg.CONTENT = JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString();
 						}
 						string text2 = friendsMsg.CONTENT;
 						PrivateFontCollection pfc = new PrivateFontCollection();
