@@ -25,7 +25,7 @@ using Xunit;
 
 namespace IMTalk.Tests.Jobs
 {
-    /// <summary>Jobs 1-7 of the main window with alice and bob, each signed in with an IMMain of their own, against
+    /// <summary>The main window's chat jobs with alice and bob, each signed in with an IMMain of their own, against
     /// the stand-in server. The static helpers run in a user's domain (ProgramUser.Run); the static fields are that
     /// domain's. Each test has a stand-in server of its own (pushes a user has not taken stay there). The speech stand-in recognises IMTALK_SPEECH_TEXT.</summary>
     public class ChatJobsTests

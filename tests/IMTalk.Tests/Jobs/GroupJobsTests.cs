@@ -21,7 +21,7 @@ using ZXing;
 
 namespace IMTalk.Tests.Jobs
 {
-    /// <summary>Jobs 9 and 10 of the main window (groups; own profile, QR code, settings, search, kick-out) driven
+    /// <summary>The main window's group and own-account jobs (groups; own profile, QR code, settings, search, kick-out) driven
     /// through IMMain's menus, lists and strips as a user does, with the dialogs they open answered from a timer
     /// (seed: alice 1001, bob 1002, carol 1003, friends; group 5001 开发组, manager alice, members all three).</summary>
     public class GroupJobsTests : IClassFixture<StandInServer>
