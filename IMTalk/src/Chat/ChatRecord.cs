@@ -148,7 +148,7 @@ namespace IMTalk.Chat
 
 		private ChatListBox groupMemberLstBox;
 
-		private OnChatRecordCloss cl;
+		private OnChatRecordCloss closeHandlers;
 
 		private int chatid;
 
@@ -192,29 +192,29 @@ namespace IMTalk.Chat
 		{
 			add
 			{
-				OnChatRecordCloss onChatRecordCloss = this.cl;
+				OnChatRecordCloss onChatRecordCloss = this.closeHandlers;
 				OnChatRecordCloss onChatRecordCloss2;
 				do
 				{
 					onChatRecordCloss2 = onChatRecordCloss;
 					// Lock-free add: take the current delegate, combine it with the new handler,
-					// and swap only if cl has not changed meanwhile. If another thread changed it,
+					// and swap only if closeHandlers has not changed meanwhile. If another thread changed it,
 					// CompareExchange returns the newer value and the loop retries, so no
 					// subscription is lost.
-					onChatRecordCloss = Interlocked.CompareExchange(ref this.cl, (OnChatRecordCloss)Delegate.Combine(onChatRecordCloss2, value), onChatRecordCloss);
+					onChatRecordCloss = Interlocked.CompareExchange(ref this.closeHandlers, (OnChatRecordCloss)Delegate.Combine(onChatRecordCloss2, value), onChatRecordCloss);
 				}
 				while ((object)onChatRecordCloss != onChatRecordCloss2);
 			}
 			remove
 			{
-				OnChatRecordCloss onChatRecordCloss = this.cl;
+				OnChatRecordCloss onChatRecordCloss = this.closeHandlers;
 				OnChatRecordCloss onChatRecordCloss2;
 				do
 				{
 					onChatRecordCloss2 = onChatRecordCloss;
 					// Same retry loop as add, using Delegate.Remove. Removing a handler that was
 					// never added leaves the list unchanged.
-					onChatRecordCloss = Interlocked.CompareExchange(ref this.cl, (OnChatRecordCloss)Delegate.Remove(onChatRecordCloss2, value), onChatRecordCloss);
+					onChatRecordCloss = Interlocked.CompareExchange(ref this.closeHandlers, (OnChatRecordCloss)Delegate.Remove(onChatRecordCloss2, value), onChatRecordCloss);
 				}
 				while ((object)onChatRecordCloss != onChatRecordCloss2);
 			}
@@ -222,9 +222,9 @@ namespace IMTalk.Chat
 
 		private void onChatFrmCloss()
 		{
-			if (this.cl != null)
+			if (this.closeHandlers != null)
 			{
-				this.cl();
+				this.closeHandlers();
 			}
 		}
 
@@ -2829,7 +2829,7 @@ namespace IMTalk.Chat
 			GroupMember listGroupId = IMTalkDBDAO.BizDb.DaoGroupsMember.getListGroupId(this.groups.GID, Convert.ToInt32(contextUser.ID));
 			User user = IMTalkDBDAO.BizDb.DaoUser.getUserforUid(listGroupId.USERID);
 			string imgpath = FileHandler.GetImgPath(user.AVATARD, VarType.Img);
-			ContextUser facontextUserent = new ContextUser(contextUser.UserID.ToString(), "", text, listGroupId.GROUPID.ToString(), "", imgpath, "")
+			ContextUser memberEntry = new ContextUser(contextUser.UserID.ToString(), "", text, listGroupId.GROUPID.ToString(), "", imgpath, "")
 			{
 				UserStatus = UserStatus.Online
 			};
@@ -2838,20 +2838,20 @@ namespace IMTalk.Chat
 			{
 				// delUserItem returns -1 on every path, so the member is re-added through
 				// AddUserItem and the method returns.
-				int num = this.delUserItem(facontextUserent);
+				int num = this.delUserItem(memberEntry);
 				if (num == -1)
 				{
-					this.AddUserItem(facontextUserent);
+					this.AddUserItem(memberEntry);
 					return;
 				}
-				this.insertUserItem(num, facontextUserent);
+				this.insertUserItem(num, memberEntry);
 				return;
 			}
 			// flag records whether the member was a friend before the dialog opened. It is used
 			// when the member is no longer a friend after it closed.
 			if (flag)
 			{
-				this.delUserItem(facontextUserent);
+				this.delUserItem(memberEntry);
 			}
 		}
 

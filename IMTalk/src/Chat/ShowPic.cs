@@ -28,30 +28,30 @@ namespace IMTalk.Chat
             {
                 lock (this)
                 {
-                    ck += value;
+                    closePicHandlers += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    ck -= value;
+                    closePicHandlers -= value;
                 }
             }
         }
 
-        private ClosePic ck;
+        private ClosePic closePicHandlers;
         private void onClosePic(string uid)
         {
-            if (ck != null)
+            if (closePicHandlers != null)
             {
-                this.ck(uid);
+                this.closePicHandlers(uid);
             }
         }
 
         private string objid = "";
         private DownFileType filetype;
-        private Thread t;
+        private Thread downloadThread;
         private string msgid;
         private string picname;
 
@@ -91,8 +91,8 @@ namespace IMTalk.Chat
                     return;
                 }
 
-                this.t = new System.Threading.Thread(run);
-                t.Start();
+                this.downloadThread = new System.Threading.Thread(run);
+                downloadThread.Start();
                 DownFileTask.OnDownEvent += DownFileTask_OnDownEvent;
                 DownFileTask.OnQueryFriendsPic += DownFileTask_OnDownEvent;
             }
@@ -114,8 +114,8 @@ namespace IMTalk.Chat
                     return;
                 }
 
-                this.t = new System.Threading.Thread(run);
-                t.Start();
+                this.downloadThread = new System.Threading.Thread(run);
+                downloadThread.Start();
                 DownFileTask.OnGroupChatPic += DownFileTask_OnDownEvent;
                 DownFileTask.OnDownEvent += DownFileTask_OnDownEvent;
             }
@@ -312,9 +312,9 @@ namespace IMTalk.Chat
         {
             try
             {
-                if (this.t != null)
+                if (this.downloadThread != null)
                 {
-                    this.t.Abort();
+                    this.downloadThread.Abort();
                 }
             }
             catch (Exception)
@@ -413,8 +413,8 @@ namespace IMTalk.Chat
 
                 // This replaces the earlier thread reference, so closing aborts only the latest
                 // worker.
-                this.t = new System.Threading.Thread(run);
-                t.Start();
+                this.downloadThread = new System.Threading.Thread(run);
+                downloadThread.Start();
             }
             else if (filetype == DownFileType.GroupPic)
             {
@@ -435,8 +435,8 @@ namespace IMTalk.Chat
                 {
                 }
 
-                this.t = new System.Threading.Thread(run);
-                t.Start();
+                this.downloadThread = new System.Threading.Thread(run);
+                downloadThread.Start();
 
             }
         }
