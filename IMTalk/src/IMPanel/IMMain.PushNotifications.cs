@@ -177,8 +177,7 @@ namespace IMTalk.IMPanel
                             }
                         };
                     }
-                    SafeInvoke method2 = method;
-                    base.BeginInvoke(method2);
+                    base.BeginInvoke(method);
                 }
                 else
                 {
@@ -513,8 +512,7 @@ namespace IMTalk.IMPanel
                                 }
                             };
                         }
-                        SafeInvoke method2 = safeInvoke;
-                        base.BeginInvoke(method2);
+                        base.BeginInvoke(safeInvoke);
                         return;
                     }
                     if (msgType.Equals(ActionMessage.ACTION_ADD_CONTACTER_OK))
@@ -691,8 +689,7 @@ namespace IMTalk.IMPanel
                                 }
                             };
                         }
-                        SafeInvoke method2 = safeInvoke2;
-                        base.BeginInvoke(method2);
+                        base.BeginInvoke(safeInvoke2);
                         return;
                     }
                     if (msgType.Equals(ActionMessage.ACTION_GROUPNAME_CHANGED))
@@ -722,8 +719,7 @@ namespace IMTalk.IMPanel
                                 }
                             };
                         }
-                        SafeInvoke method2 = safeInvoke3;
-                        base.BeginInvoke(method2);
+                        base.BeginInvoke(safeInvoke3);
                         return;
                     }
                     if (msgType.Equals(ActionMessage.ACTION_ADD_CONTACTER_ERR))
@@ -804,8 +800,7 @@ namespace IMTalk.IMPanel
                                 }
                             };
                         }
-                        SafeInvoke method2 = safeInvoke4;
-                        base.BeginInvoke(method2);
+                        base.BeginInvoke(safeInvoke4);
                         return;
                     }
                     if (msgType.Equals(ActionMessage.ACTION_NEWGROUP_DOWNLOAD))
@@ -1019,8 +1014,7 @@ namespace IMTalk.IMPanel
                                 }
                             };
                         }
-                        SafeInvoke method2 = safeInvoke5;
-                        base.BeginInvoke(method2);
+                        base.BeginInvoke(safeInvoke5);
                         return;
                     }
                     if (msgType.Equals(ActionMessage.ACTION_GROUPNUMBER_CHANGED))
@@ -1197,8 +1191,7 @@ namespace IMTalk.IMPanel
                                     }
                                 };
                             }
-                            SafeInvoke method2 = safeInvoke7;
-                            base.BeginInvoke(method2);
+                            base.BeginInvoke(safeInvoke7);
                             return;
                         }
                         if (msgType.Equals(ActionMessage.ACTION_CALL_FRIENDCHAT_MESSAGE))
@@ -1301,8 +1294,7 @@ namespace IMTalk.IMPanel
                                     }
                                 };
                             }
-                            SafeInvoke method2 = safeInvoke8;
-                            base.BeginInvoke(method2);
+                            base.BeginInvoke(safeInvoke8);
                             return;
                         }
                         if (msgType.Equals(ActionMessage.ACTION_PUSH_CALL_FRIENDCHAT_MESSAGE))
@@ -1350,8 +1342,7 @@ namespace IMTalk.IMPanel
                                     }
                                 };
                             }
-                            SafeInvoke method2 = safeInvoke9;
-                            base.BeginInvoke(method2);
+                            base.BeginInvoke(safeInvoke9);
                             return;
                         }
                         if (msgType.Equals(ActionMessage.ACTION_GROUPMEMBERNICK))
@@ -1408,8 +1399,7 @@ namespace IMTalk.IMPanel
                                     }
                                 };
                             }
-                            SafeInvoke method2 = safeInvoke6;
-                            base.BeginInvoke(method2);
+                            base.BeginInvoke(safeInvoke6);
                         }
                     }
                 }
