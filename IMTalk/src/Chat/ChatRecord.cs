@@ -1505,7 +1505,7 @@ namespace IMTalk.Chat
 				}
 				else if (friendsMsg.MSGTYPE == 4)
 				{
-					FileReseaveChatPanel fileReseaveChatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT, FileHandler.GetImg(this.friends.AVATARD, VarType.Img), this.friends.FRIENDNACKNAME, (friendsMsg.ISDOWN == 1) ? true : false);
+					FileReseaveChatPanel fileReseaveChatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT, FileHandler.GetImg(this.friends.AVATARD, VarType.Img), this.friends.FRIENDNACKNAME, friendsMsg.ISDOWN == 1);
 					fileReseaveChatPanel.Uid = friendsMsg.MID.ToString();
 					fileReseaveChatPanel.filepath = friendsMsg.TRANSLATIONCONTENT;
 					fileReseaveChatPanel.onDownFileSucess += fileReseaveChatPanel_onDownFileSucess;
@@ -1517,7 +1517,7 @@ namespace IMTalk.Chat
 				}
 				else if (friendsMsg.MSGTYPE == 5)
 				{
-					VIReseaveChatPanel fileReseaveChatPanel = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(this.friends.AVATARD, VarType.Img), this.friends.FRIENDNACKNAME, (friendsMsg.ISDOWN == 1) ? true : false);
+					VIReseaveChatPanel fileReseaveChatPanel = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(this.friends.AVATARD, VarType.Img), this.friends.FRIENDNACKNAME, friendsMsg.ISDOWN == 1);
 					fileReseaveChatPanel.Uid = friendsMsg.MID.ToString();
 					fileReseaveChatPanel.filepath = friendsMsg.TRANSLATIONCONTENT;
 					fileReseaveChatPanel.onDownFileSucess += fileReseaveChatPanel_onDownFileSucess;
@@ -2337,7 +2337,7 @@ namespace IMTalk.Chat
 					}
 					else if (friendsMsg.MSGTYPE == 4)
 					{
-						var fileReseaveChatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT, FileHandler.GetImg(user.AVATARD, VarType.Group), listGroupId.NICK, (friendsMsg.ISDOWN == 1) ? true : false);
+						var fileReseaveChatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT, FileHandler.GetImg(user.AVATARD, VarType.Group), listGroupId.NICK, friendsMsg.ISDOWN == 1);
 						fileReseaveChatPanel.Uid = friendsMsg.MID.ToString();
 						fileReseaveChatPanel.filepath = friendsMsg.TRANSLATIONCONTENT;
 						fileReseaveChatPanel.onDownFileSucess += fileReseaveChatPanel_onDownFileSucess;
@@ -2347,7 +2347,7 @@ namespace IMTalk.Chat
 					}
 					else if (friendsMsg.MSGTYPE == 5)
 					{
-						VIReseaveChatPanel fileReseaveChatPanel = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(user.AVATARD, VarType.Group), listGroupId.NICK, (friendsMsg.ISDOWN == 1) ? true : false);
+						VIReseaveChatPanel fileReseaveChatPanel = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(user.AVATARD, VarType.Group), listGroupId.NICK, friendsMsg.ISDOWN == 1);
 						fileReseaveChatPanel.Uid = friendsMsg.MID.ToString();
 						fileReseaveChatPanel.filepath = friendsMsg.TRANSLATIONCONTENT;
 						fileReseaveChatPanel.onDownFileSucess += fileReseaveChatPanel_onDownFileSucess;

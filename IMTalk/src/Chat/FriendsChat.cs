@@ -105,7 +105,7 @@ namespace IMTalk.Chat
             this.friendid = _friendid;
             // Translation is on when DaoTranslate has no entry for this friend, and off when it
             // has one. AddFriendMsg reads isTransate for every text row.
-            this.isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(Convert.ToInt32(_friendid), "1") == null ? true : false;
+            this.isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(Convert.ToInt32(_friendid), "1") == null;
             this.Disposed += new EventHandler(FriendsChat_Disposed);
             // fs (loaded in Init) and friends come from the same lookup. Both need a SESSIONID,
             // because sending and the history queries key on it.
@@ -1555,7 +1555,7 @@ namespace IMTalk.Chat
                 }
                 else if (friendsMsg.MSGTYPE == 5)
                 {
-                    VIReseaveChatPanel v = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(friends.AVATARD, IMSys.VarType.jpg), friends.FRIENDNACKNAME, (friendsMsg.ISDOWN == 1) ? true : false);
+                    VIReseaveChatPanel v = new VIReseaveChatPanel(friendsMsg, FileHandler.GetImg(friends.AVATARD, IMSys.VarType.jpg), friends.FRIENDNACKNAME, friendsMsg.ISDOWN == 1);
                     v.Uid = friendsMsg.MID;
                     v.filepath = friendsMsg.TRANSLATIONCONTENT;
                     v.onDownFileSucess += new downfilesucess(fileReseaveChatPanel_onDownFileSucess);

@@ -173,7 +173,7 @@ namespace IMTalk.Chat
             
             }
             // Translation is on unless a DaoTranslate record exists for this group with type "2".
-            this.istranslation = IMTalkDBDAO.BizDb.DaoTranslate.getUID(Convert.ToInt32(groupsid), "2") == null ? true : false;
+            this.istranslation = IMTalkDBDAO.BizDb.DaoTranslate.getUID(Convert.ToInt32(groupsid), "2") == null;
             tableLayoutPanel1.AutoScroll = true;
             tableLayoutPanel1.Padding = new Padding(0, 0, 0, 0);
             init();
@@ -666,7 +666,7 @@ namespace IMTalk.Chat
                     {
 
                         FileReseaveChatPanel frcp = new FileReseaveChatPanel(friendsMsg.CONTENT, FileHandler.GetImg(u.AVATARD, VarType.GroupHead),
-                            gm.NICK, friendsMsg.ISDOWN == 1 ? true : false);
+                            gm.NICK, friendsMsg.ISDOWN == 1);
                         frcp.Uid = friendsMsg.MID + "";
                         // For file messages TRANSLATIONCONTENT holds the local path of the
                         // downloaded file, not a translation. dlg_ondownfile writes it together

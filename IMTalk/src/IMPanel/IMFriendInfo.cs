@@ -625,7 +625,7 @@ namespace IMTalk.IMPanel
             // Translation is on by default. The box is checked unless a Translate row with RSV "1"
             // exists for this user. Such a row records that translation is switched off, so this
             // test must stay the inverse of the insert and delete in gbtnNickUpdata_Click.
-            cbbIsTranslate.Checked = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(user.UID, "1") == null ? true : false;
+            cbbIsTranslate.Checked = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(user.UID, "1") == null;
         }
         /// <summary>
         /// 请求好友信息

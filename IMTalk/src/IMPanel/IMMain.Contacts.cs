@@ -560,7 +560,7 @@ namespace IMTalk.IMPanel
                                 string nick = findUid.FRIENDNACKNAME;
                                 // isTransate is true when no translate row exists for this id.
                                 // Friends use type "1" and groups use "2".
-                                isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(findUid.FRIENDID, "1") != null ? false : true;
+                                isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(findUid.FRIENDID, "1") == null;
                                 //根据朋友id查朋友的昵称
                                 MIVATIX.DBComm.DBObject.User u = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUser.getUserforUid(findUid.FRIENDID);
                                 nick = u.NICK;
@@ -659,7 +659,7 @@ namespace IMTalk.IMPanel
                                     panel10.Visible = true;
                                     currentfrineds = null;
                                     currentGroups = findUnitID;
-                                    isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(findUnitID.GID, "2") != null ? false : true;
+                                    isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(findUnitID.GID, "2") == null;
                                     btnCall.Visible = false;
                                     friendsstrip.Visible = false;
                                     groupstrips.Visible = true;

@@ -220,7 +220,7 @@ namespace IMTalk.IMPanel
                 {
                     // Here Uid is MID, while image and text bubbles use OBJID.
                     chatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT,
-                        FileHandler.GetImg(currentfrineds.AVATARD, VarType.HeadImg), currentfrineds.FRIENDNACKNAME, friendsMsg.ISDOWN == 1 ? true : false);
+                        FileHandler.GetImg(currentfrineds.AVATARD, VarType.HeadImg), currentfrineds.FRIENDNACKNAME, friendsMsg.ISDOWN == 1);
                     chatPanel.Uid = friendsMsg.MID.ToString();
                     ((FileReseaveChatPanel)chatPanel).filepath = friendsMsg.TRANSLATIONCONTENT;
                     if (friendsMsg.ISDOWN == 1)
@@ -256,7 +256,7 @@ namespace IMTalk.IMPanel
                     // The video bubble gets the ISDOWN flag only through its constructor. Unlike
                     // files, setdownSuccess is not called here.
                     chatPanel = new VIReseaveChatPanel(friendsMsg,
-                        FileHandler.GetImg(currentfrineds.AVATARD, VarType.HeadImg), currentfrineds.FRIENDNACKNAME, friendsMsg.ISDOWN == 1 ? true : false);
+                        FileHandler.GetImg(currentfrineds.AVATARD, VarType.HeadImg), currentfrineds.FRIENDNACKNAME, friendsMsg.ISDOWN == 1);
                     chatPanel.Uid = friendsMsg.MID.ToString();
                     ((VIReseaveChatPanel)chatPanel).filepath = friendsMsg.TRANSLATIONCONTENT;
                     ((VIReseaveChatPanel)chatPanel).onDownFileSucess += new downfilesucess(fileReseaveChatPanel_onDownFileSucess);

@@ -723,7 +723,7 @@ namespace IMTalk.IMPanel
                         this.currentGroups = group;
                         // isTransate is true only when no DaoTranslate row exists for this group
                         // id with "2".
-                        this.isTransate = IMTalkDBDAO.BizDb.DaoTranslate.getUID(group.GID, "2") == null ? true : false;
+                        this.isTransate = IMTalkDBDAO.BizDb.DaoTranslate.getUID(group.GID, "2") == null;
 
                         this.btnCall.Visible = false;
                         this.friendsstrip.Visible = false;

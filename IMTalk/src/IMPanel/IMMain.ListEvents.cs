@@ -212,7 +212,7 @@ namespace IMTalk.IMPanel
                                         // same time; opening one clears the other.
                                         currentfrineds = null;
                                         currentGroups = grous;
-                                        isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(grous.GID, "2") != null ? false : true;
+                                        isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(grous.GID, "2") == null;
                                         btnCall.Visible = false;
                                         friendsstrip.Visible = false;
                                         groupstrips.Visible = true;
@@ -294,7 +294,7 @@ namespace IMTalk.IMPanel
                     string nick = fs.FRIENDNACKNAME;
                     // isTransate is true only when no Translate row exists for this ID; friends
                     // use type "1", groups "2".
-                    isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(fs.FRIENDID, "1") != null ? false : true;
+                    isTransate = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoTranslate.getUID(fs.FRIENDID, "1") == null;
                     MIVATIX.DBComm.DBObject.User friendUser = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUser.getUserforUid(fs.FRIENDID);
                     nick = friendUser.NICK;
                     IMTalkDB.DBObject.UserRemarks userr = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoUserRemarks.getUserRemarkid(friendUser.UID);

@@ -391,7 +391,7 @@ namespace IMTalk.IMPanel
                         currentGroups = group;
                         // Translation is on only when the group has no record of type "2" in the
                         // translate table.
-                        isTransate = BizDb.DaoTranslate.getUID(group.GID, "2") != null ? false : true; //账户模式
+                        isTransate = BizDb.DaoTranslate.getUID(group.GID, "2") == null; //账户模式
                         btnCall.Visible = false;
 
                         friendsstrip.Visible = false;
