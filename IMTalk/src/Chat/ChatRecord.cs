@@ -2386,7 +2386,7 @@ namespace IMTalk.Chat
 						Hashtable uploadfileHashtable = new Hashtable();
 						uploadfileHashtable.Add("fu", (JObject.Parse(friendsMsg.JSONCONTENT)["mb"]).ToString());
 						uploadfileHashtable.Add("futype", 1);
-						uploadfileHashtable.Add("usertype", 13);
+						uploadfileHashtable.Add("usertype", (int)userType.group);
 						uploadfileHashtable.Add("msgid", friendsMsg.MID);
 						DownFileTask.downfileQueue.Enqueue(uploadfileHashtable);
 					}

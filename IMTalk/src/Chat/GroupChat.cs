@@ -738,7 +738,7 @@ namespace IMTalk.Chat
 
                         ht.Add("fu", JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString());
                         ht.Add("futype", 1);
-                        ht.Add("usertype", 13);
+                        ht.Add("usertype", (int)userType.group);
                         ht.Add("msgid", friendsMsg.MID);
 
                         DownFileTask.downfileQueue.Enqueue(ht);
@@ -1277,7 +1277,7 @@ namespace IMTalk.Chat
 
                         ht.Add("fu", JObject.Parse(friendsMsg.JSONCONTENT)["mb"].ToString());
                         ht.Add("futype", 1);
-                        ht.Add("usertype", 13);
+                        ht.Add("usertype", (int)userType.group);
                         ht.Add("msgid", friendsMsg.MID);
 
                         DownFileTask.downfileQueue.Enqueue(ht);

@@ -260,7 +260,7 @@ namespace IMTalk.Chat
                         hashtable.Add("fu", jcontent["ab"].ToString());
                         hashtable.Add("futype", 1);
                         hashtable.Add("filetype", 14);
-                        hashtable.Add("usertype", 13);
+                        hashtable.Add("usertype", (int)IMTalk.Context.userType.group);
                         hashtable.Add("msgid", this.msgid);
                         DownFileTask.downfileQueue.Enqueue(hashtable);
                         DownFileTask.downfileEvent.Set();
