@@ -50,7 +50,7 @@ namespace IMTalk.IMPanel
                 DefaultChatPanel chatPanel = null;
 
 
-                    if (friendsMsg.MSGTYPE == 2)//图片
+                    if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)//图片
                 {
                     // The bubble width is the table width less 130. For example, a 600 px table
                     // gives a 470 px bubble.
@@ -87,7 +87,7 @@ namespace IMTalk.IMPanel
 
 
                 }
-                else if (friendsMsg.MSGTYPE == 1)//文本
+                else if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text)//文本
                 {
 
                     if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT))
@@ -216,7 +216,7 @@ namespace IMTalk.IMPanel
 
                     }
                 }
-                else if (friendsMsg.MSGTYPE == 4)//文件
+                else if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.file)//文件
                 {
                     // Here Uid is MID, while image and text bubbles use OBJID.
                     chatPanel = new FileReseaveChatPanel(friendsMsg.CONTENT,
@@ -251,7 +251,7 @@ namespace IMTalk.IMPanel
 
 
                 }
-                 else if (friendsMsg.MSGTYPE == 5)//短视频
+                 else if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.video)//短视频
                 {
                     // The video bubble gets the ISDOWN flag only through its constructor. Unlike
                     // files, setdownSuccess is not called here.
@@ -289,7 +289,7 @@ namespace IMTalk.IMPanel
             {
 
                 //我的消息
-                if (friendsMsg.MSGTYPE == 2)//图片
+                if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)//图片
                 {
 
 
@@ -331,7 +331,7 @@ namespace IMTalk.IMPanel
 
                     }
                 }
-                else if (friendsMsg.MSGTYPE == 1)//文本
+                else if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text)//文本
                 {
                     if (!string.IsNullOrEmpty(friendsMsg.JSONCONTENT))
                     {
@@ -443,7 +443,7 @@ namespace IMTalk.IMPanel
 
                     }
                 }
-                else if (friendsMsg.MSGTYPE == 4)//文件
+                else if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.file)//文件
                 {
 
                     SendChatPanel chatPanel = new fileSendChatPanel(friendsMsg.CONTENT, MsgType.You,
@@ -520,7 +520,7 @@ namespace IMTalk.IMPanel
 
             // Only images not yet downloaded are queued. If JSONCONTENT is empty or lacks "mb",
             // parsing throws, the error is swallowed, and the image is not queued.
-            if (friendsMsg.MSGTYPE == 2 && friendsMsg.ISDOWN == 0)
+            if (friendsMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image && friendsMsg.ISDOWN == 0)
             {
                 //加入下载对列
                 try

@@ -39,7 +39,7 @@ namespace IMTalk.IMPanel
             // MID is generated here and shared with the session row below, so the session always
             // points at the latest message.
             obj.MID = LYUUID.randomUUID();
-            obj.MSGTYPE = 1; //文本
+            obj.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.text; //文本
             // OCCTIME and CRTTIME are the same string, e.g. "2024-05-01 09:30:00" style local
             // time, second precision.
             obj.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -123,7 +123,7 @@ namespace IMTalk.IMPanel
             gmgidmsg.CONTENT = context;
             gmgidmsg.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;
             gmgidmsg.MID = LYUUID.randomUUID();
-            gmgidmsg.MSGTYPE = 1;
+            gmgidmsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.text;
             gmgidmsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             gmgidmsg.CRTTIME = gmgidmsg.OCCTIME;
             // A group chat's session id is the group id.

@@ -43,7 +43,7 @@ namespace IMTalk.IMPanel
                     if (!string.IsNullOrEmpty(uid))
                     {
                         FriendMsg friendmsg = IMTalkDBDAO.BizDb.DaoFriendsMsg.getMsgObj(uid);//先判断是不是好友消息
-                        if (friendmsg != null && friendmsg.MSGTYPE == 2)
+                        if (friendmsg != null && friendmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)
                         {
                             // One viewer per message: a second click restores and raises the open
                             // window instead of opening another.
@@ -75,7 +75,7 @@ namespace IMTalk.IMPanel
                     if (!string.IsNullOrEmpty(uid))
                     {
                         GmGid gmgidmsg = IMTalkDBDAO.BizDb.DaoGmGid.getMsgObj(uid);
-                        if (gmgidmsg != null && gmgidmsg.MSGTYPE == 2)
+                        if (gmgidmsg != null && gmgidmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)
                         {
                             if (!showpiclst.Contains(uid.ToString()))
                             {
@@ -466,7 +466,7 @@ namespace IMTalk.IMPanel
             }
             gmgidmsg.FROMID = GetCurrentUser.CurrentUser.UID;
             gmgidmsg.MID = LYUUID.randomUUID();
-            gmgidmsg.MSGTYPE = 2;
+            gmgidmsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.image;
             // CRTTIME copies OCCTIME, so both carry the same second.
             gmgidmsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             gmgidmsg.CRTTIME = gmgidmsg.OCCTIME;
@@ -561,7 +561,7 @@ namespace IMTalk.IMPanel
 
             friendmsg.FROMID = GetCurrentUser.CurrentUser.UID;
             friendmsg.MID = LYUUID.randomUUID();
-            friendmsg.MSGTYPE = 2;
+            friendmsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.image;
             friendmsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             friendmsg.CRTTIME = friendmsg.OCCTIME;
             friendmsg.SESSIONID = currentfrineds.SESSIONID;

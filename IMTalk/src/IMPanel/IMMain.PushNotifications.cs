@@ -144,7 +144,7 @@ namespace IMTalk.IMPanel
                                 // A text is read aloud as in a group, in its translation when
                                 // AddFriendMsg made one.
                                 string voice = LanguageChange.LanguageContent(GetCurrentUser.CurrentUser.LANGUAGE);
-                                if (friendMsg.MSGTYPE == 1 && !string.IsNullOrEmpty(voice) && SysConfig.GetIsVoice(GetCurrentUser.UserID))
+                                if (friendMsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text && !string.IsNullOrEmpty(voice) && SysConfig.GetIsVoice(GetCurrentUser.UserID))
                                 {
                                     hciOperation.getHciOperation().play(string.IsNullOrEmpty(friendMsg.TRANSLATIONCONTENT) ? friendMsg.CONTENT : friendMsg.TRANSLATIONCONTENT, voice);
                                 }
@@ -224,7 +224,7 @@ namespace IMTalk.IMPanel
                                     }
                                     gmGid.FROMID = 1;
                                     gmGid.MID = LYUUID.randomUUID();
-                                    gmGid.MSGTYPE = 0;
+                                    gmGid.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.tips;
                                     gmGid.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                     gmGid.CRTTIME = gmGid.OCCTIME;
                                     gmGid.SESSIONID = Convert.ToInt32(sessionMessage.getSessionID() + "");
@@ -629,7 +629,7 @@ namespace IMTalk.IMPanel
                                                 friendMsg.CRTTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                                 friendMsg.FROMID = friends.FRIENDID;
                                                 friendMsg.MID = LYUUID.randomUUID();
-                                                friendMsg.MSGTYPE = 1;
+                                                friendMsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.text;
                                                 friendMsg.SESSIONID = currentfrineds.SESSIONID;
                                                 friendMsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                                                 // STAT "0" and MSGTYPE 1 differ from the group
@@ -1034,7 +1034,7 @@ namespace IMTalk.IMPanel
                             }
                             gmGid.FROMID = 1;
                             gmGid.MID = LYUUID.randomUUID();
-                            gmGid.MSGTYPE = 0;
+                            gmGid.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.tips;
                             gmGid.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                             gmGid.CRTTIME = gmGid.OCCTIME;
                             gmGid.SESSIONID = Convert.ToInt32(hashtable["gid"]);

@@ -44,7 +44,7 @@ namespace IMTalk.IMPanel
             gmgidmsg.CONTENT = filepath;
             gmgidmsg.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;
             gmgidmsg.MID = IMSys.LYUUID.randomUUID();
-            gmgidmsg.MSGTYPE = 4;
+            gmgidmsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.file;
             gmgidmsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             gmgidmsg.CRTTIME = gmgidmsg.OCCTIME;
             gmgidmsg.SESSIONID = currentGroups.GID;
@@ -125,7 +125,7 @@ namespace IMTalk.IMPanel
                 filects.Add("si", msg.SESSIONID);
                 filects.Add("tu", currentGroups.GID);//当前组
                 //判断图片
-                if (msg.MSGTYPE == 2)
+                if (msg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)
                 {
                     //1.上送webServer缩略图
                     updatefile.Add(msg.MID, "");
@@ -226,7 +226,7 @@ namespace IMTalk.IMPanel
                     msg.JSONCONTENT = phtotObj.ToString();
 
                 }//判断文字
-                else if (msg.MSGTYPE == 1)
+                else if (msg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text)
                 {
                     // Text messages carry the user's profile language in "ln". Image and file
                     // messages always send "hw".
@@ -238,7 +238,7 @@ namespace IMTalk.IMPanel
                     filetojson.Add("ct", filects);
                     msg.JSONCONTENT = phtotObj.ToString();
                 }
-                else if (msg.MSGTYPE == 4)
+                else if (msg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.file)
                 {
                     //1。上送文件把文件传送给webserver
                     Hashtable fileopenintable = new Hashtable();
@@ -378,7 +378,7 @@ namespace IMTalk.IMPanel
             friendsMsg.CONTENT = filepath;///目标地址文件
             friendsMsg.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;//发送时从当前的对象发
             friendsMsg.MID = IMSys.LYUUID.randomUUID();
-            friendsMsg.MSGTYPE = 4;
+            friendsMsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.file;
             friendsMsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             friendsMsg.CRTTIME = friendsMsg.OCCTIME;
             friendsMsg.SESSIONID = currentfrineds.SESSIONID;
@@ -468,7 +468,7 @@ namespace IMTalk.IMPanel
             }
             gmgidmsg.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;
             gmgidmsg.MID = IMSys.LYUUID.randomUUID();
-            gmgidmsg.MSGTYPE = 1;
+            gmgidmsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.text;
             gmgidmsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             gmgidmsg.CRTTIME = gmgidmsg.OCCTIME;
             gmgidmsg.SESSIONID = currentGroups.GID;
@@ -537,7 +537,7 @@ namespace IMTalk.IMPanel
             }
             friendsMsg.FROMID = IMSocketContext.GetCurrentUser.CurrentUser.UID;
             friendsMsg.MID = IMSys.LYUUID.randomUUID();
-            friendsMsg.MSGTYPE = 1;
+            friendsMsg.MSGTYPE = (int)IMTalk.Context.ChatContent.ChatType.text;
             friendsMsg.OCCTIME = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             friendsMsg.CRTTIME = friendsMsg.OCCTIME;
             friendsMsg.SESSIONID = currentfrineds.SESSIONID;

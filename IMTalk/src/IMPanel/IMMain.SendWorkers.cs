@@ -42,7 +42,7 @@ namespace  IMTalk.IMPanel
                 content.Add("si", gmgid.SESSIONID);
                 content.Add("tu", currentGroups.GID);
 
-                if (gmgid.MSGTYPE == 2)//图片消息
+                if (gmgid.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)//图片消息
                 {
                     //先上送大图缩略图并获取url
                     if (updatefile.ContainsKey(gmgid.MID))
@@ -159,7 +159,7 @@ namespace  IMTalk.IMPanel
                     allcontent.Add("ct", content);
                     gmgid.JSONCONTENT = jsoncontent.ToString();
                 }
-                else if (gmgid.MSGTYPE == 4)
+                else if (gmgid.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.file)
                 {
                     //文件
                     Dlg.DlgSendProessing slg=new IMTalk.Dlg.DlgSendProessing(gmgid.CONTENT);
@@ -180,7 +180,7 @@ namespace  IMTalk.IMPanel
                     gmgid.JSONCONTENT = jsoncontent.ToString();
                     
                 }
-                else if (gmgid.MSGTYPE == 1)
+                else if (gmgid.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text)
                 {
                     // Group text messages carry no "ln", unlike friend text messages. A MSGTYPE
                     // other than 1, 2 or 4 falls through and the packet goes out without a "ct"
@@ -266,7 +266,7 @@ namespace  IMTalk.IMPanel
                 JObject content = new JObject();
                 content.Add("si", friendmsg.SESSIONID);
                 content.Add("tu", currentfrineds.FRIENDID);
-                if (friendmsg.MSGTYPE == 2)//图片消息
+                if (friendmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)//图片消息
                 {
                     //先上送大图缩略图并获取url
                     if (updatefile.ContainsKey(friendmsg.MID))
@@ -325,7 +325,7 @@ namespace  IMTalk.IMPanel
                     allcontent.Add("ct", content);
                     friendmsg.JSONCONTENT = jsoncontent.ToString();
                 }
-                else if (friendmsg.MSGTYPE == 1)
+                else if (friendmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.text)
                 {
                     content.Add("mt", 1);
                     JObject jsoncontent = new JObject();
@@ -335,7 +335,7 @@ namespace  IMTalk.IMPanel
                     allcontent.Add("ct", content);
                     friendmsg.JSONCONTENT = jsoncontent.ToString();
                 }
-                else if (friendmsg.MSGTYPE == 4)
+                else if (friendmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.file)
                 {
                     //文件
                     System.Collections.Hashtable sendfile = new System.Collections.Hashtable();
@@ -495,7 +495,7 @@ namespace  IMTalk.IMPanel
                 JObject content = new JObject();
                 content.Add("si", friendmsg.SESSIONID);
                 content.Add("tu", currentfrineds.FRIENDID);
-                if (friendmsg.MSGTYPE == 2)//图片消息
+                if (friendmsg.MSGTYPE == (int)IMTalk.Context.ChatContent.ChatType.image)//图片消息
                 {
                     //先上送大图缩略图并获取url
                     if (updatefile.ContainsKey(friendmsg.MID))
