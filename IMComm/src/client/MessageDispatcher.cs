@@ -785,21 +785,21 @@ namespace IMComm.client
         // dispatcher task 
         private class DispatcherTask
         {
-            private msgNotify msgNotifyHandlers;
+            private msgNotify taskMsgNotifyHandlers;
             /// <summary>
             /// These handlers belong to this DispatcherTask instance only and are separate from the
             /// static onMsgNotify of MessageDispatcher.
             /// </summary>
             public event msgNotify onMsgNotify
             {
-                add { msgNotifyHandlers += value; }
-                remove { msgNotifyHandlers -= value; }
+                add { taskMsgNotifyHandlers += value; }
+                remove { taskMsgNotifyHandlers -= value; }
             }
             private void OnMsgNotify(string str)
             {
-                if (msgNotifyHandlers != null)
+                if (taskMsgNotifyHandlers != null)
                 {
-                    msgNotifyHandlers(str);
+                    taskMsgNotifyHandlers(str);
                 }
             }
 
