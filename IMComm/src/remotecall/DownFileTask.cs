@@ -26,9 +26,9 @@ namespace IMComm.remotecall
     {
 
         /// <summary>
-        /// Last URL segments of the downloads in progress. downrun adds a name and Downfiletask
-        /// removes it, so a second request for the same file is dropped while the first is still
-        /// running.
+        /// Last URL segments of the downloads in progress. downrun adds a name, and Downfiletask
+        /// or a failed request removes it, so a second request for the same file is dropped while
+        /// the first is still running. Every access locks the list.
         /// </summary>
         public static List<string> filenameLst = new List<string>();
 
@@ -207,19 +207,23 @@ namespace IMComm.remotecall
                 string filename = filenameArr[filenameArr.Length - 1];
 
                 // Duplicate guard keyed on the last URL segment. A second request for a name
-                // already in flight returns here without any events.
-                string name = Array.Find(filenameLst.ToArray(), delegate(string tmpfilename)
+                // already in flight returns here without any events. The check and the add run
+                // under one lock, so two workers cannot both pass it.
+                lock (filenameLst)
                 {
-                    return tmpfilename.Equals(filename);
-                });
-                if (string.IsNullOrEmpty(name))
-                {
-                    filenameLst.Add(filename);
-                }
-                else
-                {
-                    return;
+                    string name = Array.Find(filenameLst.ToArray(), delegate(string tmpfilename)
+                    {
+                        return tmpfilename.Equals(filename);
+                    });
+                    if (string.IsNullOrEmpty(name))
+                    {
+                        filenameLst.Add(filename);
+                    }
+                    else
+                    {
+                        return;
 
+                    }
                 }
 
                 // A URL name without an extension may have been saved with the server's type
@@ -308,8 +312,9 @@ namespace IMComm.remotecall
                 }
                 JObject responseObj = outDataPacket.getJObject();
                 int ack = Convert.ToInt32(responseObj["ak"].ToString());
-                // Ack 0 and 6100 go ahead. Any other ack logs, notifies listeners with type -1 and
-                // requeues the request, then execution still continues below.
+                // Ack 0 and 6100 go ahead. Any other ack logs, notifies listeners with type -1,
+                // frees the name so that the requeued copy is not dropped as a duplicate, requeues
+                // the request and stops. The dispatcher picks the copy up at its next wake-up.
                 switch (ack)
                 {
                     case 0:
@@ -319,8 +324,12 @@ namespace IMComm.remotecall
                        
                         IMLog.Log.Debug("数据下载失败"+responseObj.ToString());
                         onDownEvent(-1, ht);
+                        lock (filenameLst)
+                        {
+                            filenameLst.Remove(filename);
+                        }
                         downfileQueue.Enqueue(hashtable);
-                        break;
+                        return;
                 }
                 // With ack 6100 the request is completed at once with an empty file name.
                 if (ack == 6100)
@@ -414,8 +423,8 @@ namespace IMComm.remotecall
                         newxml.Add("ss", fileSize);
                     }
                     newjson.Add("ct", newxml);
-                    // Loops until the byte total reaches "fs". A non-zero chunk ack writes nothing
-                    // and resends the same offset.
+                    // Loops until the byte total reaches "fs". A non-zero chunk ack ends the
+                    // download, and the partial file is removed.
                     while (true)
                     {
                         dataPacket = new DataPacketEncoder(MessageType.FILEOPERREQ, false, newjson, null);
@@ -458,6 +467,12 @@ namespace IMComm.remotecall
                             newxml.Remove("ss");
                             newxml.Add("ss", Math.Min(FileHandler.filesize, fileCount - downCount));
                         }
+                        else
+                        {
+                            fis.Close();
+                            File.Delete(Path.Combine(IMSys.FileHandler.HeaderImagePath, filename));
+                            throw new IOException("数据下载失败" + resO.ToString());
+                        }
                     }
                     fis.Flush();
                     fis.Close();
@@ -474,6 +489,12 @@ namespace IMComm.remotecall
             {
 
                 IMLog.Log.Error("下载头像失败", e);
+                // The name is freed, so a later request for the same file is not dropped.
+                string[] urlArr = Convert.ToString(((Hashtable)hashtable)["fu"]).Split('/');
+                lock (filenameLst)
+                {
+                    filenameLst.Remove(urlArr[urlArr.Length - 1]);
+                }
             }
             finally
             {
@@ -510,7 +531,10 @@ namespace IMComm.remotecall
                     string fileurl = ht["fu"].ToString();
                     string[] filenameArr = fileurl.Split('/');
                     string filename = filenameArr[filenameArr.Length - 1];
-                    filenameLst.Remove(filename);
+                    lock (filenameLst)
+                    {
+                        filenameLst.Remove(filename);
+                    }
                 }
                 catch (Exception)
                 {

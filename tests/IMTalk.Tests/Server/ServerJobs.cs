@@ -200,17 +200,31 @@ namespace IMTalk.Tests.Server
                     Wait(() => fu != null);
                     return fu;
                 }, src);
-                string path = p.Run(a =>
+                using (var q = new Peer(server))
                 {
-                    string got = null;
-                    DownFileTask.OnDownEvent += (type, ht) => { if (type == 2) got = (string)ht["varpath"]; };
-                    DownFileTask.startdownfile();
-                    DownFileTask.downfileQueue.Enqueue(new Hashtable { { "fu", a[0] }, { "futype", 2 }, { "usertype", 2 } });
-                    DownFileTask.downfileEvent.Set();
-                    Wait(() => got != null);
-                    return got;
-                }, url);
-                Assert.Equal(data, File.ReadAllBytes(path));
+                    // Bob asks for the file before his session is up: that download fails, and the same file can be
+                    // asked for again once it is up.
+                    q.Run(Login, "bob", "bob123", "");
+                    q.Run(a =>
+                    {
+                        DownFileTask.startdownfile();
+                        DownFileTask.downfileQueue.Enqueue(new Hashtable { { "fu", a[0] }, { "futype", 2 }, { "usertype", 2 } });
+                        DownFileTask.downfileEvent.Set();
+                        Thread.Sleep(1000);
+                        return "";
+                    }, url);
+                    Assert.Equal("True", q.Run(StartSession));
+                    string path = q.Run(a =>
+                    {
+                        string got = null;
+                        DownFileTask.OnDownEvent += (type, ht) => { if (type == 2) got = (string)ht["varpath"]; };
+                        DownFileTask.downfileQueue.Enqueue(new Hashtable { { "fu", a[0] }, { "futype", 2 }, { "usertype", 2 } });
+                        DownFileTask.downfileEvent.Set();
+                        Wait(() => got != null);
+                        return got;
+                    }, url);
+                    Assert.Equal(data, File.ReadAllBytes(path));
+                }
                 Assert.Equal("True 1002 Bob", p.Run(a =>
                 {
                     var x = new AccUserInfoAction();
