@@ -1901,6 +1901,25 @@ namespace IMTalk.Chat
 					// reads "mb" from.
 					friendMsg.JSONCONTENT = jObject3.ToString();
 				}
+				else if (friendMsg.MSGTYPE == 4)
+				{
+					// A file goes up through the modal upload dialog first, then its address is
+					// sent as "mb" and its last '/' segment as "ab", as in groupSend.
+					DlgSendProessing dsp = new DlgSendProessing(friendMsg.CONTENT);
+					dsp.ShowDialog();
+					FileInfo finfo = new FileInfo(friendMsg.CONTENT);
+
+					jObject2.Add("mt", 4);
+					JObject jObject3 = new JObject();
+					jObject3.Add("mb", dsp.Fileurl);
+					var strarray = dsp.Fileurl.Split(new char[] { '/' });
+					jObject3.Add("ab", strarray[strarray.Length - 1]);
+					jObject3.Add("ln", "hw");
+					jObject3.Add("fs", SysHelp.convertFileSize(finfo.Length));
+					jObject2.Add("ms", jObject3);
+					jObject.Add("ct", jObject2);
+					friendMsg.JSONCONTENT = jObject3.ToString();
+				}
 				else
 				{
 					jObject2.Add("mt", 1);
@@ -2771,9 +2790,9 @@ namespace IMTalk.Chat
 					throw new IOException("必须加密，不加密关闭！");
 				}
 				JObject jObject7 = dataPacketDecoder.getJObject();
-				// For group sends any "ak" present counts as accepted and moves STAT to "1". Its
-				// value is not checked.
-				if (jObject7["ak"] != null)
+				// For group sends only an "ak" equal to "0" counts as accepted and moves STAT to
+				// "1", as for one-to-one sends.
+				if (jObject7["ak"] != null && jObject7["ak"].ToString().Equals("0"))
 				{
 					gmGid.STAT = "1";
 					try
@@ -3148,7 +3167,7 @@ namespace IMTalk.Chat
 					throw new IOException("必须加密，不加密关闭！");
 				}
 				JObject jObject5 = dataPacketDecoder.getJObject();
-				if (jObject5["ak"] != null)
+				if (jObject5["ak"] != null && jObject5["ak"].ToString().Equals("0"))
 				{
 					gmGid.STAT = "1";
 					try
@@ -3588,7 +3607,7 @@ namespace IMTalk.Chat
 			this.chatBoxSend.Text = string.Empty;
 			this.chatBoxSend.Focus();
 			this.isSend = true;
-			new Thread(new ParameterizedThreadStart(this.filesend)).Start(friendsMsg);
+			new Thread(new ParameterizedThreadStart(this.friendssend)).Start(friendsMsg);
 		}
 
 		DlgCall dlgCall = null;
