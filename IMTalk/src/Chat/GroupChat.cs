@@ -1588,8 +1588,9 @@ namespace IMTalk.Chat
             chatBoxSend.Text = string.Empty;
             chatBoxSend.Focus();
             // Network and upload waits, up to 33 s for a picture, run off the UI thread. The
-            // message object is the thread argument, so a later send that overwrites gmgidmsg does
-            // not change what this thread sends.
+            // message object is the thread argument and carries its thumbnail name, so a later
+            // send that overwrites gmgidmsg or suoliePic does not change what this thread sends.
+            gmgidmsg.JSONCONTENT = new JObject(new JProperty("mb", suoliePic)).ToString();
             Thread sendThread = new Thread(new ParameterizedThreadStart(Send));
             sendThread.Start(gmgidmsg);
         }
@@ -1740,49 +1741,56 @@ namespace IMTalk.Chat
                 contentObj.Add("tu", currentGroups.GID);//groupid
                 if (gg.MSGTYPE == 2)//图片
                 {
-                    Hashtable uploadfileht = new Hashtable();
-                    uploadfileht.Add("filetype", "");
+                    // One picture uploads at a time. The upload events report through the shared
+                    // suoliePic and uploadurl, so they are first set to this message's own local
+                    // names: the thumbnail savepic stored in JSONCONTENT, and CONTENT.
+                    lock (uploadresertevent)
+                    {
+                        suoliePic = JObject.Parse(gg.JSONCONTENT)["mb"].ToString();
+                        uploadurl = gg.CONTENT;
+                        Hashtable uploadfileht = new Hashtable();
+                        uploadfileht.Add("filetype", "");
 
-                    // The thumbnail goes first. suoliePic still holds the local thumbnail name set
-                    // by savepic, and DownFileTask_OnUpLoadEvent replaces it with the returned
-                    // name before signalling.
-                    uploadfileht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, suoliePic));
-                    uploadfileht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
-                    DownFileTask.uploadfile.Enqueue(uploadfileht);
-                    DownFileTask.uploadfileEvent.Set();
-                    // Reset clears a signal left over from an earlier send before waiting. WaitOne
-                    // gives up after 30 s; on timeout suoliePic keeps the local file name, and
-                    // that name goes out as "mb".
-                    uploadresertevent.Reset();
-                    uploadresertevent.WaitOne(30000);
+                        // The thumbnail goes first. DownFileTask_OnUpLoadEvent replaces suoliePic
+                        // with the returned name before signalling.
+                        uploadfileht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, suoliePic));
+                        uploadfileht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                        DownFileTask.uploadfile.Enqueue(uploadfileht);
+                        DownFileTask.uploadfileEvent.Set();
+                        // Reset clears a signal left over from an earlier send before waiting. WaitOne
+                        // gives up after 30 s; on timeout suoliePic keeps the local file name, and
+                        // that name goes out as "mb".
+                        uploadresertevent.Reset();
+                        uploadresertevent.WaitOne(30000);
 
-                    Hashtable uploadabht = new Hashtable();
-                    uploadabht.Add("filetype", "");
-                    uploadabht.Add("pictype", "1");
-                    // The full-size image is uploaded second. DownFileTask_OnUpLoadAbEvent
-                    // recognises it by comparing the file name with uploadurl, then swaps in the
-                    // returned url.
-                    uploadabht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, gg.CONTENT));
-                    uploadabht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
-                    DownFileTask.uploadfile.Enqueue(uploadabht);
-                    DownFileTask.uploadfileEvent.Set();
-                    uploadabtevent.Reset();
-                    // The full-size image gets only 3 s. On timeout "ab" carries the local
-                    // "<uuid>.<ext>" name that savepic put into uploadurl.
-                    uploadabtevent.WaitOne(3000);
+                        Hashtable uploadabht = new Hashtable();
+                        uploadabht.Add("filetype", "");
+                        uploadabht.Add("pictype", "1");
+                        // The full-size image is uploaded second. DownFileTask_OnUpLoadAbEvent
+                        // recognises it by comparing the file name with uploadurl, then swaps in the
+                        // returned url.
+                        uploadabht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, gg.CONTENT));
+                        uploadabht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                        DownFileTask.uploadfile.Enqueue(uploadabht);
+                        DownFileTask.uploadfileEvent.Set();
+                        uploadabtevent.Reset();
+                        // The full-size image gets only 3 s. On timeout "ab" carries the local
+                        // "<uuid>.<ext>" name, the message's CONTENT.
+                        uploadabtevent.WaitOne(3000);
 
-                    contentObj.Add("mt", 2);
-                    JObject msgObj = new JObject();
-                    msgObj.Add("ab", uploadurl);
-                    msgObj.Add("mb",suoliePic);
-                    msgObj.Add("ln", "hw");
-                    contentObj.Add("ms", msgObj);
-                    sendDataJson.Add("ct", contentObj);
+                        contentObj.Add("mt", 2);
+                        JObject msgObj = new JObject();
+                        msgObj.Add("ab", uploadurl);
+                        msgObj.Add("mb",suoliePic);
+                        msgObj.Add("ln", "hw");
+                        contentObj.Add("ms", msgObj);
+                        sendDataJson.Add("ct", contentObj);
 
-                    // JSONCONTENT is set on the same object updateid already rendered. It reaches
-                    // the database only through the status write below, so only when the reply
-                    // carries "ak".
-                    gg.JSONCONTENT = msgObj.ToString();
+                        // JSONCONTENT is set on the same object updateid already rendered. It reaches
+                        // the database only through the status write below, so only when the reply
+                        // carries "ak" "0".
+                        gg.JSONCONTENT = msgObj.ToString();
+                    }
                 }
                 else if (gg.MSGTYPE == 4)
                 {
@@ -1835,12 +1843,12 @@ namespace IMTalk.Chat
                     throw new IOException("必须加密，不加密关闭！");
                 }
                 JObject pjobj = msgACKDatap.getJObject();
-                if (pjobj["ak"] != null)
+                if (pjobj["ak"] != null && pjobj["ak"].ToString().Equals("0"))
                 {
 
                     // "1" marks the message as acknowledged. A sent row goes through three states:
                     // the send method stores "2", updateid turns it into "0" when it is rendered,
-                    // and this sets "1" once "ak" arrives.
+                    // and this sets "1" once "ak" arrives as "0".
                     gg.STAT = "1";
                     try
                     {
@@ -2758,7 +2766,7 @@ namespace IMTalk.Chat
                     throw new IOException("必须加密，不加密关闭！");
                 }
                 JObject pjobj = msgACKDatap.getJObject();
-                if (pjobj["ak"] != null)
+                if (pjobj["ak"] != null && pjobj["ak"].ToString().Equals("0"))
                 {
 
                     gg.STAT = "1";
