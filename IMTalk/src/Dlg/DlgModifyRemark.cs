@@ -270,12 +270,14 @@ namespace IMTalk.Dlg
                         }
                         else
                         {
-                            // A missing "ad" makes ToString throw here.
+                            // A missing "ad" makes ToString throw here, and the catch below shows
+                            // the failure without it.
                             MessageBox.Show("修改昵称失败" + jsonSession["ad"].ToString(), "提示");
                         }
                     }
                     catch (Exception ex)
                     {
+                        MessageBox.Show("修改昵称失败", "提示");
                     }
 
                 }
@@ -338,6 +340,7 @@ namespace IMTalk.Dlg
                     }
                     catch (Exception ex)
                     {
+                        MessageBox.Show("修改好友昵称失败", "提示");
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -8,14 +9,20 @@ namespace IMTalk.Tests.UI
     /// <summary>What a user does on the screen, for tests that run on a user's UI thread.</summary>
     public static class Ui
     {
-        /// <summary>Answers every message box (confirmations, results) with OK from now on.</summary>
+        /// <summary>The texts of the message boxes answered so far.</summary>
+        public static readonly List<string> Boxes = new List<string>();
+
+        /// <summary>Answers every message box (confirmations, results) with OK from now on, noting its text.</summary>
         public static void AnswerBoxes()
         {
             var t = new Timer { Interval = 200 };
             t.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    Boxes.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
                     f.DialogResult = DialogResult.OK;
+                }
             };
             t.Start();
         }
