@@ -860,8 +860,8 @@ namespace IMTalk.IMControls
                                 // Parse throws and the method returns "".
                                 JObject localjson1 = JObject.Parse(tmpJobject1["ct"].ToString());
                                 // Only a reply with ak 0 is written and counted. Any other ak
-                                // sends the same request again. The loop ends only when
-                                // totallength reaches fs or an exception leaves the method.
+                                // ends the download: the partial file is removed and "" is
+                                // returned, as for a refused file info.
                                 if (localrt1 == 0)
                                 {
 
@@ -881,6 +881,13 @@ namespace IMTalk.IMControls
                                     {
                                         break;
                                     }
+                                }
+                                else
+                                {
+                                    fileStream.Close();
+                                    File.Delete(Path.Combine(FileHandler.HeaderImagePath, reFilename));
+                                    Log.Debug("数据下载失败" + tmpJobject1.ToString());
+                                    return "";
                                 }
                             }
                             fileStream.Flush();
