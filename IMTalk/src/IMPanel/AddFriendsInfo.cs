@@ -62,6 +62,12 @@ namespace IMTalk.IMPanel
                 // The requester is not stored locally yet, so their details are fetched from the
                 // server before any label is filled.
                 queryFriends(_acc);
+                // A query the server refuses leaves no record. An empty one lets the dialog open,
+                // so the request can still be answered.
+                if (user == null)
+                {
+                    user = new MIVATIX.DBComm.DBObject.User();
+                }
             }
             // A non-zero READED marks a request that was already accepted or declined, so it
             // cannot be answered twice.

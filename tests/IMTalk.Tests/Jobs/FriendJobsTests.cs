@@ -294,7 +294,7 @@ namespace IMTalk.Tests.Jobs
 
         /// <summary>The details dialog of a request (AddFriendsInfo, a double click on a row of 审批): the nickname of a
         /// user it had to ask the server for, its hover colours; the row (requester, time, message) it answers is
-        /// disabled after.</summary>
+        /// disabled after. It opens too for a requester the server does not know.</summary>
         [Fact]
         public void A_request_answered_in_its_details_updates_its_row_once()
         {
@@ -343,11 +343,28 @@ namespace IMTalk.Tests.Jobs
                     Verify v = Request(1004);
                     return s + " " + v.STATUS + " " + v.READED + " " + Regex.Matches(v.VFD, "已经拒绝").Count;
                 }));
+                // A request from an account the server no longer knows still opens its details, with no profile.
+                Assert.Equal(" True", carol.Run(a =>
+                {
+                    IMTalkDBDAO.BizDb.BeginTransaction();
+                    IMTalkDBDAO.BizDb.DaoVerify.Insert(new Verify { UID = 1099, FROMUID = 1099, VFD = "我是谁", ST = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), STATUS = 0 });
+                    IMTalkDBDAO.BizDb.CommitTransaction();
+                    IMTalkDBDAO.BizDb.ReleaseTransaction();
+                    string s = "not opened";
+                    When<IMApprovalNotify>(d =>
+                    {
+                        When<AddFriendsInfo>(f => { s = Ui.Find<Label>(f, "lblnick").Text + " " + Button(f, "gbtnRefuse").Visible; Ui.Click(Ui.Find<PictureBox>(f, "PBClose")); });
+                        Fire(Ui.Find<Label>((UCApproval)d.ucpprovalHashTable["1099"], "lblApproval"), "OnDoubleClick", EventArgs.Empty);
+                        Ui.Click(Ui.Find<PictureBox>(d, "PBClose"));
+                    });
+                    MainMenu("审批");
+                    return s;
+                }));
             }
         }
 
         /// <summary>A request the server refuses is not stored, and a nickname change whose connection drops leaves
-        /// everything as it was.</summary>
+        /// everything as it was and says it failed.</summary>
         [Fact]
         public void A_refused_request_and_a_lost_nickname_change_change_nothing()
         {
@@ -365,14 +382,14 @@ namespace IMTalk.Tests.Jobs
                 }));
                 // The connection is gone: the change gets no answer within its 20 s.
                 alice.Run(a => { SingletonService.getInstance().onDestroy(); return ""; });
-                Assert.Equal("None Alice", alice.Run(a =>
+                Assert.Equal("None Alice True", alice.Run(a =>
                 {
                     var d = new DlgModifyRemark("1001");
                     d.Show();
                     Ui.Find<TextBox>(d, "txtModifyRemark").Text = "A2";
                     try { Ui.Click(Button(d, "gbtnOk")); }
                     catch (TargetInvocationException e) { return e.InnerException.Message; }
-                    return d.DialogResult + " " + IMSocketContext.GetCurrentUser.CurrentUser.NICK;
+                    return d.DialogResult + " " + IMSocketContext.GetCurrentUser.CurrentUser.NICK + " " + Ui.Boxes.Contains("修改昵称失败");
                 }));
             }
         }
