@@ -153,11 +153,11 @@ namespace IMTalk.IMPanel
             //将好友添加到选中的分组中
             bool isupdateJson = true;
             //根据当前分组移动到选中的分组
-            if (oldCatalog.Equals("我的好友") && newCatalog.Equals("黑名单"))
+            if (newCatalog.Equals("黑名单"))
             {
-                // Only a move from 我的好友 to 黑名单 takes the code 19 (add to blacklist) branch. Every
-                // other move, including one between two other catalogs, takes the code 21 removal
-                // branch below.
+                // Only a move into 黑名单, from any catalog, takes the code 19 (add to blacklist)
+                // branch. Every other move, including one between two other catalogs, takes the
+                // code 21 removal branch below.
                 isupdateJson = false;
             }
             else if (newCatalog.Equals("我的好友") && oldCatalog.Equals("黑名单"))
@@ -408,9 +408,9 @@ namespace IMTalk.IMPanel
 
                 Friends f = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoFriends.getFriendForID(u.UID);
 
-                // This needs a friend row for the UID, since its session id becomes part of the
-                // entry.
-                ContextUser cu = new ContextUser(u.UID.ToString(), "", name, f.SESSIONID.ToString(), "", avartPath, "");
+                // The friend row's session id becomes part of the entry. A contact without one
+                // (such as your own entry) gets an empty session id.
+                ContextUser cu = new ContextUser(u.UID.ToString(), "", name, f != null ? f.SESSIONID.ToString() : "", "", avartPath, "");
                 cu.UserStatus = JustLib.UserStatus.Online;
                 userlsb.UserInfoChanged(cu);
                 // The recent list is updated only when the contact is already in it. No recent

@@ -2245,10 +2245,9 @@ namespace IMTalk.IMPanel
                 return;
             }
             bool isfri = true;
-            // isfri starts true, so every move except "我的好友" to "黑名单" takes the unblock branch.
+            // isfri starts true, so every move except one into "黑名单" takes the unblock branch.
             // Example: a move between two other catalogs still sends the unblock request.
-            if (oldCatalog.Equals("我的好友")
-                && newCatalog.Equals("黑名单"))
+            if (newCatalog.Equals("黑名单"))
             {
                 isfri = false;
             }
