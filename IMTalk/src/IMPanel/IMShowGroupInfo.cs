@@ -268,10 +268,14 @@ namespace IMTalk.IMPanel
 					IMComm.remotecall.DownFileTask.OnUpLoadEvent += new IMComm.remotecall.UpLoadEvent(DownFileTask_OnUpLoadEvent);
 					IMComm.remotecall.DownFileTask.uploadfile.Enqueue(upinfo);
 					IMComm.remotecall.DownFileTask.uploadfileEvent.Set();
-					// Waits at most 15000 ms for this upload's callback. After that it goes on with
-					// whatever uploadurl holds at that moment.
-					uploadresertevent.WaitOne(15000);
+					// Waits at most 15000 ms for this upload's callback. Without it the avatar counts
+					// as failed, so no empty or earlier URL is sent.
+					bool uploaded = uploadresertevent.WaitOne(15000);
 					IMComm.remotecall.DownFileTask.OnUpLoadEvent -= new IMComm.remotecall.UpLoadEvent(DownFileTask_OnUpLoadEvent);
+					if (!uploaded)
+					{
+						throw new System.IO.IOException("上传群头像超时");
+					}
 					String msgid = IMSys.LYUUID.randomUUID();
 					Newtonsoft.Json.Linq.JObject objMain = new Newtonsoft.Json.Linq.JObject();
 					objMain.Add("oi", msgid);
