@@ -27,6 +27,9 @@ namespace IMTalk.Tests.Setup
             string zip = Path.Combine(root, "minhanchatu.zip");
             new FastZip().CreateZip(zip, Path.Combine(root, "src"), true, null);
 
+            // A file left in the cache by an earlier run is overwritten, not appended to.
+            Directory.CreateDirectory(Path.Combine(root, "zipCache", "pkg", "sub", "deeper"));
+            File.WriteAllText(Path.Combine(root, "zipCache", "pkg", "sub", "deeper", "b.txt"), "old");
             string inst = Path.Combine(root, "inst");
             var psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"{1}\" \"{2}\" \"{3}\"",
                 Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IMTalkAutoSetup.exe"), inst, Path.Combine(root, "zipCache"), zip))

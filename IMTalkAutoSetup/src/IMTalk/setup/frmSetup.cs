@@ -180,7 +180,7 @@ namespace IMTalk.setup
                     if (fileName != String.Empty)
                     {
                         string fullPath = entryFullPath;
-                        System.IO.FileStream streamWriter = new System.IO.FileStream(fullPath, System.IO.FileMode.Append, System.IO.FileAccess.Write, System.IO.FileShare.Write);
+                        System.IO.FileStream streamWriter = new System.IO.FileStream(fullPath, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.Write);
 
                         long total = s.Length;
                         long sizeWritten = 0;
