@@ -213,9 +213,9 @@ namespace  IMTalk.IMPanel
                 else
                 {
                     JObject rtnobj2 = bb.getJObject();
-                    // A group send counts as delivered whenever "ak" is present, whatever its
-                    // value. The friend sends below also require it to equal "0".
-                    if (null != rtnobj2["ak"])
+                    // Delivery needs "ak" equal to "0", as for the friend sends below. Any other
+                    // reply shows the server's "ad" text.
+                    if (null != rtnobj2["ak"] && rtnobj2["ak"].ToString().Equals("0"))
                     {
                         gmgid.STAT = "1";
                         try
@@ -235,6 +235,10 @@ namespace  IMTalk.IMPanel
                         {
                             MIVATIX.DBComm.IMTalkDBDAO.BizDb.ReleaseTransaction();
                         }
+                    }
+                    else
+                    {
+                        MessageBox.Show(rtnobj2["ad"].ToString(), "提示");
                     }
                     // The reply is written to the console, whether or not "ak" was present.
                     Console.WriteLine(rtnobj2);
