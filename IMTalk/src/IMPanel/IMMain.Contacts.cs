@@ -409,7 +409,7 @@ namespace IMTalk.IMPanel
                 Friends f = MIVATIX.DBComm.IMTalkDBDAO.BizDb.DaoFriends.getFriendForID(u.UID);
 
                 // The friend row's session id becomes part of the entry. A contact without one
-                // (such as your own entry) gets an empty session id.
+                // gets an empty session id.
                 ContextUser cu = new ContextUser(u.UID.ToString(), "", name, f != null ? f.SESSIONID.ToString() : "", "", avartPath, "");
                 cu.UserStatus = JustLib.UserStatus.Online;
                 userlsb.UserInfoChanged(cu);
