@@ -246,7 +246,7 @@ namespace IMComm.remotecall
                             IntPtr handle = CommFileHelper._lopen(imageArr[0], CommFileHelper.OF_READWRITE | CommFileHelper.OF_SHARE_DENY_NONE);
                             CommFileHelper.CloseHandle(handle);
 
-                            Image.FromFile(imageArr[0]);
+                            Image.FromFile(imageArr[0]).Dispose();
                             Downfiletask(Path.GetFileName(imageArr[0]), ht);
                             return;
                         }
@@ -272,7 +272,7 @@ namespace IMComm.remotecall
                             {
                                 if (File.Exists(imageArr[0]))
                                 {
-                                    Image.FromFile(imageArr[0]);
+                                    Image.FromFile(imageArr[0]).Dispose();
                                 }
                             }
                             catch (Exception)
@@ -331,10 +331,12 @@ namespace IMComm.remotecall
                         downfileQueue.Enqueue(hashtable);
                         return;
                 }
-                // With ack 6100 the request is completed at once with an empty file name.
+                // With ack 6100 the request is completed at once with an empty file name, and
+                // nothing is downloaded.
                 if (ack == 6100)
                 {
                     Downfiletask("", ht);
+                    return;
                 }
                 if (responseObj["ct"] != null)
                 {
@@ -843,6 +845,7 @@ namespace IMComm.remotecall
 
                 byte[] source = new byte[n];
                 fis.Read(source, 0, (int)n);
+                fis.Close();
                 xml.Add("fn", Path.GetFileNameWithoutExtension(path));
                 if (!string.IsNullOrEmpty(filetype))
                 {
@@ -871,11 +874,11 @@ namespace IMComm.remotecall
                 }
                 JObject responseObj = outDataPacket.getJObject();
                 int ack = Convert.ToInt32(responseObj["ak"].ToString());
-                // A non-zero ack requeues the request, and this pass still goes on using the
-                // returned "ct".
+                // A non-zero ack requeues the request and ends this pass.
                 if (ack != 0)
                 {
                     uploadfile.Enqueue(ht);
+                    return;
                 }
                 JObject contentObj = JObject.Parse(responseObj["ct"].ToString());
                 string fileurl = contentObj["fu"].ToString();
@@ -951,6 +954,11 @@ namespace IMComm.remotecall
                     if (!outDataPacket.isEncrypt())
                     {
                         throw new IOException("必须加密，不加密关闭！");
+                    }
+                    // A refused chunk fails the upload.
+                    if (Convert.ToInt32(outDataPacket.getJObject()["ak"].ToString()) != 0)
+                    {
+                        throw new IOException("数据上传失败" + outDataPacket.getJObject().ToString());
                     }
 
                     // Progress percent is computed in long so blockNumber*filesize*100 does not

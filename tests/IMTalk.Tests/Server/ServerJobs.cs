@@ -200,6 +200,8 @@ namespace IMTalk.Tests.Server
                     Wait(() => fu != null);
                     return fu;
                 }, src);
+                // The upload leaves the file free: it opens for writing with no sharing.
+                new FileStream(src, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
                 using (var q = new Peer(server))
                 {
                     // Bob asks for the file before his session is up: that download fails, and the same file can be
