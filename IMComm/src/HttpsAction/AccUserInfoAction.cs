@@ -98,7 +98,7 @@ namespace IMComm.HttpsAction
                                 IntPtr h = CommFileHelper._lopen(files[0], CommFileHelper.OF_READWRITE | CommFileHelper.OF_SHARE_DENY_NONE);
 
                                 CommFileHelper.CloseHandle(h);
-                                System.Drawing.Image img = System.Drawing.Image.FromFile(files[0]);
+                                System.Drawing.Image.FromFile(files[0]).Dispose();
                               
                                 return files[0];
                             }
@@ -125,7 +125,7 @@ namespace IMComm.HttpsAction
                                     if (File.Exists(files[0]))
                                     {
 
-                                        System.Drawing.Image img = System.Drawing.Image.FromFile(files[0]);
+                                        System.Drawing.Image.FromFile(files[0]).Dispose();
                                     }
                                 }
                                 catch (Exception ex)

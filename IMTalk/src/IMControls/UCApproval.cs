@@ -677,7 +677,7 @@ namespace IMTalk.IMControls
                         {
                             IntPtr vHandle = CommFileHelper._lopen(filelist[0], CommFileHelper.OF_READWRITE | CommFileHelper.OF_SHARE_DENY_NONE);
                             CommFileHelper.CloseHandle(vHandle);
-                            Image.FromFile(filelist[0]);
+                            Image.FromFile(filelist[0]).Dispose();
                             return filelist[0];
                         }
                         catch (Exception ex)
@@ -698,7 +698,7 @@ namespace IMTalk.IMControls
                             try
                             {
                                 File.Exists(filelist[0]);
-                                Image.FromFile(filelist[0]);
+                                Image.FromFile(filelist[0]).Dispose();
                             }
                             catch (Exception)
                             {
