@@ -811,6 +811,7 @@ namespace IMTalk.Chat
                     uploadhashtable.Add("filetype", "");
                     uploadhashtable.Add("filepath", System.IO.Path.Combine(FileHandler.HeaderImagePath, suoliePic));
                     uploadhashtable.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                    uploadhashtable.Add("mid", suoliePic);
 
                     DownFileTask.uploadfile.Enqueue(uploadhashtable);
                     DownFileTask.uploadfileEvent.Set();
@@ -1103,6 +1104,7 @@ namespace IMTalk.Chat
                     uploadhashtable.Add("filetype", "");
                     uploadhashtable.Add("filepath", System.IO.Path.Combine(FileHandler.HeaderImagePath, suoliePic));
                     uploadhashtable.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                    uploadhashtable.Add("mid", suoliePic);
 
                     DownFileTask.uploadfile.Enqueue(uploadhashtable);
                     DownFileTask.uploadfileEvent.Set();
@@ -1197,12 +1199,12 @@ namespace IMTalk.Chat
         }
 
         /// <summary>
-        /// Thumbnail uploads report success with an empty msg. Only then is the returned name
-        /// stored and the waiting send released.
+        /// A thumbnail upload reports success with its local file name as msg. Only this
+        /// window's own thumbnail stores the returned name and releases the waiting send.
         /// </summary>
         void DownFileTask_OnUpLoadEvent(String msg, String url)
         {
-            if (string.IsNullOrEmpty(msg))
+            if (!string.IsNullOrEmpty(msg) && msg.Equals(suoliePic))
             {
 
                 this.suoliePic = url;

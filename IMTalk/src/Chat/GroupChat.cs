@@ -1755,6 +1755,7 @@ namespace IMTalk.Chat
                         // with the returned name before signalling.
                         uploadfileht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, suoliePic));
                         uploadfileht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                        uploadfileht.Add("mid", suoliePic);
                         DownFileTask.uploadfile.Enqueue(uploadfileht);
                         DownFileTask.uploadfileEvent.Set();
                         // Reset clears a signal left over from an earlier send before waiting. WaitOne
@@ -1880,10 +1881,10 @@ namespace IMTalk.Chat
         String suoliePic = "";
         private void DownFileTask_OnUpLoadEvent(string msg,string url)
         {
-            // Only an empty msg counts as the thumbnail result. url replaces the local name in
-            // suoliePic and releases the 30 s wait in Send or filesend. No file name is compared
-            // here, so any empty-msg upload event releases that wait.
-            if (string.IsNullOrEmpty(msg))
+            // Only this window's own thumbnail, reported under its local file name, counts as the
+            // thumbnail result. url replaces the local name in suoliePic and releases the 30 s
+            // wait in Send or filesend.
+            if (!string.IsNullOrEmpty(msg) && msg.Equals(suoliePic))
             {
                 suoliePic = url;
                 uploadresertevent.Set();
@@ -2692,6 +2693,7 @@ namespace IMTalk.Chat
 
                     uploadfileht.Add("filepath", Path.Combine(FileHandler.HeaderImagePath, suoliePic));
                     uploadfileht.Add("userid", IMSocketContext.GetCurrentUser.UserID);
+                    uploadfileht.Add("mid", suoliePic);
                     DownFileTask.uploadfile.Enqueue(uploadfileht);
                     DownFileTask.uploadfileEvent.Set();
                     uploadresertevent.Reset();
