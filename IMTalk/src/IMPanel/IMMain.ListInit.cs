@@ -618,7 +618,7 @@ namespace IMTalk.IMPanel
                 {
                     // The notice is inserted once, just before the first session whose OCCTIME
                     // compares below the notice's ST. lastRecord is then set to null so it cannot
-                    // be added again. If no session is older, the notice is not shown at all.
+                    // be added again. If no session is older, the notice goes last, below.
                     if (lastRecord != null && statelist[i].OCCTIME.CompareTo(lastRecord.ST) < 0)
                     {
                         //初始化系统提示未读传参数
@@ -693,6 +693,14 @@ namespace IMTalk.IMPanel
                             ud++;
                         }
                     }
+                }
+                if (statelist.Count > 0 && lastRecord != null)
+                {
+                    newmsgSysnotify.uid = lastRecord.UID + "";
+                    newmsgSysnotify.read = lastRecord.READED == 0 ? 0 : 1;
+                    ContextUser sysNotify = new ContextUser("-" + lastRecord.UID, "", "好友验证", lastRecord.UID + "", "", FileHandler.GetImgPath("xiaoxi03.png", VarType.UserMiddeHeadIcon), "");
+                    sysNotify.UserStatus = UserStatus.Online;
+                    recentlsb.AddRecentUnit(sysNotify, ud);
                 }
             }
 
