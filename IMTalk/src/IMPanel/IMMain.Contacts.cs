@@ -136,8 +136,8 @@ namespace IMTalk.IMPanel
 
 
         /// <summary>
-        /// Syncs a catalog drag with the server and the local blacklist table. friendID must parse
-        /// as an Int32, or the move is dropped silently.
+        /// Syncs a catalog drag with the server and the local blacklist table. A move that fails,
+        /// for example when friendID does not parse as an Int32, is reported and undone.
         /// </summary>
         private void friendListBox1_FriendCatalogMoved(string friendID, string oldCatalog, string newCatalog)
         {
@@ -229,9 +229,12 @@ namespace IMTalk.IMPanel
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    // The list is rebuilt from the unchanged tables, which undoes the move.
+                    MessageBox.Show("移入黑名单失败" + ex.Message, "提示");
+                    initUser();
+                    InitFriends();
                 }
             }
             else
@@ -284,9 +287,11 @@ namespace IMTalk.IMPanel
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    MessageBox.Show("移出黑名单失败" + ex.Message, "提示");
+                    initUser();
+                    InitFriends();
                 }
             }
         }

@@ -274,6 +274,18 @@ namespace IMTalk.Tests.Jobs
                 Assert.Equal("ok", server.Code("TCP alice 21 ", () => alice.Run(a => { Menu("userlsb", "1002", "移动联系人至", "我的好友"); return ""; })));
                 Assert.Equal("我的好友 False", alice.Run(Black));
             }
+            // With the server gone, a move into 黑名单 is reported as failed and undone; Carol, moved before, stays.
+            using (var gone = new StandInServer())
+            using (var alice = new ProgramUser(gone, "alice", "alice123"))
+            {
+                alice.Run(a => { Open(a); Menu("userlsb", "1003", "移动联系人至", "黑名单"); return ""; });
+                gone.Dispose();
+                Assert.Equal("True 我的好友 False 黑名单", alice.Run(a =>
+                {
+                    Menu("userlsb", "1002", "移动联系人至", "黑名单");
+                    return Ui.Boxes.Any(b => b.StartsWith("移入黑名单失败")) + " " + Black(a) + " " + Units("userlsb").Split(',').First(u => u.Contains("/1003/")).Split('/')[0];
+                }));
+            }
         }
 
         [Fact]

@@ -61,8 +61,7 @@ namespace IMTalk.Tests.Server
 
         public void Dispose()
         {
-            try { proc.Kill(); } catch (Exception) { }
-            proc.WaitForExit(5000);
+            try { proc.Kill(); proc.WaitForExit(5000); } catch (Exception) { }
             proc.Dispose();
         }
     }
