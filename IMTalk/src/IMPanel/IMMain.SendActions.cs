@@ -183,8 +183,8 @@ namespace IMTalk.IMPanel
                     DownFileTask.uploadfile.Enqueue(yuanhashtable);
                     DownFileTask.uploadfileEvent.Set();
                     uploadabtevent.Reset();
-                    // This wait, for the original image, is capped at 3000 ms (3 seconds).
-                    uploadabtevent.WaitOne(3000);
+                    // This wait, for the original image, is capped at 30000 ms (30 seconds).
+                    uploadabtevent.WaitOne(30000);
                     if (string.IsNullOrEmpty(updatefile[msg.MID].ToString()))
                     {
                         msg.STAT = "-1";

@@ -115,9 +115,9 @@ namespace  IMTalk.IMPanel
                     IMComm.remotecall.DownFileTask.uploadfileEvent.Set();
 
                     uploadabtevent.Reset();
-                    // The original picture gets at most 3 seconds, against 30 for the thumbnail.
+                    // The original picture gets at most 30 seconds, as the thumbnail does.
                     // If no URL has arrived by then, the send is marked "-1" and fails.
-                    uploadabtevent.WaitOne(3000);
+                    uploadabtevent.WaitOne(30000);
                     if (String.IsNullOrEmpty(updatefile[gmgid.MID].ToString()))
                     {
                         gmgid.STAT = "-1";
@@ -310,7 +310,7 @@ namespace  IMTalk.IMPanel
                     IMComm.remotecall.DownFileTask.uploadfile.Enqueue(sendfile1);
                     IMComm.remotecall.DownFileTask.uploadfileEvent.Set();
                     uploadabtevent.Reset();
-                    uploadabtevent.WaitOne(3000);
+                    uploadabtevent.WaitOne(30000);
                     if (String.IsNullOrEmpty(updatefile[friendmsg.MID].ToString()))
                     {
                         throw new Exception("上送图片异常");
@@ -560,9 +560,8 @@ namespace  IMTalk.IMPanel
                     IMComm.remotecall.DownFileTask.uploadfileEvent.Set();
 
                     uploadabtevent.Reset();
-                    uploadabtevent.WaitOne(3000);
-                    // Same rule as for the thumbnail, but with a 3 second wait for the original
-                    // picture.
+                    uploadabtevent.WaitOne(30000);
+                    // Same rule and wait as for the thumbnail, for the original picture.
                     if (String.IsNullOrEmpty(updatefile[friendmsg.MID].ToString()))
                     {
                         friendmsg.STAT = "-1";
